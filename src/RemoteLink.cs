@@ -1,0 +1,331 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Net.Sockets;
+using Ixrora;
+
+class RemoteLink
+{
+    #region const & fields
+
+    private static string fs_ip;
+    private static int fi_port;
+
+    private static byte[] key_pelrotor = new byte[10];
+    private const int bufLen = 1024;
+    private const int timeout = 10000;
+    private static byte D, M, h, m, s;
+    private static trgdata sft;
+
+    #endregion const & fields
+
+    /// <summary>
+    /// Set the ip and port
+    /// </summary>
+    public static bool SetServer(string ip, int port)
+    {
+        if (System.Net.IPAddress.TryParse(ip, out System.Net.IPAddress ipAddress) == true && port <= ResourceAccess.GetInt(37))
+        {
+            fs_ip = ip;
+            fi_port = port;
+            return true;
+        }
+        return false;
+    }
+
+    #region Packet methodes
+
+    /// <summary>
+    /// Exchanges the time stamp with the server and derives the session key
+    /// </summary>
+    /// <param name="mess">send msg</param>
+    public static string ExchangeTimestamp(string mess)
+    {
+        string szAnswerString = "empty";
+        try
+        {
+            /// Create a TCPClient and establish a connection
+            var client = new TcpClient(fs_ip, fi_port);
+
+            DateTime now2 = DateTime.Now;
+            byte D = (byte)now2.Day, M = (byte)now2.Month, h = (byte)now2.Hour, m = (byte)now2.Minute, s = (byte)now2.Second;
+            string codes = "" + s + "," + mess + "," + D + "," + M + "," + h + "," + m + "," + s;
+            string res = CryptoHelper.Encrypt(codes);
+            string[] l1 = codes.Split(',');
+
+            /// Sends data to the serve
+            byte[] data = Encoding.ASCII.GetBytes(res);
+            NetworkStream stream = client.GetStream();
+            stream.ReadTimeout = timeout;
+            stream.Write(data, 0, data.Length);
+
+            data = new Byte[bufLen];
+
+            // Read rsponse
+            Int32 bytes = stream.Read(data, 0, data.Length);
+            res = Encoding.ASCII.GetString(data, 0, bytes);
+            szAnswerString = CryptoHelper.Decrypt(res);
+            string[] l4 = szAnswerString.Split(',');
+
+            byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),
+                Convert.ToByte(l4[4], 16), Convert.ToByte(l4[5], 16), Convert.ToByte(l4[6], 16), Convert.ToByte(l4[7], 16), Convert.ToByte(l4[8], 16), Convert.ToByte(l4[9], 16)};
+
+            key_pelrotor[0] = (byte)(res1[0] + D);
+            key_pelrotor[1] = (byte)(res1[1] - D);
+            key_pelrotor[2] = (byte)(res1[2] + M);
+            key_pelrotor[3] = (byte)(res1[3] - M);
+            key_pelrotor[4] = (byte)(res1[4] + h);
+            key_pelrotor[5] = (byte)(res1[5] - h);
+            key_pelrotor[6] = (byte)(res1[6] + m);
+            key_pelrotor[7] = (byte)(res1[7] - m);
+            key_pelrotor[8] = (byte)(res1[8] + s);
+            key_pelrotor[9] = (byte)(res1[9] - s);
+
+            szAnswerString = BitConverter.ToString(key_pelrotor);
+
+            // Close everything.
+            stream.Close();
+            client.Close();
+        }
+        catch (Exception)
+        {
+        }
+
+        return (szAnswerString);
+    }
+
+    /// <summary>
+    /// Encryption function
+    /// </summary>
+    private static string sendPacket(string sendMess)
+    {
+        DateTime now1 = DateTime.Now;
+        D = (byte)now1.Day; M = (byte)now1.Month; h = (byte)now1.Hour; m = (byte)now1.Minute; s = (byte)now1.Second;
+        string codes = "" + s + "," + sendMess + "," + D + "," + M + "," + h + "," + m + "," + s;
+        return CryptoHelper.Encrypt(codes);
+    }
+
+    /// <summary>
+    /// Decryption function
+    /// </summary>
+    private static void recvPacket(Byte[] data, Int32 bytes)
+    {
+        string res, szAnswerString;
+        res = Encoding.ASCII.GetString(data, 0, bytes);
+        szAnswerString = CryptoHelper.Decrypt(res);
+        string[] l4 = szAnswerString.Split(',');
+
+        byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),
+            Convert.ToByte(l4[4], 16), Convert.ToByte(l4[5], 16), Convert.ToByte(l4[6], 16), Convert.ToByte(l4[7], 16), Convert.ToByte(l4[8], 16), Convert.ToByte(l4[9], 16)};
+
+        key_pelrotor[0] = (byte)(res1[0] + D);
+        key_pelrotor[1] = (byte)(res1[1] - D);
+        key_pelrotor[2] = (byte)(res1[2] + M);
+        key_pelrotor[3] = (byte)(res1[3] - M);
+        key_pelrotor[4] = (byte)(res1[4] + h);
+        key_pelrotor[5] = (byte)(res1[5] - h);
+        key_pelrotor[6] = (byte)(res1[6] + m);
+        key_pelrotor[7] = (byte)(res1[7] - m);
+        key_pelrotor[8] = (byte)(res1[8] + s);
+        key_pelrotor[9] = (byte)(res1[9] - s);
+    }
+
+    /// <summary>
+    /// Sends a user request and checks the answer
+    /// </summary>
+    public static string SendCommand(string mess, string user)
+    {
+        string szAnswerString = "noANSWER";
+        try
+        {
+            var msg = new TargetRecord()
+            {
+                Name = "UserRequest",
+                Description = user,
+            };
+
+            /// Create a TCPClient and establish a connection
+            var client = new TcpClient(fs_ip, fi_port);
+            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+
+            NetworkStream stream = client.GetStream();
+            stream.ReadTimeout = timeout;
+            stream.Write(data1, 0, data1.Length);
+            data1 = new byte[bufLen];
+            Int32 bytes = stream.Read(data1, 0, data1.Length);
+
+            //receive response
+            if (bytes > 0)
+            {
+                recvPacket(data1, bytes);
+                var jsonStream1 = Serializer.ToStream(msg);
+                byte[] send = jsonStream1.ToArray();
+                Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
+
+                // Send message 
+                stream.Write(data, 0, data.Length);
+
+                // Receive response
+                data = new Byte[bufLen];
+                bytes = stream.Read(data, 0, data.Length);
+
+                //Decrypt response
+                byte[] res1 = new byte[bytes];
+                Array.Copy(data, 0, res1, 0, bytes);
+                byte[] res = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
+                MemoryStream jsonStream = new MemoryStream(res);
+                var cc = Serializer.FromStream<TestResult>(jsonStream);
+                if (cc.Result.result == true)
+                {
+                    szAnswerString = "OK";
+                }
+                else
+                {
+                    szAnswerString = "NotGood";
+                }
+
+            }
+            // Close everything.
+            stream.Close();
+            client.Close();
+        }
+        catch (Exception)
+        {
+        }
+        return (szAnswerString);
+    }
+
+    /// <summary>
+    /// Sends the bench data and receives the target data
+    /// </summary>
+    public static string SubmitCivilData(string mess, string user, civfam fam, civdata[] civ_data)
+    {
+        string szAnswerString = "noANSWER";
+        try
+        {
+            /// Create a TCPClient and establish a connection
+            var client = new TcpClient(fs_ip, fi_port);
+            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+
+            NetworkStream stream = client.GetStream();
+            stream.ReadTimeout = timeout;
+            stream.Write(data1, 0, data1.Length);
+            data1 = new byte[bufLen];
+            Int32 bytes = stream.Read(data1, 0, data1.Length);
+
+            // Receive response
+            if (bytes > 0)
+            {
+                recvPacket(data1, bytes);
+                var msg = new TargetRecord()
+                {
+                    Name = "recived_data",
+                    Description = user,
+                    Entries = civ_data,
+                    Family = fam
+                };
+
+                var jsonStream = Serializer.ToStream(msg);
+                byte[] send = jsonStream.ToArray();
+                Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
+
+                // Send message 
+                stream.Write(data, 0, data.Length);
+
+                // Receive response
+                data = new Byte[ResourceAccess.GetInt(175)];
+                bytes = stream.Read(data, 0, data.Length);
+                byte[] res1 = new byte[bytes];
+                Array.Copy(data, 0, res1, 0, bytes);
+                byte[] res = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
+                MemoryStream jsonStream1 = new MemoryStream(res);
+                var cc = Serializer.FromStream<TestResult>(jsonStream1);
+                if (cc.Result.result == true)
+                {
+                    szAnswerString = "sendOK";
+                    sft = cc.Target;
+                }
+                else
+                {
+                    szAnswerString = "sendBAD";
+                }
+            }
+            // Close everything.
+            stream.Close();
+            client.Close();
+        }
+        catch (Exception)
+        {
+        }
+
+        return (szAnswerString);
+    }
+
+    public static trgdata GetTrigger()
+    {
+        return sft;
+    }
+
+    public static c_result SendResult(string mess, trgdata sdata, civdata[] sciv_data, civfam sfam, int misttest_id)
+    {
+        string sAnswerString = "noANSWER";
+        c_result res = new c_result()
+        {
+            code = sAnswerString,
+        };
+
+        try
+        {
+            /// Create a TCPClient and establish a connection
+            var client = new TcpClient(fs_ip, fi_port);
+
+            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+
+            NetworkStream stream = client.GetStream();
+            stream.ReadTimeout = timeout;
+            stream.Write(data1, 0, data1.Length);
+            data1 = new byte[bufLen];
+            Int32 bytes = stream.Read(data1, 0, data1.Length);
+            // Receive response
+            if (bytes > 0)
+            {
+                recvPacket(data1, bytes);
+                /// Preparation packet to encrypt
+                var msg = new TargetRecord()
+                {
+                    Name = "ProvisioningSaveRequest",
+                    Target = sdata,
+                    Entries = sciv_data,
+                    Family = sfam,
+                    Index = misttest_id
+                };
+
+                var jsonStream = Serializer.ToStream(msg);
+                byte[] send = jsonStream.ToArray();
+                Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
+
+                // Send message 
+                stream.Write(data, 0, data.Length);
+
+                //Receive response
+                data = new Byte[ResourceAccess.GetInt(175)];
+                bytes = stream.Read(data, 0, data.Length);
+                byte[] res1 = new byte[bytes];
+                Array.Copy(data, 0, res1, 0, bytes);
+                byte[] decrypted = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
+                MemoryStream jsonStream1 = new MemoryStream(decrypted);
+                var cc = Serializer.FromStream<TestResult>(jsonStream1);
+                res = cc.Result;
+            }
+            // Close everything.
+            stream.Close();
+            client.Close();
+        }
+        catch (Exception)
+        {
+        }
+
+        return (res);
+    }
+    #endregion Packet methodes
+}
