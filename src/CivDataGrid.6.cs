@@ -1,4 +1,5 @@
 using System;
+using Ixrora;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

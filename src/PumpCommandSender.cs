@@ -1,4 +1,5 @@
 using System;
+using Ixrora;
 
 /// <summary>
 /// Every send builds a fresh InverterController and one Frame; the static fields only record what

@@ -1,4 +1,5 @@
 using System;
+using Ixrora;
 using System.IO.Ports;
 using System.Collections.Generic;
 
