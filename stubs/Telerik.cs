@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 
@@ -67,7 +66,7 @@ namespace Telerik.Windows.Controls
     public class RadSelectionChangedEventArgs : RoutedEventArgs { }
 
     // A text box for one number: Value reads the text (null when it is no number) kept within
-    // Minimum and Maximum; the arrow keys step it by SmallChange.
+    // Minimum and Maximum.
     public class RadNumericUpDown : TextBox
     {
         public double Minimum { get; set; } = double.MinValue;
@@ -82,16 +81,6 @@ namespace Telerik.Windows.Controls
         {
             get => double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double v) ? Math.Max(Minimum, Math.Min(Maximum, v)) : (double?)null;
             set => Text = value?.ToString(NumberDecimalDigits < 0 ? "G" : "F" + NumberDecimalDigits, CultureInfo.CurrentCulture) ?? "";
-        }
-
-        protected override void OnPreviewKeyDown(KeyEventArgs e)
-        {
-            if (e.Key == Key.Up || e.Key == Key.Down)
-            {
-                Value = Math.Max(Minimum, Math.Min(Maximum, (Value ?? 0) + (e.Key == Key.Up ? SmallChange : -SmallChange)));
-                e.Handled = true;
-            }
-            base.OnPreviewKeyDown(e);
         }
     }
 
