@@ -6,7 +6,7 @@ using Xunit;
 public class MessageQueuesTests
 {
     [Fact]
-    public void MessagePassesFromQueueToItsReader()
+    public async Task MessagePassesFromQueueToItsReader()
     {
         var queues = new MessageQueues();
         queues.InitializeEntries(new List<int> { 1, 2, 3, 4 });
@@ -15,8 +15,8 @@ public class MessageQueuesTests
         var reader = Task.Run(() => queues.Dequeue(2));
         queues.Enqueue(new ThMessage { id_message = 5, message = "ok" }, 2);
 
-        Assert.True(reader.Wait(5000));
-        var received = (ThMessage)reader.Result;
+        Assert.Same(reader, await Task.WhenAny(reader, Task.Delay(5000)));
+        var received = (ThMessage)await reader;
         Assert.Equal(5, received.id_message);
         Assert.Equal("ok", received.message);
     }

@@ -37,6 +37,22 @@ namespace Ixrora
     /// </summary>
     public partial class MainWindow : Window, System.Windows.Markup.IComponentConnector
     {
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// Loads the window's markup, mainwindow.xaml, which calls Connect for each named element.
+        /// </summary>
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Ixrora;component/mainwindow.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
         /// <summary>
         /// WPF calls this IComponentConnector method while the markup loads, once for each element
         /// that has a name or a handler. Each call gets an id and the created object. All the
