@@ -198,6 +198,14 @@ class DeviceController
         Status = 2;
     }
 
+    /// <summary>
+    /// Closes the credit device's port; the timer then finds it closed and sets Status 2.
+    /// </summary>
+    public void Disconnect()
+    {
+        serialService.ClosePort();
+    }
+
     public bool IsActive()
     {
         return false;

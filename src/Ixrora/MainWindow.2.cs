@@ -357,9 +357,9 @@ namespace Ixrora
 				// With communication 1, coding is disabled only when credits are zero. On any
 				// other link it is disabled whenever the decoder is enabled. The test starts
 				// either way.
-				if (this.controllerLink.communication == 1)
+				if (this.controllerLink.Status == 1)
 				{
-					if (this.controllerLink.credits == 0 && this.IsDecoderEnabled())
+					if (this.controllerLink.Credits == 0 && this.IsDecoderEnabled())
 					{
 						MessageBox.Show((string)Application.Current.Resources[StringResources.LookupString(32181)], (string)Application.Current.Resources[StringResources.LookupString(32163)], MessageBoxButton.OK, (MessageBoxImage)ResourceAccess.GetInt(97));
 						LoggingSetup.LogInfo(StringResources.LookupString(32152));

@@ -526,7 +526,7 @@ namespace Ixrora
                         // and not equal to the excluded value. Otherwise the step only logs.
                         if (controllerLink.Credits > ResourceAccess.GetInt(1) && controllerLink.Credits != ResourceAccess.GetInt(37))
                         {
-                            controllerLink.SendStatusRequest();
+                            controllerLink.SendAuthentication();
                             retryCount = ResourceAccess.GetInt(46);
                             errorCode = (byte)ResourceAccess.GetInt(4);
                         }
@@ -537,7 +537,7 @@ namespace Ixrora
                     }
                     // A pending recharge is acted on only while the link is in one of the two
                     // accepted connection states.
-                    if (req_recharge && (controllerLink.ConnectionState == ResourceAccess.GetInt(4) || controllerLink.ConnectionState == ResourceAccess.GetInt(10)))
+                    if (req_recharge && (controllerLink.Status == ResourceAccess.GetInt(4) || controllerLink.Status == ResourceAccess.GetInt(10)))
                     {
                         retryCount = ResourceAccess.GetInt(10);
                         errorCode = (byte)ResourceAccess.GetInt(3);
@@ -546,10 +546,10 @@ namespace Ixrora
                 case 1:
                     // An empty reply means it has not arrived yet. Any reply ends the wait,
                     // whatever its content.
-                    if (controllerLink.StatusReply != "")
+                    if (controllerLink.AuthToken != "")
                     {
                         retryCount = ResourceAccess.GetInt(1);
-                        if (controllerLink.StatusReply == StringResources.LookupString(27586))
+                        if (controllerLink.AuthToken == StringResources.LookupString(27586))
                         {
                             MessageBox.Show((string)System.Windows.Application.Current.Resources[StringResources.LookupString(27590)],
                                 (string)System.Windows.Application.Current.Resources[StringResources.LookupString(27581)],
@@ -585,7 +585,7 @@ namespace Ixrora
                     {
                         break;
                     }
-                    if (controllerLink.ConnectionState == ResourceAccess.GetInt(4) || controllerLink.ConnectionState == ResourceAccess.GetInt(10))
+                    if (controllerLink.Status == ResourceAccess.GetInt(4) || controllerLink.Status == ResourceAccess.GetInt(10))
                     {
                         // When the pending amount holds this marker value, the amount is computed
                         // here as the target minus the controller's current credits. At or above
@@ -607,7 +607,7 @@ namespace Ixrora
                         }
                         if (cred_recharge.credits > ResourceAccess.GetInt(1))
                         {
-                            controllerLink.SendRechargeRequest(cred_recharge.ID_credit.ToString(), cred_recharge.credits.ToString(), cred_recharge.Serial);
+                            controllerLink.SendSignedRecord(cred_recharge.ID_credit.ToString(), cred_recharge.credits.ToString(), cred_recharge.Serial);
                             retryCount = ResourceAccess.GetInt(11);
                             errorCode = (byte)ResourceAccess.GetInt(11);
                         }
@@ -624,11 +624,11 @@ namespace Ixrora
                         errorCode = (byte)ResourceAccess.GetInt(1);
                         break;
                     }
-                    if (controllerLink.RechargeReply == "")
+                    if (controllerLink.CreditText == "")
                     {
                         break;
                     }
-                    if (controllerLink.RechargeReply == StringResources.LookupString(27586))
+                    if (controllerLink.CreditText == StringResources.LookupString(27586))
                     {
                         MessageBox.Show((string)System.Windows.Application.Current.Resources[StringResources.LookupString(26691)],
                             (string)System.Windows.Application.Current.Resources[StringResources.LookupString(27581)],
@@ -636,14 +636,14 @@ namespace Ixrora
                         LoggingSetup.LogInfo(StringResources.LookupString(26687));
                         controllerLink.Disconnect();
                     }
-                    else if (controllerLink.RechargeReply == StringResources.LookupString(26648))
+                    else if (controllerLink.CreditText == StringResources.LookupString(26648))
                     {
                         MessageBox.Show((string)System.Windows.Application.Current.Resources[StringResources.LookupString(26653)],
                             (string)System.Windows.Application.Current.Resources[StringResources.LookupString(27581)],
                             (MessageBoxButton)ResourceAccess.GetInt(1), (MessageBoxImage)ResourceAccess.GetInt(29));
                         LoggingSetup.LogInfo(StringResources.LookupString(26634));
                     }
-                    else if (controllerLink.RechargeReply == StringResources.LookupString(26868))
+                    else if (controllerLink.CreditText == StringResources.LookupString(26868))
                     {
                         MessageBox.Show((string)System.Windows.Application.Current.Resources[StringResources.LookupString(26857)],
                             (string)System.Windows.Application.Current.Resources[StringResources.LookupString(27581)],

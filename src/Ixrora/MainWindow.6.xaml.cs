@@ -491,19 +491,19 @@ namespace Ixrora
                 // State 1 is different: it refreshes every tick and shows any pending reply.
                 if (credit_device && controllerLink != null)
                 {
-                    if (sensorMode != controllerLink.credit)
+                    if (sensorMode != controllerLink.Status)
                     {
                         coolingActive = true;
-                        sensorMode = controllerLink.credit;
+                        sensorMode = controllerLink.Status;
                     }
                     else
                     {
                         coolingActive = false;
                     }
-                    if (controllerLink.credit == 1)
+                    if (controllerLink.Status == 1)
                     {
                         led_cred.Background = System.Windows.Media.Brushes.LimeGreen;
-                        var reply = controllerLink.getReply();
+                        var reply = controllerLink.TakePendingMessage();
                         if (reply != null)
                         {
                             // The reply must contain the separator character at least once,
@@ -514,7 +514,7 @@ namespace Ixrora
                             textInfo.Text = (string)Application.Current.Resources[pair[0]] + pair[1];
                         }
                     }
-                    else if (controllerLink.credit == 2)
+                    else if (controllerLink.Status == 2)
                     {
                         if (coolingActive)
                         {
@@ -522,7 +522,7 @@ namespace Ixrora
                             textInfo.Text = (string)Application.Current.Resources["credit_error"];
                         }
                     }
-                    else if (controllerLink.credit == 3)
+                    else if (controllerLink.Status == 3)
                     {
                         if (coolingActive)
                         {
@@ -530,7 +530,7 @@ namespace Ixrora
                             textInfo.Text = (string)Application.Current.Resources["credit_wait"];
                         }
                     }
-                    else if (controllerLink.credit == 4)
+                    else if (controllerLink.Status == 4)
                     {
                         if (coolingActive)
                         {
