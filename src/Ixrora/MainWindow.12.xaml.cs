@@ -348,6 +348,8 @@ namespace Ixrora
 
 		private void InitializeDevices()
 		{
+			// The server address that the settings record (ip_server, port_server).
+			RemoteLink.SetServer(Calibration.curr_calibration.ip_server, Calibration.curr_calibration.port_server);
             if (Calibration.curr_calibration.acq_board) //scheda acquisizione analogica
             {
 				usbDevice = new USB231();
