@@ -432,7 +432,7 @@ internal partial class CivDataGrid
                             string pulseFile = DataFolder + StringResources.LookupString(3250) + payload.Label;
                             PulseController.Load(pulseFile);
                             PumpCommandSender.SendIdByte((byte)ResourceAccess.GetInt(1));
-                            if (ParamDataInj.current_InjectorData.i_ART == StringResources.LookupString(3243)
+                            if (ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3243)
                                 && Calibration.curr_calibration.machine.Contains(StringResources.LookupString(3252)))
                             {
                                 PumpCommandSender.SendByte((byte)ResourceAccess.GetInt(24));
@@ -767,7 +767,7 @@ internal partial class CivDataGrid
         // On these machines, a matching injector forces the channel, overriding both the manual
         // and the selected channel.
         bool fixedChannel = Calibration.curr_calibration.machine.Contains(StringResources.LookupString(3493))
-            && (ParamDataInj.current_InjectorData.i_ART == StringResources.LookupString(3484)
+            && (ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3484)
                 || ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3472));
         if (pendingState == StringResources.LookupString(3500))
         {

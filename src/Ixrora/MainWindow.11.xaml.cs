@@ -74,7 +74,7 @@ namespace Ixrora
                     messageRpm.message = (int)textRPM.Value;
                     rpmQueue.Enqueue(messageRpm, 1);
                 }
-                PumpCommandSender.SendNumericValue(ParamDataPump.current_PumpData.PumpDirection);
+                PumpCommandSender.SendNumericValue((int)(Conversions.PumpDirection)Enum.Parse(typeof(Conversions.PumpDirection), ParamDataPump.current_PumpData.PumpDirection));
                 InitPlotLists();
                 AppendFlowPoints(ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), StringResources.LookupString(31037));
                 ThMessage messageThermo = new ThMessage();
@@ -125,7 +125,7 @@ namespace Ixrora
             PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressure_man);
             dataStore.SaveSettings();
 
-            PumpCommandSender.SendNumericValue(ParamDataPump.current_PumpData.PumpDirection);
+            PumpCommandSender.SendNumericValue((int)(Conversions.PumpDirection)Enum.Parse(typeof(Conversions.PumpDirection), ParamDataPump.current_PumpData.PumpDirection));
             InitPlotLists();
             AppendFlowPoints(ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), StringResources.LookupString(31037));
 

@@ -76,7 +76,7 @@ namespace Ixrora
 					pumpResults[i].IsHighlighted = false;
 					pumpResults[i].isEnabled = false;
 					pumpResults[i].result = "";
-					pumpResults[i].data_result = new ArrayList();
+					pumpResults[i].data_result = 0;
 					i++;
 				}
 				// For MAG regulators, message 245 is queued ahead of the start message 248.
@@ -264,6 +264,10 @@ namespace Ixrora
             }
         }
 
+        // Divided by the maximum speed it gives kspeed. This source holds no value for it, so
+        // until one is set the update below gives 0.
+        private double max_pump_count;
+
         /// <summary>
         /// Only Return triggers the update. Text that Convert.ToInt32 cannot parse throws and is
         /// swallowed, leaving num_kspeed unchanged.
@@ -415,6 +419,23 @@ namespace Ixrora
 			}
 		}
 
+		// The same colours as the board lights: slate gray when absent, red on error, green when
+		// connected.
+		private void ShowLedNoBoard()
+		{
+			led_acqb.Background = System.Windows.Media.Brushes.LightSlateGray;
+		}
+
+		private void ShowLedError()
+		{
+			led_acqb.Background = System.Windows.Media.Brushes.Red;
+		}
+
+		private void ShowLedConnected()
+		{
+			led_acqb.Background = System.Windows.Media.Brushes.LimeGreen;
+		}
+
 		#endregion
 
         void PrintCurrentDocument(object sender, RoutedEventArgs e)
@@ -428,7 +449,7 @@ namespace Ixrora
                 {
 
 						FlowDocument doc = BuildReportDocument();
-					InsertPipcharts(doc);
+					ClearPageBreaks(doc);
 					// Column width follows the screen width. For example, a width of 1920 gives
 					// about 131.5.
 					doc.ColumnWidth = SystemParameters.MaximizedPrimaryScreenWidth / 14.6;

@@ -25,7 +25,6 @@ using System.Management;
 using MahApps.Metro.Controls;
 using System.Windows.Resources;
 using System.Media;
-using Rabotti_BC;
 using System.Security.Cryptography;
 using System.Windows.Interop;
 using RadControls = Telerik.Windows.Controls;

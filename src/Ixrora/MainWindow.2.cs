@@ -1,4 +1,3 @@
-using Rabotti_BC;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -101,16 +100,16 @@ namespace Ixrora
 			this.RichTextBoxInfoPump.Document = flowDocument;
 		}
 
-		private void readFilePump(string brandName)
+		private void PumpAcquisition(string brandName)
 		{
-			string fileName = this.pathParametersPump + StringResources.LookupString(32121) + brandName;
+			string fileName = pathParametersPump + StringResources.LookupString(32121) + brandName;
 			ParamDataPump paramDataPump = new ParamDataPump();
 			bool flag = false;
 			// The first matching marker wins. A name with none of the markers leaves flag false
 			// and goes to the alert.
 			if (brandName.Contains(StringResources.LookupString(32123)))
 			{
-				flag = paramDataPump.ReadFile(fileName, this.configNumber);
+				flag = paramDataPump.ReadFile(fileName, configNumber);
 			}
 			else if (brandName.Contains(StringResources.LookupString(32112)))
 			{
@@ -118,7 +117,7 @@ namespace Ixrora
 			}
 			else if (brandName.Contains(StringResources.LookupString(32117)))
 			{
-				flag = paramDataPump.ReadFileCrXML(fileName, this.configNumber);
+				flag = paramDataPump.ReadFileCrXML(fileName, configNumber);
 			}
 			if (!flag)
 			{
@@ -128,7 +127,7 @@ namespace Ixrora
 			// Loading stops here, with an alert, when the injector serial is set and the pump
 			// serial matches neither the LookupString(32106) value nor the license code; no
 			// controls or test list are touched.
-			if (ParamDataInj.current_InjectorData.Serial != null && !(ParamDataPump.current_PumpData.Serial == StringResources.LookupString(32106)) && !(ParamDataPump.current_PumpData.Serial == this.cur_license.Code))
+			if (ParamDataInj.current_InjectorData.Serial != null && !(ParamDataPump.current_PumpData.Serial == StringResources.LookupString(32106)) && !(ParamDataPump.current_PumpData.Serial == cur_license.Code))
 			{
 				RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(32096)]);
 				return;
@@ -326,7 +325,7 @@ namespace Ixrora
 			}
 		}
 
-		private void GBAutoTestInj_Click(object sender, RoutedEventArgs e)
+		private void OnStartAutoInjClick(object sender, RoutedEventArgs e)
 		{
 			string mode = this.dataStore.GetActiveMode();
 			// Readings are taken before the checks and reset after the test is queued.
@@ -352,7 +351,7 @@ namespace Ixrora
 			{
 				return;
 			}
-			if (this.credit_device)
+			if (credit_device)
 			{
 				// With communication 1, coding is disabled only when credits are zero. On any
 				// other link it is disabled whenever the decoder is enabled. The test starts
@@ -363,17 +362,17 @@ namespace Ixrora
 					{
 						MessageBox.Show((string)Application.Current.Resources[StringResources.LookupString(32181)], (string)Application.Current.Resources[StringResources.LookupString(32163)], MessageBoxButton.OK, (MessageBoxImage)ResourceAccess.GetInt(97));
 						LoggingSetup.LogInfo(StringResources.LookupString(32152));
-						this.RCC_coding_disabled = true;
+						RCC_coding_disabled = true;
 					}
 				}
 				else if (this.IsDecoderEnabled())
 				{
-					this.RCC_coding_disabled = true;
+					RCC_coding_disabled = true;
 					MessageBox.Show((string)Application.Current.Resources[StringResources.LookupString(32133)], (string)Application.Current.Resources[StringResources.LookupString(32163)], MessageBoxButton.OK, (MessageBoxImage)ResourceAccess.GetInt(97));
 					LoggingSetup.LogInfo(StringResources.LookupString(31346));
 				}
 			}
-			if (!this.thermoreg && this.hWCongig.thermoreg)
+			if (!thermoreg && hWCongig.thermoreg)
 			{
 				this.RefreshThermoButton();
 			}
@@ -423,7 +422,7 @@ namespace Ixrora
 			this.acquisition.ResetReadings();
 		}
 
-		private void GBAutoTestPump_Click(object sender, RoutedEventArgs e)
+		private void OnStopAutoInjClick(object sender, RoutedEventArgs e)
 		{
 			// Only the mode is checked here; the alarm, temperature and selection checks of the
 			// injector start are not made.
@@ -468,7 +467,7 @@ namespace Ixrora
 			return result;
 		}
 
-		private void PrintReport_Click(object sender, RadRoutedEventArgs e)
+		private void OnPrintReportInjClick(object sender, RadRoutedEventArgs e)
 		{
 			PrintDialog printDialog = new PrintDialog();
 			if (printDialog.ShowDialog().GetValueOrDefault())
@@ -505,7 +504,7 @@ namespace Ixrora
 			}
 		}
 
-		private void PrintReport2_Click(object sender, RadRoutedEventArgs e)
+		private void OnPrintReportPumpClick(object sender, RadRoutedEventArgs e)
 		{
 			PrintDialog printDialog = new PrintDialog();
 			if (printDialog.ShowDialog().GetValueOrDefault())
@@ -519,7 +518,7 @@ namespace Ixrora
 			}
 		}
 
-		private void Exit_Click(object sender, RoutedEventArgs e)
+		private void OnExitMenuClick(object sender, RoutedEventArgs e)
 		{
 			MessageBoxResult messageBoxResult = MessageBox.Show((string)Application.Current.Resources[StringResources.LookupString(31266)], (string)Application.Current.Resources[StringResources.LookupString(31260)], MessageBoxButton.YesNo, (MessageBoxImage)ResourceAccess.GetInt(97));
 			if (messageBoxResult == MessageBoxResult.Yes)
@@ -532,26 +531,26 @@ namespace Ixrora
 			}
 		}
 
-		private void NoAction_Click(object sender, RoutedEventArgs e)
+		private void OnSettingMenuClick(object sender, RoutedEventArgs e)
 		{
 		}
 
-		private void Logo_Click(object sender, RoutedEventArgs e)
+		private void OnCustomMenuClick(object sender, RoutedEventArgs e)
 		{
 			// Each click opens a new window; the field keeps only the latest one.
 			this.logoWindow = new WinLogo();
 			this.logoWindow.Show();
 		}
 
-		private void Info_Click(object sender, RoutedEventArgs e)
+		private void OnInfoMenuClick(object sender, RoutedEventArgs e)
 		{
 			// Each click opens a new window; the field keeps only the latest one.
 			this.infoWindow = new InfoWin();
-			this.infoWindow.RefreshData(this.activeLanguage);
+			this.infoWindow.RefreshData(activeLanguage);
 			this.infoWindow.Show();
 		}
 
-		private void NoAction2_Click(object sender, RoutedEventArgs e)
+		private void OnGuideMenuClick(object sender, RoutedEventArgs e)
 		{
 		}
 
@@ -650,7 +649,7 @@ namespace Ixrora
 			return result;
 		}
 
-		private void LCBReadTests_KeyDown(object sender, KeyEventArgs e)
+		private void OnMainWindowKeyDown(object sender, KeyEventArgs e)
 		{
 		}
 
@@ -658,31 +657,31 @@ namespace Ixrora
 		{
 		}
 
-		private void cbox_brandinj_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void OnInjectorBrandChanged(object sender, SelectionChangedEventArgs e)
 		{
 			this.ListBoxInj.ItemsSource = null;
 			List<string> list = new List<string>();
 			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
-			this.pathParametersInj = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31556) + this.cbox_brandinj.SelectedItem.ToString();
+			pathParametersInj = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31556) + this.cbox_brandinj.SelectedItem.ToString();
 			try
 			{
-				string[] files = Directory.GetFiles(this.pathParametersInj, StringResources.LookupString(31536), SearchOption.AllDirectories);
-				string[] files2 = Directory.GetFiles(this.pathParametersInj, StringResources.LookupString(31543), SearchOption.AllDirectories);
+				string[] files = Directory.GetFiles(pathParametersInj, StringResources.LookupString(31536), SearchOption.AllDirectories);
+				string[] files2 = Directory.GetFiles(pathParametersInj, StringResources.LookupString(31543), SearchOption.AllDirectories);
 				string[] array;
 				// For injectors, XML files come first in the list when enabled; for pumps they
 				// come last.
-				if (this.xml_enabled)
+				if (xml_enabled)
 				{
-					array = Directory.GetFiles(this.pathParametersInj, StringResources.LookupString(31534), SearchOption.AllDirectories);
+					array = Directory.GetFiles(pathParametersInj, StringResources.LookupString(31534), SearchOption.AllDirectories);
 					for (int i = 0; i < array.Length; i++)
 					{
 						string text = array[i];
 						list.Add(Path.GetFileName(text));
 					}
 				}
-				string[] files3 = Directory.GetFiles(this.pathParametersInj, StringResources.LookupString(31525), SearchOption.AllDirectories);
+				string[] files3 = Directory.GetFiles(pathParametersInj, StringResources.LookupString(31525), SearchOption.AllDirectories);
 				array = files;
 				for (int i = 0; i < array.Length; i++)
 				{
@@ -712,36 +711,36 @@ namespace Ixrora
 			}
 		}
 
-		private void cbox_brand_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void OnPumpBrandChanged(object sender, SelectionChangedEventArgs e)
 		{
 			this.ListBoxPump.ItemsSource = null;
 			List<string> list = new List<string>();
 			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
-			this.pathParametersPump = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31728) + this.cbox_brandpump.SelectedItem.ToString();
+			pathParametersPump = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31728) + this.cbox_brandpump.SelectedItem.ToString();
 			try
 			{
-				string[] files = Directory.GetFiles(this.pathParametersPump, StringResources.LookupString(31724), SearchOption.AllDirectories);
+				string[] files = Directory.GetFiles(pathParametersPump, StringResources.LookupString(31724), SearchOption.AllDirectories);
 				string[] array = files;
 				for (int i = 0; i < array.Length; i++)
 				{
 					string text = array[i];
-					// Only the file name is kept. readFilePump rebuilds the path from
+					// Only the file name is kept. PumpAcquisition rebuilds the path from
 					// pathParametersPump, so a file found in a subfolder is not at the rebuilt
 					// path.
 					list.Add(Path.GetFileName(text));
 				}
-				files = Directory.GetFiles(this.pathParametersPump, StringResources.LookupString(31715), SearchOption.AllDirectories);
+				files = Directory.GetFiles(pathParametersPump, StringResources.LookupString(31715), SearchOption.AllDirectories);
 				array = files;
 				for (int i = 0; i < array.Length; i++)
 				{
 					string text = array[i];
 					list.Add(Path.GetFileName(text));
 				}
-				if (this.xml_enabled)
+				if (xml_enabled)
 				{
-					files = Directory.GetFiles(this.pathParametersPump, StringResources.LookupString(31706), SearchOption.AllDirectories);
+					files = Directory.GetFiles(pathParametersPump, StringResources.LookupString(31706), SearchOption.AllDirectories);
 					array = files;
 					for (int i = 0; i < array.Length; i++)
 					{

@@ -48,7 +48,7 @@ public partial class MainWindow : Window, IComponentConnector
 			pathParametersPump = string.Concat(AppDomain.CurrentDomain.BaseDirectory, StringResources.LookupString(28483));
 			// Called only after defaultTextBuffer is assigned on the line above, since it receives
 			// that value.
-			bjw(defaultTextBuffer);
+			PumpAcquisition(defaultTextBuffer);
 			ButtonSetPressure.IsEnabled = ResourceAccess.GetInt(4) != 0;
 			btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			btn_Fan.Visibility = (Visibility)ResourceAccess.GetInt(1);

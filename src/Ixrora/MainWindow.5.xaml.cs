@@ -3,7 +3,6 @@ using MccDaq;
 using OxyPlot;
 using OxyPlot.Series;
 using OxyPlot.Wpf;
-using Rabotti_BC;
 using System;
 using System.Collections.Generic;
 using System.IO;

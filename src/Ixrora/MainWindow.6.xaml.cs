@@ -713,7 +713,7 @@ namespace Ixrora
                         // With the cylinder system and LDE 0, manual mode shows cylinder pressure
                         // and automatic mode shows flow. Only this path updates the backflow
                         // gauge.
-                        if (ParamDataInj.current_InjectorData.LDE == 0)
+                        if (ParamDataInj.current_InjectorData.DelayEnd == 0)
                         {
                             if (running_process_type == "inj_auto")
                                 flowInjIndicator.Value = dev.flowAverage;
@@ -769,7 +769,7 @@ namespace Ixrora
                     {
                         if (InverterController.featureFlags.use_cylindersys)
                         {
-                            if (ParamDataInj.current_InjectorData.LDE == 0)
+                            if (ParamDataInj.current_InjectorData.DelayEnd == 0)
                             {
                                 // The choice between cylinder pressure and flow here matches the
                                 // gauge logic above: manual mode plots cylinder pressure.
@@ -973,12 +973,12 @@ namespace Ixrora
                 // keep their state.
                 if (WinUser.GetCurrUser() == "TECHNICIAN A.")
                 {
-                    if (torteviaWindow != null)
+                    if (rabottiWindow != null)
                     {
-                        torteviaWindow.SetTextInfo(debug_information);
-                        torteviaWindow.SetTextVolt(volt_information);
-                        torteviaWindow.SetTextiART(dev.intakeTemp.ToString());
-                        torteviaWindow.SetTextDRV3(PumpCommandSender.RegulatorCode.ToString());
+                        rabottiWindow.SetTextInfo(debug_information);
+                        rabottiWindow.SetTextVolt(volt_information);
+                        rabottiWindow.SetTextiART(dev.intakeTemp.ToString());
+                        rabottiWindow.SetTextDRV3(PumpCommandSender.RegulatorCode.ToString());
                     }
                     NumUpDwVolt.Visibility = Visibility.Visible;
                     BtnSetVolt.Visibility = Visibility.Visible;
@@ -1015,27 +1015,27 @@ namespace Ixrora
                 }
             }
 
-            // The first message is taken before the window check. When torteviaWindow is null,
+            // The first message is taken before the window check. When rabottiWindow is null,
             // that one message is discarded and the rest stay queued for later ticks.
             string info = acquisition.NextStatusMessage();
-            if (torteviaWindow != null)
+            if (rabottiWindow != null)
             {
                 if (WinUser.GetCurrUser() == "TECHNICIAN A.")
                 {
-                    torteviaWindow.winTorteviaInfo.Visibility = Visibility.Visible;
+                    rabottiWindow.winRabottiInfo.Visibility = Visibility.Visible;
                 }
                 else
                 {
-                    torteviaWindow.winTorteviaInfo.Visibility = Visibility.Hidden;
+                    rabottiWindow.winRabottiInfo.Visibility = Visibility.Hidden;
                 }
-                torteviaWindow.SetTextDRV3(PumpCommandSender.RegulatorCode.ToString());
+                rabottiWindow.SetTextDRV3(PumpCommandSender.RegulatorCode.ToString());
                 // This loop drains every pending status message in the same tick and stops at the
                 // first null.
                 while (true)
                 {
                     if (info != null)
                     {
-                        torteviaWindow.AddScrollData(info);
+                        rabottiWindow.AddScrollData(info);
                         info = acquisition.NextStatusMessage();
                     }
                     else

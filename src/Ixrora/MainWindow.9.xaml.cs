@@ -169,7 +169,7 @@ namespace Ixrora
                     // "1.5". Otherwise the previous content stays.
                     if (Calibration.curr_calibration.machine != "1.5")
                     {
-                        Uri resourceUri = new Uri("/Icons/pump_pic_1.4-TP.png");
+                        Uri resourceUri = new Uri("/Icons/pump_pic_1.4-TP.png", UriKind.Relative);
                         img_pump_install.Source = new BitmapImage(resourceUri);
                         label_pump_install.Content = (string)System.Windows.Application.Current.Resources["STR_InstallPump"];
                     }
@@ -230,7 +230,7 @@ namespace Ixrora
                     // Here the picture is replaced for every machine other than "1.6".
                     if (Calibration.curr_calibration.machine != "1.6")
                     {
-                        Uri resourceUri = new Uri("/Icons/installPump.bmp");
+                        Uri resourceUri = new Uri("/Icons/installPump.bmp", UriKind.Relative);
                         img_pump_install.Source = new BitmapImage(resourceUri);
                         label_pump_install.Content = (string)System.Windows.Application.Current.Resources["STR_InstallPumpEng"];
                     }
@@ -461,7 +461,7 @@ namespace Ixrora
                         // Denso with i_ART "--" and the cod_denso licence is accepted on channel 1
                         // and refused elsewhere. Without the licence, it falls through to the QR
                         // check below.
-                        if (ParamDataInj.current_InjectorData.i_ART == "--" && curr_status_coding.cod_denso)
+                        if (ParamDataInj.current_InjectorData.InjectorType == "--" && curr_status_coding.cod_denso)
                         {
                             if (channel == 1)
                             {

@@ -630,5 +630,51 @@ namespace Ixrora
 			}
 			return result;
 		}
+
+		/// <summary>
+		/// The coding families the licence or the credits allow, set in MainWindow.2.xaml.cs.
+		/// </summary>
+		public struct CodingEnabled
+		{
+			public bool cod_bosch;
+			public bool cod_bosch120;
+			public bool cod_bosch_piezo;
+			public bool cod_c2;
+			public bool cod_c3;
+			public bool cod_c4;
+			public bool cod_denso;
+			public bool cod_siemens;
+			public bool license_exp;
+			public bool tickext_exp;
+		}
+
+		public struct HWCongig
+		{
+			public bool thermoreg;
+		}
+
+		/// <summary>
+		/// The coding families a credit device allows; set_disabled has every family off.
+		/// </summary>
+		public struct dec_cred
+		{
+			public bool dec_120;
+			public bool dec_c3;
+			public bool dec_c4;
+			public bool dec_denso;
+			public bool dec_piezo;
+			public bool dec_siem;
+			public static readonly dec_cred set_disabled;
+		}
+
+		private sealed class ChannelFilter
+		{
+			public byte Channel;
+
+			public bool Matches(ResultTestInj item)
+			{
+				return item.channel == Channel;
+			}
+		}
 	}
 }

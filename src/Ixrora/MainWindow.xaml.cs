@@ -1,4 +1,3 @@
-using Ixrora.Properties;
 using LiteDB;
 using log4net;
 using log4net.Appender;
@@ -10,7 +9,6 @@ using Microsoft.Win32;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using Rabotti_BC;
 using Spire.Pdf;
 using Spire.Pdf.Annotations.Appearance;
 using System;
@@ -196,8 +194,7 @@ namespace Ixrora
         public static bool xml_enabled = false;
         public static bool credit_device = false;
         /// <summary>
-        /// dec_credit starts at set_disabled explicitly, not at whichever dec_cred member has the
-        /// underlying value 0.
+        /// dec_credit starts at set_disabled explicitly, with every coding family off.
         /// </summary>
         public static MainWindow.dec_cred dec_credit = MainWindow.dec_cred.set_disabled;
         private DeviceController controllerLink;

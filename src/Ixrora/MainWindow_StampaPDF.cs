@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Rabotti_BC;
 
 namespace Ixrora
 {
@@ -178,6 +177,16 @@ namespace Ixrora
             SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.AverageVolumeSamples());
         }
 
+        // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. This
+        // source holds no body for them, so they do nothing.
+        private void boh()
+        {
+        }
+
+        private void boi()
+        {
+        }
+
         /// <summary>
         /// Splits only on "\n", so a "\r" stays at the end of each piece. Every piece starts on a
         /// new page, and an empty string still yields one empty paragraph.
@@ -236,7 +245,7 @@ namespace Ixrora
                 logo.Stretch = System.Windows.Media.Stretch.Uniform;
                 // Pack URI into the Image folder of the Ixrora assembly; the scheme name is
                 // case-insensitive.
-                logo.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("Pack://application:,,/Ixrora;component/Image/" + file_logo));
+                logo.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("Pack://application:,,,/Ixrora;component/Image/" + file_logo));
                 doc.Blocks.Add(new BlockUIContainer(logo));
             }
 
@@ -477,7 +486,7 @@ namespace Ixrora
                 // Scans results of every channel, not only chan. A "5" stops the scan and takes
                 // precedence, a "1" is kept unless a "5" appears later, and with neither the line
                 // is omitted.
-                if (ParamDataInj.current_InjectorData.i_ART == "1")
+                if (ParamDataInj.current_InjectorData.InjectorType == "1")
                 {
                     string press_art = "";
                     for (int i = 0; i < injResults.Count; i += 1)
