@@ -31,33 +31,33 @@ namespace Ixrora
                 MaxSizeRollBackups = maxBackups,//文件个数
                 MaximumFileSize = maxFileSize,//大小
                 StaticLogFileName = false,
-                DatePattern = "yyyyMMdd-HH" + ".log"
+                DatePattern = "yyyyMMdd-HH" + "'.log'"
             };
-            // Threshold is the lowest level let through, so 信息 also writes warnings and errors; an
+            // Threshold is the lowest level let through, so Info also writes warnings and errors; an
             // unlisted type leaves it unset and passes every level.
             switch (type)
             {
-                case AppenderType.信息:
+                case AppenderType.Info:
                     {
                         appender.Threshold = Level.Info;
                         break;
                     }
-                case AppenderType.调试:
+                case AppenderType.Debug:
                     {
                         appender.Threshold = Level.Debug;
                         break;
                     }
-                case AppenderType.警告:
+                case AppenderType.Warn:
                     {
                         appender.Threshold = Level.Warn;
                         break;
                     }
-                case AppenderType.致命错误:
+                case AppenderType.Fatal:
                     {
                         appender.Threshold = Level.Fatal;
                         break;
                     }
-                case AppenderType.一般错误:
+                case AppenderType.Error:
                     {
                         appender.Threshold = Level.Error;
                         break;
