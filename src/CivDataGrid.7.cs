@@ -442,7 +442,7 @@ internal partial class CivDataGrid
 
             // Math.Ceiling rounds up, so a negative result moves toward zero, e.g. -3.4 becomes
             // -3.
-            correction = (int)Math.Ceiling(Serializer.Interpolation.ayx((double)target, (double)this.CodingFlows[lower], (double)this.CodingFlows[upper], (double)this.CodingTimes[lower], (double)this.CodingTimes[upper]));
+            correction = (int)Math.Ceiling(Serializer.Interpolation.Linear((double)target, (double)this.CodingFlows[lower], (double)this.CodingFlows[upper], (double)this.CodingTimes[lower], (double)this.CodingTimes[upper]));
 
             // The trace message is assembled by index. The array length GetInt(44) must exceed
             // every index written below.

@@ -50,7 +50,7 @@ class RemoteLink
             DateTime now2 = DateTime.Now;
             byte D = (byte)now2.Day, M = (byte)now2.Month, h = (byte)now2.Hour, m = (byte)now2.Minute, s = (byte)now2.Second;
             string codes = "" + s + "," + mess + "," + D + "," + M + "," + h + "," + m + "," + s;
-            string res = CryptoHelper.Encrypt(codes);
+            string res = CryptoHelper.EncryptText(codes);
             string[] l1 = codes.Split(',');
 
             /// Sends data to the serve
@@ -64,7 +64,7 @@ class RemoteLink
             // Read rsponse
             Int32 bytes = stream.Read(data, 0, data.Length);
             res = Encoding.ASCII.GetString(data, 0, bytes);
-            szAnswerString = CryptoHelper.Decrypt(res);
+            szAnswerString = CryptoHelper.DecryptText(res);
             string[] l4 = szAnswerString.Split(',');
 
             byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),
@@ -102,7 +102,7 @@ class RemoteLink
         DateTime now1 = DateTime.Now;
         D = (byte)now1.Day; M = (byte)now1.Month; h = (byte)now1.Hour; m = (byte)now1.Minute; s = (byte)now1.Second;
         string codes = "" + s + "," + sendMess + "," + D + "," + M + "," + h + "," + m + "," + s;
-        return CryptoHelper.Encrypt(codes);
+        return CryptoHelper.EncryptText(codes);
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ class RemoteLink
     {
         string res, szAnswerString;
         res = Encoding.ASCII.GetString(data, 0, bytes);
-        szAnswerString = CryptoHelper.Decrypt(res);
+        szAnswerString = CryptoHelper.DecryptText(res);
         string[] l4 = szAnswerString.Split(',');
 
         byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),

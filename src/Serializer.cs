@@ -151,4 +151,35 @@ static partial class Serializer
             return y0 + (x - x0) * (y1 - y0) / (x1 - x0);
         }
     }
+
+    /// <summary>
+    /// The program's names and versions from its assembly. This source keeps no record of the
+    /// versions stored with the data nor of the versions they require, so ReadDbInfo and ayw answer
+    /// empty versions, which InfoWin and MainWindow take as none recorded; nothing sets
+    /// idcomponent_pump, so the pump protocol line ends without a number.
+    /// </summary>
+    public static class AppInfo
+    {
+        static readonly Assembly assembly = typeof(Serializer).Assembly;
+
+        public static string Name => assembly.GetName().Name;
+
+        public static string Description => assembly.GetCustomAttribute<AssemblyDescriptionAttribute>()?.Description ?? "";
+
+        public static Version Version => assembly.GetName().Version;
+
+        public static string bvd => assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
+
+        public static string idcomponent_pump { get; set; }
+
+        public static string[] ReadDbInfo()
+        {
+            return new string[] { "", "" };
+        }
+
+        public static string[] ayw()
+        {
+            return new string[] { "", "" };
+        }
+    }
 }

@@ -9,6 +9,22 @@ class StreamCipher
 
     static BlockCipher mCmp = new BlockCipher();
 
+    // The keys are not in this source: the constructors keep their arguments and set no key, so
+    // a decryption with a key stops at the missing key.
+    private int offset, configNumber;
+    private byte info_cr;
+
+    public StreamCipher(int offset)
+    {
+        this.offset = offset;
+    }
+
+    public StreamCipher(int configNumber, byte info_cr)
+    {
+        this.configNumber = configNumber;
+        this.info_cr = info_cr;
+    }
+
     public void ConvertSettingsFile()
     {
         FileStream files = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "\\Aegis\\Aegis.inwf", FileMode.Open, FileAccess.Read);

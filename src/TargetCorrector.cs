@@ -30,7 +30,7 @@ internal class TargetCorrector
 			string text = System.IO.File.ReadAllText(calibrationPath);
 			// If the read or the deserialization throws, the next assignment is skipped and result
 			// keeps its initial value.
-			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.xg(text));
+			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.DecryptText(text));
 			result = ResourceAccess.GetInt(4) != 0;
 		}
 		catch (Exception ex)
@@ -53,7 +53,7 @@ internal class TargetCorrector
 			// The plain serialized copy is written before the transformed one, so it exists even
 			// if the second write fails.
 			System.IO.File.WriteAllText(MainWindow.pathCal + StringResources.LookupString(10015), content);
-			content = CryptoHelper.xf(content);
+			content = CryptoHelper.EncryptText(content);
 			System.IO.File.WriteAllText(signaturePath, content);
 		}
 		catch (Exception)
@@ -75,7 +75,7 @@ internal class TargetCorrector
 		civfam family = default(civfam);
 		try
 		{
-			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.xg(System.IO.File.ReadAllText(familyPath)));
+			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
 		}
 		catch (Exception ex)
 		{
@@ -126,15 +126,15 @@ internal class TargetCorrector
 				double shift = ResourceAccess.GetDouble(1);
 				if (stage3[i].InjectedQuantity < lowFlow)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage3[i].InjectedQuantity, ResourceAccess.GetDouble(1), lowFlow, baseShift3, lowShift);
+					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, ResourceAccess.GetDouble(1), lowFlow, baseShift3, lowShift);
 				}
 				else if (stage3[i].InjectedQuantity < lowFlow + family.DeltaFlowP3)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage3[i].InjectedQuantity, lowFlow, lowFlow + family.DeltaFlowP3, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, lowFlow, lowFlow + family.DeltaFlowP3, lowShift, midShift);
 				}
 				else if (stage3[i].InjectedQuantity >= lowFlow + family.DeltaFlowP3)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage3[i].InjectedQuantity, lowFlow + family.DeltaFlowP3, (double)family.Flow4AtP3, midShift, highShift);
+					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, lowFlow + family.DeltaFlowP3, (double)family.Flow4AtP3, midShift, highShift);
 				}
 				item.ElapsedTime = stage3[i].ElapsedTime - (float)shift;
 				item.InjectedQuantity = stage3[i].InjectedQuantity;
@@ -157,20 +157,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted3.Count)
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage3[i].ElapsedTime;
 			item.press = stage3[i].press;
@@ -188,7 +188,7 @@ internal class TargetCorrector
 		List<civdata> corrected5 = new List<civdata>();
 		// Shift at Flow1AtP5 on the segment below minFlow5. Both pilot segments meet there, so the
 		// curve stays continuous.
-		double pilotShift5 = Serializer.Interpolation.ayx((double)family.Flow1AtP5, ResourceAccess.GetDouble(1), minFlow5, baseShift5, lowShift);
+		double pilotShift5 = Serializer.Interpolation.Linear((double)family.Flow1AtP5, ResourceAccess.GetDouble(1), minFlow5, baseShift5, lowShift);
 		List<civdata> shifted5 = new List<civdata>();
 		for (int i = ResourceAccess.GetInt(1); i < stage5.Count; i += ResourceAccess.GetInt(4))
 		{
@@ -207,19 +207,19 @@ internal class TargetCorrector
 				{
 					// The extra parameter moves only the low end of the pilot segment. At
 					// Flow1AtP5 the shift is pilotShift5 either way.
-					shift = Serializer.Interpolation.ayx((double)stage5[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP5, baseShift5 + parameters[ResourceAccess.GetInt(51)], pilotShift5);
+					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP5, baseShift5 + parameters[ResourceAccess.GetInt(51)], pilotShift5);
 				}
 				else if (stage5[i].InjectedQuantity < minFlow5)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage5[i].InjectedQuantity, (double)family.Flow1AtP5, minFlow5, pilotShift5, lowShift);
+					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, (double)family.Flow1AtP5, minFlow5, pilotShift5, lowShift);
 				}
 				else if (stage5[i].InjectedQuantity < maxFlow5)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage5[i].InjectedQuantity, minFlow5, maxFlow5, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, minFlow5, maxFlow5, lowShift, midShift);
 				}
 				else if (stage5[i].InjectedQuantity >= maxFlow5)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage5[i].InjectedQuantity, maxFlow5, (double)family.Flow4AtP5, midShift, highShift);
+					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, maxFlow5, (double)family.Flow4AtP5, midShift, highShift);
 				}
 				item.InjectedQuantity = stage5[i].InjectedQuantity;
 				item.ElapsedTime = stage5[i].ElapsedTime - (float)shift;
@@ -235,20 +235,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted5.Count)
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage5[i].ElapsedTime;
 			item.press = stage5[i].press;
@@ -258,10 +258,10 @@ internal class TargetCorrector
 
 		// Stage-4 steps are interpolated by pressure between the stage-3 and stage-5 steps. Stage
 		// 4's own parameters are added on top below.
-		double baseStep4 = Serializer.Interpolation.ayx((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, baseShift3, baseShift5);
-		double lowStep4 = Serializer.Interpolation.ayx((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(10)], parameters[ResourceAccess.GetInt(48)]);
-		double midStep4 = Serializer.Interpolation.ayx((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(24)], parameters[ResourceAccess.GetInt(49)]);
-		double highStep4 = Serializer.Interpolation.ayx((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(42)], parameters[ResourceAccess.GetInt(50)]);
+		double baseStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, baseShift3, baseShift5);
+		double lowStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(10)], parameters[ResourceAccess.GetInt(48)]);
+		double midStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(24)], parameters[ResourceAccess.GetInt(49)]);
+		double highStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(42)], parameters[ResourceAccess.GetInt(50)]);
 		// Scales the stage-5 pilot parameter by pressure distance. With StageFour halfway, a
 		// parameter of 6 gives 3. StageFive must differ from the stage-3 pressure.
 		double pilotOffset4 = parameters[ResourceAccess.GetInt(51)] / (family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165));
@@ -271,7 +271,7 @@ internal class TargetCorrector
 		highShift = midShift + parameters[ResourceAccess.GetInt(47)] + highStep4;
 		double minFlow4 = lowFlow + family.SLQminP4 * (family.StageFour - ResourceAccess.GetInt(165)) / ResourceAccess.GetFloat(0);
 		double maxFlow4 = lowFlow + family.DeltaFlowP3 + family.SlopeFlowMaxP4 * (family.StageFour - ResourceAccess.GetInt(165)) / ResourceAccess.GetFloat(0);
-		double pilotShift4 = Serializer.Interpolation.ayx((double)family.Flow1AtP4, ResourceAccess.GetDouble(1), minFlow4, baseShift4, lowShift);
+		double pilotShift4 = Serializer.Interpolation.Linear((double)family.Flow1AtP4, ResourceAccess.GetDouble(1), minFlow4, baseShift4, lowShift);
 		List<civdata> stage4 = this.SelectStage(measurements, family.StageFour, ResourceAccess.GetInt(4) != 0);
 		List<civdata> corrected4 = new List<civdata>();
 		List<civdata> shifted4 = new List<civdata>();
@@ -290,19 +290,19 @@ internal class TargetCorrector
 				double shift = ResourceAccess.GetDouble(1);
 				if (stage4[i].InjectedQuantity < family.Flow1AtP4)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage4[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP4, baseShift4 + parameters[ResourceAccess.GetInt(29)] + pilotOffset4, pilotShift4);
+					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP4, baseShift4 + parameters[ResourceAccess.GetInt(29)] + pilotOffset4, pilotShift4);
 				}
 				else if (stage4[i].InjectedQuantity < minFlow4)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage4[i].InjectedQuantity, (double)family.Flow1AtP4, minFlow4, pilotShift4, lowShift);
+					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, (double)family.Flow1AtP4, minFlow4, pilotShift4, lowShift);
 				}
 				else if (stage4[i].InjectedQuantity < maxFlow4)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage4[i].InjectedQuantity, minFlow4, maxFlow4, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, minFlow4, maxFlow4, lowShift, midShift);
 				}
 				else if (stage4[i].InjectedQuantity >= maxFlow4)
 				{
-					shift = Serializer.Interpolation.ayx((double)stage4[i].InjectedQuantity, maxFlow4, (double)family.Flow4AtP4, midShift, highShift);
+					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, maxFlow4, (double)family.Flow4AtP4, midShift, highShift);
 				}
 				item.InjectedQuantity = stage4[i].InjectedQuantity;
 				item.ElapsedTime = stage4[i].ElapsedTime - (float)shift;
@@ -318,20 +318,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted4.Count)
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.ayx((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.ayx((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage4[i].ElapsedTime;
 			item.press = stage4[i].press;
@@ -353,7 +353,7 @@ internal class TargetCorrector
 			string content = Serializer.byo((object)value);
 			string path = outputPath;
 			System.IO.File.WriteAllText(MainWindow.pathCal + StringResources.LookupString(10233), content);
-			content = CryptoHelper.xf(content);
+			content = CryptoHelper.EncryptText(content);
 			System.IO.File.WriteAllText(path, content);
 		}
 		catch (Exception)
@@ -539,7 +539,7 @@ internal class TargetCorrector
 		// Load failures are only logged. The method goes on with default structs.
 		try
 		{
-			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.xg(System.IO.File.ReadAllText(familyPath)));
+			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
 		}
 		catch (Exception ex)
 		{
@@ -548,7 +548,7 @@ internal class TargetCorrector
 		trgdata target = default(trgdata);
 		try
 		{
-			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.xg(System.IO.File.ReadAllText(targetPath)));
+			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(targetPath)));
 		}
 		catch (Exception ex2)
 		{
@@ -745,7 +745,7 @@ internal class TargetCorrector
 		float previousTime = list[index - ResourceAccess.GetInt(4)].ElapsedTime;
 		float quantity = list[index].InjectedQuantity;
 		float previousQuantity = list[index - ResourceAccess.GetInt(4)].InjectedQuantity;
-		result = (int)Serializer.Interpolation.ayx(ResourceAccess.GetDouble(6), (double)previousQuantity, (double)quantity, (double)previousTime, (double)time);
+		result = (int)Serializer.Interpolation.Linear(ResourceAccess.GetDouble(6), (double)previousQuantity, (double)quantity, (double)previousTime, (double)time);
 		return result;
 	}
 
@@ -990,16 +990,16 @@ internal class TargetCorrector
 			double time = ResourceAccess.GetDouble(1);
 			if (reference[i].InjectedQuantity < measured[i].InjectedQuantity && i > ResourceAccess.GetInt(1))
 			{
-				time = Serializer.Interpolation.ayx((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			else
 			{
-				time = Serializer.Interpolation.ayx((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			result.Add(time);
 		}
 		// The last pair always interpolates between the final two measured points.
-		double lastTime = Serializer.Interpolation.ayx((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
+		double lastTime = Serializer.Interpolation.Linear((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
 		result.Add(lastTime);
 		for (int j = ResourceAccess.GetInt(1); j < result.Count; j += ResourceAccess.GetInt(4))
 		{
@@ -1034,22 +1034,22 @@ internal class TargetCorrector
 			{
 				if (i > ResourceAccess.GetInt(4))
 				{
-					time = Serializer.Interpolation.ayx((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
+					time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
 				}
 				else
 				{
-					time = Serializer.Interpolation.ayx((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[ResourceAccess.GetInt(1)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[ResourceAccess.GetInt(1)].ElapsedTime);
+					time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[ResourceAccess.GetInt(1)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[ResourceAccess.GetInt(1)].ElapsedTime);
 				}
 			}
 			else
 			{
-				time = Serializer.Interpolation.ayx((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			point.ElapsedTime = (float)time;
 			point.InjectedQuantity = reference[i].InjectedQuantity;
 			times.Add(point);
 		}
-		double lastTime = Serializer.Interpolation.ayx((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
+		double lastTime = Serializer.Interpolation.Linear((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
 		point.ElapsedTime = (float)lastTime;
 		point.InjectedQuantity = reference[last].InjectedQuantity;
 		times.Add(point);
@@ -1088,15 +1088,15 @@ internal class TargetCorrector
 		{
 			if (stage[i].InjectedQuantity < minFlow)
 			{
-				shift = Serializer.Interpolation.ayx((double)stage[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)minFlow, (double)startOffset, lowShift);
+				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)minFlow, (double)startOffset, lowShift);
 			}
 			else if (stage[i].InjectedQuantity < minFlow + deltaFlow)
 			{
-				shift = Serializer.Interpolation.ayx((double)stage[i].InjectedQuantity, (double)minFlow, (double)(minFlow + deltaFlow), lowShift, highShift);
+				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, (double)minFlow, (double)(minFlow + deltaFlow), lowShift, highShift);
 			}
 			else
 			{
-				shift = Serializer.Interpolation.ayx((double)stage[i].InjectedQuantity, (double)(minFlow + deltaFlow), (double)endFlow, highShift, (double)endOffset);
+				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, (double)(minFlow + deltaFlow), (double)endFlow, highShift, (double)endOffset);
 			}
 			model.Add(shift);
 		}
@@ -1137,15 +1137,15 @@ internal class TargetCorrector
 			{
 				if (stage[m].InjectedQuantity < starts[k])
 				{
-					shift = Serializer.Interpolation.ayx((double)stage[m].InjectedQuantity, ResourceAccess.GetDouble(1), starts[k], (double)startOffset, candidateLowShift);
+					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, ResourceAccess.GetDouble(1), starts[k], (double)startOffset, candidateLowShift);
 				}
 				else if (stage[m].InjectedQuantity < ends[k])
 				{
-					shift = Serializer.Interpolation.ayx((double)stage[m].InjectedQuantity, starts[k], ends[k], candidateLowShift, candidateHighShift);
+					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, starts[k], ends[k], candidateLowShift, candidateHighShift);
 				}
 				else
 				{
-					shift = Serializer.Interpolation.ayx((double)stage[m].InjectedQuantity, ends[k], (double)endFlow, candidateHighShift, (double)endOffset);
+					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, ends[k], (double)endFlow, candidateHighShift, (double)endOffset);
 				}
 				candidate.Add(shift);
 			}

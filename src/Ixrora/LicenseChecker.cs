@@ -694,7 +694,7 @@ internal static partial class CryptoHelper
 
 	public static void ProcessStoredFile()
 	{
-		xg(xf("att96853032electref"));
+		DecryptText(EncryptText("att96853032electref"));
 	}
 
 	public static void VerifyRoundTrip()

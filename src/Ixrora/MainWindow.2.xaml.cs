@@ -96,7 +96,7 @@ namespace Ixrora
             try
             {
                 // Any read, decrypt or parse failure here is ignored.
-                var rev = Serializer.ayp<trgdata>(CryptoHelper.xg(File.ReadAllText(jsonRoutineRev)));
+                var rev = Serializer.ayp<trgdata>(CryptoHelper.DecryptText(File.ReadAllText(jsonRoutineRev)));
             }
             catch
             {
