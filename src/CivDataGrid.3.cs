@@ -185,6 +185,35 @@ partial class CivDataGrid
     }
 
     /// <summary>
+    /// Stores a coding trim under the code field name that BuildCode writes it to, and enables that
+    /// field. A name BuildCode does not write is ignored.
+    /// </summary>
+    private void SetLimitByName(string name, float value)
+    {
+        switch (name)
+        {
+            case "u16QntEndSOIH_0_Main_FIS0": Level1 = value; EnableLevel1 = true; break;
+            case "u16QntEOIP_0_Main_FIS0": Level2 = value; EnableLevel2 = true; break;
+            case "u16QntSOIP_0_Main_FIS0": Level3 = value; EnableLevel3 = true; break;
+            case "u16QntSOIH_0_Main_FIS0": Level4 = value; EnableLevel4 = true; break;
+            case "u16QntPre1SOIH_0_Main_FIS0": Level5 = value; EnableLevel5 = true; break;
+            case "u16QntPre2SOIH_0_Main_FIS0": Level6 = value; EnableLevel6 = true; break;
+            case "u16QntPre1EOIH_0_Main_FIS0": Level7 = value; EnableLevel7 = true; break;
+            case "u16QntPre2EOIH_0_Main_FIS0": Level8 = value; EnableLevel8 = true; break;
+            case "u16QntEOIMain_0_Main_FIS0": Level9 = value; EnableLevel9 = true; break;
+        }
+    }
+
+    /// <summary>
+    /// Clears every trim and disables every field, so a coding run starts with none set.
+    /// </summary>
+    private void ResetLimits()
+    {
+        Level1 = Level2 = Level3 = Level4 = Level5 = Level6 = Level7 = Level8 = Level9 = 0;
+        EnableLevel1 = EnableLevel2 = EnableLevel3 = EnableLevel4 = EnableLevel5 = EnableLevel6 = EnableLevel7 = EnableLevel8 = EnableLevel9 = false;
+    }
+
+    /// <summary>
     /// Builds a code from a sample code. Field names, trims and log texts all come from string and
     /// value resources.
     /// </summary>
@@ -638,6 +667,14 @@ partial class CivDataGrid
     public void ClearError()
     {
         IsSimulated = false;
+    }
+
+    /// <summary>
+    /// Records the flow correction of the current injector result.
+    /// </summary>
+    private void ApplyCorrection(float value)
+    {
+        injectionResults[ResultIndex].correction = value;
     }
 
     public void UpdateNewCode(int a, string codice)

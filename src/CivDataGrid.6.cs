@@ -157,6 +157,17 @@ internal partial class CivDataGrid
         return ActiveProfile;
     }
     /// <summary>
+    /// The state as GetSelectedChannel2 reads it, ModeOne or ModeTwo, as text.
+    /// </summary>
+    public string GetConfState()
+    {
+        return currentMode.ToString();
+    }
+    public string GetMachineType()
+    {
+        return Ixrora.Calibration.curr_calibration.machine;
+    }
+    /// <summary>
     /// Static, so it depends only on the static ActiveProfile and ActiveStage.
     /// </summary>
     public static bool IsFastTestActive()

@@ -432,7 +432,7 @@ internal partial class CivDataGrid
                             string pulseFile = DataFolder + StringResources.LookupString(3250) + payload.Label;
                             PulseController.Load(pulseFile);
                             PumpCommandSender.SendIdByte((byte)ResourceAccess.GetInt(1));
-                            if (ParamDataInj.current_InjectorData.i_ART == StringResources.LookupString(3243)
+                            if (ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3243)
                                 && Calibration.curr_calibration.machine.Contains(StringResources.LookupString(3252)))
                             {
                                 PumpCommandSender.SendByte((byte)ResourceAccess.GetInt(24));
@@ -767,7 +767,7 @@ internal partial class CivDataGrid
         // On these machines, a matching injector forces the channel, overriding both the manual
         // and the selected channel.
         bool fixedChannel = Calibration.curr_calibration.machine.Contains(StringResources.LookupString(3493))
-            && (ParamDataInj.current_InjectorData.i_ART == StringResources.LookupString(3484)
+            && (ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3484)
                 || ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(3472));
         if (pendingState == StringResources.LookupString(3500))
         {
@@ -811,6 +811,52 @@ internal partial class CivDataGrid
         PumpCommandSender.SendBytePair((byte)ResourceAccess.GetInt(11), (byte)ResourceAccess.GetInt(4));
         PumpCommandSender.SendAcknowledge();
         secondaryTimer.Stop();
+    }
+
+    /// <summary>
+    /// Pump counterpart of RunStateMachine. Case 6 leaves UiState at its entry value, so the first
+    /// call starts the secondary timer. Each selected test then runs with its settings for its
+    /// TestTime, which OnTimerTick counts down in delayCounter. When FindFreePumpSlot finds no
+    /// other pending test, the timer is stopped and the results are saved.
+    /// </summary>
+    private void RunTestStep()
+    {
+        if (delayCounter > ResourceAccess.GetInt(1))
+        {
+            return;
+        }
+        if (UiState == ResourceAccess.GetInt(1))
+        {
+            StartSecondaryTimer();
+            UiState = (byte)ResourceAccess.GetInt(4);
+        }
+        else
+        {
+            // The test whose time has run out is done. FindFreePumpSlot returns its starting
+            // value when no other test is pending.
+            bool last = FindFreePumpSlot(ResultIndex) == ResourceAccess.GetInt(1);
+            activeTest.isExecuted = true;
+            if (last)
+            {
+                pumpPending = false;
+                StopSecondaryTimer();
+                SavePumpResults();
+                return;
+            }
+        }
+        activeTest = SelectPumpTest();
+        ApplyPumpSettings(true);
+        delayCounter = ParamDataPump.current_PumpTestDataList[ResultIndex].TestTime;
+    }
+
+    /// <summary>
+    /// Shows the motor speed to set for the injector test (true) or the pump test (false), as
+    /// GetMotorSpeedText reads it. Case 4 closes the window.
+    /// </summary>
+    private void ShowWarning(bool param)
+    {
+        warningWindow = new WinWarning(GetMotorSpeedText(param));
+        warningWindow.Show();
     }
 
     public int AverageFlowSamples()

@@ -120,10 +120,10 @@ namespace Ixrora
                 rpmQueue.Enqueue(messageRpm, 1);
             }
 
-            // The return value of SendScaledReading replaces PumpId, and the settings are saved
-            // after that.
+            // The return value of SendScaledReading replaces PumpId, and the pump flag countdown
+            // is restarted after that.
             PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressure_man);
-            dataStore.SaveSettings();
+            dataStore.SetCountdown();
 
             PumpCommandSender.SendNumericValue(ParamDataPump.current_PumpData.PumpDirection);
             InitPlotLists();

@@ -328,7 +328,7 @@ namespace Ixrora
 
 		private void GBAutoTestInj_Click(object sender, RoutedEventArgs e)
 		{
-			string mode = this.dataStore.GetActiveMode();
+			string mode = this.dataStore.GetActiveStage();
 			// Readings are taken before the checks and reset after the test is queued.
 			InverterController.InverterReadings readings = this.acquisition.GetReadings();
 			if (mode != StringResources.LookupString(32211) || !this.IsTestRunnable())
@@ -427,7 +427,7 @@ namespace Ixrora
 		{
 			// Only the mode is checked here; the alarm, temperature and selection checks of the
 			// injector start are not made.
-			bool flag = this.dataStore.GetActiveMode() == StringResources.LookupString(31317);
+			bool flag = this.dataStore.GetActiveStage() == StringResources.LookupString(31317);
 			if (!flag)
 			{
 				return;

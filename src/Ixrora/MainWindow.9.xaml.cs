@@ -248,7 +248,7 @@ namespace Ixrora
         {
             // While the data store reports "ProceedFR" or "CancelFR", the pump cannot be cleared.
             // The operator is warned and nothing on screen changes.
-            string msg_forced_reset = dataStore.agb();
+            string msg_forced_reset = dataStore.GetActiveStage();
    
             if (msg_forced_reset == "ProceedFR" || msg_forced_reset == "CancelFR")
             {
