@@ -813,6 +813,52 @@ internal partial class CivDataGrid
         secondaryTimer.Stop();
     }
 
+    /// <summary>
+    /// Pump counterpart of RunStateMachine. Case 6 leaves UiState at its entry value, so the first
+    /// call starts the secondary timer. Each selected test then runs with its settings for its
+    /// TestTime, which OnTimerTick counts down in delayCounter. When FindFreePumpSlot finds no
+    /// other pending test, the timer is stopped and the results are saved.
+    /// </summary>
+    private void RunTestStep()
+    {
+        if (delayCounter > ResourceAccess.GetInt(1))
+        {
+            return;
+        }
+        if (UiState == ResourceAccess.GetInt(1))
+        {
+            StartSecondaryTimer();
+            UiState = (byte)ResourceAccess.GetInt(4);
+        }
+        else
+        {
+            // The test whose time has run out is done. FindFreePumpSlot returns its starting
+            // value when no other test is pending.
+            bool last = FindFreePumpSlot(ResultIndex) == ResourceAccess.GetInt(1);
+            activeTest.isExecuted = true;
+            if (last)
+            {
+                pumpPending = false;
+                StopSecondaryTimer();
+                SavePumpResults();
+                return;
+            }
+        }
+        activeTest = SelectPumpTest();
+        ApplyPumpSettings(true);
+        delayCounter = ParamDataPump.current_PumpTestDataList[ResultIndex].TestTime;
+    }
+
+    /// <summary>
+    /// Shows the motor speed to set for the injector test (true) or the pump test (false), as
+    /// GetMotorSpeedText reads it. Case 4 closes the window.
+    /// </summary>
+    private void ShowWarning(bool param)
+    {
+        warningWindow = new WinWarning(GetMotorSpeedText(param));
+        warningWindow.Show();
+    }
+
     public int AverageFlowSamples()
     {
         // This throws DivideByZeroException if the divisor read from ResourceAccess is zero.
