@@ -74,7 +74,7 @@ namespace Ixrora
                     messageRpm.message = (int)textRPM.Value;
                     rpmQueue.Enqueue(messageRpm, 1);
                 }
-                PumpCommandSender.SendNumericValue(ParamDataPump.current_PumpData.PumpDirection);
+                PumpCommandSender.SendNumericValue((int)(Conversions.PumpDirection)Enum.Parse(typeof(Conversions.PumpDirection), ParamDataPump.current_PumpData.PumpDirection));
                 InitPlotLists();
                 AppendFlowPoints(ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), StringResources.LookupString(31037));
                 ThMessage messageThermo = new ThMessage();
@@ -120,12 +120,12 @@ namespace Ixrora
                 rpmQueue.Enqueue(messageRpm, 1);
             }
 
-            // The return value of SendScaledReading replaces PumpId, and the settings are saved
-            // after that.
+            // The return value of SendScaledReading replaces PumpId, and the pump flag countdown
+            // is restarted after that.
             PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressure_man);
-            dataStore.SaveSettings();
+            dataStore.SetCountdown();
 
-            PumpCommandSender.SendNumericValue(ParamDataPump.current_PumpData.PumpDirection);
+            PumpCommandSender.SendNumericValue((int)(Conversions.PumpDirection)Enum.Parse(typeof(Conversions.PumpDirection), ParamDataPump.current_PumpData.PumpDirection));
             InitPlotLists();
             AppendFlowPoints(ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), StringResources.LookupString(31037));
 
