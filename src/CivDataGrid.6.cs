@@ -204,12 +204,12 @@ internal partial class CivDataGrid
     private void SendPrimaryFrame(byte[] cmd)
     {
         Frame TIME_PULSE = new Frame(StringResources.LookupString(4768), cmd);
-        Measurer.SendFrame(TIME_PULSE);
+        Measurer.transmit_message_to_CAN(TIME_PULSE);
     }
     private void SendSecondaryFrame(byte[] cmd)
     {
         Frame TIME_PULSE = new Frame(StringResources.LookupString(4773), cmd);
-        Measurer.SendFrame(TIME_PULSE);
+        Measurer.transmit_message_to_CAN(TIME_PULSE);
     }
     /// <summary>
     /// Puts one flag byte into a zero-filled buffer. When the flag is off and the inverter feature
@@ -227,7 +227,7 @@ internal partial class CivDataGrid
             cmds[ResourceAccess.GetInt(1)] = (byte)ResourceAccess.GetInt(1);
         }
         Frame STATUS = new Frame(StringResources.LookupString(4762), cmds);
-        Measurer.SendFrame(STATUS);
+        Measurer.transmit_message_to_CAN(STATUS);
         if (InverterController.featureFlags.IsActive && !cmd)
         {
             PumpCommandSender.SendStopCommand();
@@ -292,7 +292,7 @@ internal partial class CivDataGrid
             cmds_temp[ResourceAccess.GetInt(3)] = cmds[ResourceAccess.GetInt(4)];
         };
         Frame FREQUENCY = new Frame(StringResources.LookupString(4749), cmds_temp);
-        Measurer.SendFrame(FREQUENCY);
+        Measurer.transmit_message_to_CAN(FREQUENCY);
     }
     /// <summary>
     /// Sends, in this order: vacuum and pressure setup, the configuration and status frames, the
@@ -313,7 +313,7 @@ internal partial class CivDataGrid
             SendPressureMessage(ResourceAccess.GetInt(1) != 0, ResourceAccess.GetFloat(9));
         }
         Frame CONFIGURATION = new Frame(StringResources.LookupString(4989));
-        Measurer.SendFrame(CONFIGURATION);
+        Measurer.transmit_message_to_CAN(CONFIGURATION);
         SendStatusFrame(ResourceAccess.GetInt(1) != 0);
         PumpCommandSender.SendNumericValue(ResourceAccess.GetInt(1));
         PumpCommandSender.SendScaledReading((ushort)ResourceAccess.GetInt(1));
@@ -339,7 +339,7 @@ internal partial class CivDataGrid
             cmds[ResourceAccess.GetInt(4)] = param2;
         };
         Frame LDC = new Frame(StringResources.LookupString(4978), cmds);
-        Measurer.SendFrame(LDC);
+        Measurer.transmit_message_to_CAN(LDC);
     }
     /// <summary>
     /// Sends nine parameter pairs, each in its own frame, in the order listed.

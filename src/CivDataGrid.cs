@@ -53,7 +53,6 @@ internal partial class CivDataGrid
     public const byte FlagFour = 4;
     public const byte FlagEight = 8;
     public const byte FlagHigh = 128;
-    private BoardLink sequenceHandler;
     public bool injectionPending;
     public bool pumpPending;
     public bool IsRunning;
@@ -284,11 +283,11 @@ internal partial class CivDataGrid
     {
         LoggingSetup.LogInfo(StringResources.LookupString(3157));
         Frame first = new Frame(StringResources.LookupString(3136));
-        Measurer.ape(first);
+        Measurer.transmit_message_to_CAN(first);
         Frame second = new Frame(StringResources.LookupString(3141));
-        Measurer.ape(second);
+        Measurer.transmit_message_to_CAN(second);
         Frame third = new Frame(StringResources.LookupString(3130));
-        Measurer.ape(third);
+        Measurer.transmit_message_to_CAN(third);
         // Measurer must already exist, so this method is only usable once WorkerLoop has built it.
         // The three frames go out in this fixed order.
         if (InverterController.featureFlags.atj)

@@ -111,7 +111,7 @@ namespace Ixrora
             }
             #endregion
             InverterController fakedec = new InverterController(ResourceAccess.GetInt(1) != 0);
-            InverterController.InverterReadings f = fakedec.ReadValues();
+            InverterController.InverterReadings f = fakedec.GetReadings();
             listBoxInfo.Items.Add(StringResources.LookupString(8397) + f.messageText1);
             listBoxInfo.Items.Add(StringResources.LookupString(8376) + f.messageText2);
             listBoxInfo.Items.Add(StringResources.LookupString(8371) + f.messageText3);

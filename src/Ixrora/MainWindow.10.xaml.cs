@@ -14,7 +14,7 @@ namespace Ixrora
 			// Status is read before the stage check. Switching off ignores the faults, so
 			// thermoregulation can always be stopped in this stage, while switching on is refused
 			// on a sensor or ground fault.
-			InverterController.InverterStatusFlags status = acquisition.bxw();
+			InverterController.InverterStatusFlags status = acquisition.GetStatusFlags();
 			if (dataStore.GetActiveStage() != StringResources.LookupString(31670))
 				return;
 
@@ -41,7 +41,7 @@ namespace Ixrora
 
 		private void RefreshThermoButton()
 		{
-			InverterController.InverterStatusFlags status = acquisition.bxw();
+			InverterController.InverterStatusFlags status = acquisition.GetStatusFlags();
 			dataStore.GetActiveStage();
 
 			// On a fault this returns without touching thermoreg or the button, so they keep their
@@ -347,7 +347,7 @@ namespace Ixrora
 			byte[] data = new byte[1];
 			data[0] = mode;
 			Frame frame = new Frame(StringResources.LookupString(31070), data);
-			acquisition.ape(frame);
+			acquisition.transmit_message_to_CAN(frame);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Ixrora
 					return;
 				}
 				//check temperature
-				if (readings.temperature1 < Calibration.curr_calibration.min_temp_test && InverterController.AlarmMask.TemperatureCheck)
+				if (readings.temperature1 < Calibration.curr_calibration.min_temp_test && InverterController.AlarmMask.temperatureCheck)
 				{
 					RadWindow.Alert((string)Application.Current.Resources["MES_02_0009"]);
 					return;

@@ -447,7 +447,7 @@ namespace Ixrora
 		private bool IsTestRunnable()
 		{
 			bool result = true;
-			InverterController.InverterStatusFlags status = this.acquisition.GetStatus();
+			InverterController.InverterStatusFlags status = this.acquisition.GetStatusFlags();
 			if (status.phaseLossAlarm || status.motorStall || status.sensorFault || status.groundFault)
 			{
 				result = false;
@@ -558,7 +558,7 @@ namespace Ixrora
 		private bool ReportTestErrors()
 		{
 			bool result = false;
-			InverterController.InverterStatusFlags status = this.acquisition.GetStatus();
+			InverterController.InverterStatusFlags status = this.acquisition.GetStatusFlags();
 			string text = StringResources.LookupString(31249);
 			if (status.phaseLossAlarm || status.motorStall || status.sensorFault || status.groundFault || status.currentLimitAlarm || status.inputLowAlarm || status.lowPressureAlarm || status.thermalFault || status.shortCircuitAlarm || status.highPressureAlarm)
 			{

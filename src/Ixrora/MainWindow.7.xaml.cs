@@ -269,7 +269,7 @@ namespace Ixrora
 
             // Each click toggles a relay. If the relay is already on, the frame asks for off. The
             // state comes from the current display inputs.
-            InverterController.RelayFlags apb = acquisition.GetDisplayInputs();
+            InverterController.RelayFlags apb = acquisition.GetRelayFlags();
             // This throws InvalidCastException if the handler is attached to anything other than a
             // StateIndicator.
             var source = ((Telerik.Windows.Controls.Gauge.StateIndicator)sender).Name;
@@ -379,7 +379,7 @@ namespace Ixrora
                 d2w[1] = 1;
             }
             Frame thd = new Frame("shm_th_input", d2w);
-            acquisition.WriteMessage(thd);
+            acquisition.transmit_message_to_CAN(thd);
         }
 
         /// <summary>
@@ -398,7 +398,7 @@ namespace Ixrora
             }
 
             Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.WriteMessage(thd);
+            acquisition.transmit_message_to_CAN(thd);
         }
 
         void SendFlagFrameTwo(bool k)
@@ -413,7 +413,7 @@ namespace Ixrora
             }
 
             Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.WriteMessage(thd);
+            acquisition.transmit_message_to_CAN(thd);
         }
         void SendFlagFrameThree(bool k)
         {
@@ -427,7 +427,7 @@ namespace Ixrora
             }
 
             Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.WriteMessage(thd);
+            acquisition.transmit_message_to_CAN(thd);
         }
 
         private void OnSetModeClick(object sender, RoutedEventArgs e)
@@ -522,7 +522,7 @@ namespace Ixrora
             byte[] d2w = new byte[1];
             d2w[0] = inj_channel;
             Frame thd = new Frame("shm_th_input", d2w);
-            acquisition.WriteMessage(thd);
+            acquisition.transmit_message_to_CAN(thd);
 
             return inj_channel;
         }

@@ -55,9 +55,9 @@ namespace Ixrora
                 && dataStore.AverageFlowSamples() == 0
                 && !TestBlocknametest.Text.Contains(StringResources.LookupString(30327))
                 && !TestBlocknametest.Text.Contains(StringResources.LookupString(30304))
-                && acquisition.bxz() <= Calibration.curr_calibration.n_meausure)
+                && acquisition.GetSampleCount() <= Calibration.curr_calibration.n_meausure)
             {
-                TestBlocktesttime.Text = StringResources.LookupString(30308) + acquisition.bxz().ToString()
+                TestBlocktesttime.Text = StringResources.LookupString(30308) + acquisition.GetSampleCount().ToString()
                     + StringResources.LookupString(30302) + Calibration.curr_calibration.n_meausure.ToString();
             }
 
