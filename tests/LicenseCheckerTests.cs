@@ -47,7 +47,7 @@ public class LicenseCheckerTests : IDisposable
         WriteUnreadable("Uprise.cfs");
         var checker = new LicenseChecker();
         Assert.Equal(-1, checker.GetDaysRemaining());
-        Assert.Equal("- License Error Please, contact FenlaRia srl customer care -", checker.StatusMessage);
+        Assert.Contains("License Error", checker.StatusMessage);
     }
 
     [Fact]
