@@ -550,7 +550,7 @@ namespace Ixrora
                     return;
                 switch ((string)((TabItem)MainTabControl.Items[selectedTabIndex]).Name)
                 {
-                    case "tabreport":
+                    case "tab_reportInj":
 
 
 						// The report is rebuilt on every visit, so it reflects the latest results.
@@ -559,7 +559,7 @@ namespace Ixrora
 						fdsv.IsEnabled = true;
 						fdsv.Find();
                         break;
-					case "tabreport2":
+					case "tab_reportPump":
 
 						FlowDocument docF = BuildReportDocument2();
 						fdsv_pump.Document = docF;
