@@ -93,8 +93,6 @@ namespace Telerik.Windows.Controls
     {
         public Collection<ChartView.ChartSeries> Series { get; } = new Collection<ChartView.ChartSeries>();
 
-        public ChartView.LinearAxis HorizontalAxis { get; set; }
-
         public ChartView.LinearAxis VerticalAxis { get; set; }
     }
 

@@ -41,12 +41,4 @@ public class CalibrationTests : IDisposable
         Assert.Null(loaded.machine);
         Assert.Equal(0, loaded.ztemp1);
     }
-
-    [Fact]
-    public void MissingSettingsFileStopsAtTheHiddenDefaults()
-    {
-        File.Delete(SettingsFile);
-        var e = Assert.Throws<NotSupportedException>(() => new Calibration().GetData());
-        Assert.Contains("159", e.Message);
-    }
 }

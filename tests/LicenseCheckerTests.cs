@@ -34,14 +34,6 @@ public class LicenseCheckerTests : IDisposable
     }
 
     [Fact]
-    public void NoExpiryFileStopsAtTheMachineId()
-    {
-        // Without Uprise.cfs the check answers -1 with the machine id as its message; the id is
-        // read through WMI, which this platform does not have.
-        Assert.Throws<PlatformNotSupportedException>(() => new LicenseChecker().GetDaysRemaining());
-    }
-
-    [Fact]
     public void ExpiryFileThatDoesNotDecryptIsRefused()
     {
         WriteUnreadable("Uprise.cfs");

@@ -18,9 +18,10 @@ public class LoggingTests
         // The program builds the path with backslashes: a folder on Windows, part of the file
         // name here.
         string prefix = AppDomain.CurrentDomain.BaseDirectory + "logs\\LoggingTests\\";
-        string file = Directory.GetFiles(Path.GetDirectoryName(prefix + "x")).Single(f => f.StartsWith(prefix));
-        Assert.EndsWith(".log", file);
-        using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            Assert.Contains("ERROR", reader.ReadToEnd().Split('\n').Single(l => l.Contains(marker)));
+        string line = Directory.GetFiles(Path.GetDirectoryName(prefix + "x"))
+            .Where(f => f.StartsWith(prefix) && f.EndsWith(".log"))
+            .SelectMany(f => new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)).ReadToEnd().Split('\n'))
+            .Single(l => l.Contains(marker));
+        Assert.Contains("ERROR", line);
     }
 }

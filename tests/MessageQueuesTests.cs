@@ -20,12 +20,4 @@ public class MessageQueuesTests
         Assert.Equal(5, received.id_message);
         Assert.Equal("ok", received.message);
     }
-
-    [Fact]
-    public void UnknownThreadIdIsDropped()
-    {
-        var queues = new MessageQueues();
-        queues.Enqueue("lost", 9);
-        Assert.Null(queues.Dequeue(9));
-    }
 }

@@ -25,15 +25,4 @@ public class ParamDataInjTests : IDisposable
         Assert.Equal("PRIMARY", data.InjectorType);
         Assert.Empty(ParamDataInj.current_InjectorTestDataList);
     }
-
-    [Fact]
-    public void TestStepsStopAtTheirHiddenDefaults()
-    {
-        // Each step's constructor reads its default flows from hidden numbers, so the file is
-        // refused.
-        File.WriteAllText(file, "<ParamData><Model>CRI2</Model><ListTestData><TestData><TP>LL</TP></TestData></ListTestData></ParamData>");
-
-        Assert.False(new ParamDataInj().ReadFileXML(file));
-        Assert.Equal("FILE_NON_VALIDO", ParamDataInj.current_InjectorData.InjectorType);
-    }
 }

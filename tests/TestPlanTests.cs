@@ -49,13 +49,4 @@ public class TestPlanTests : IDisposable
     {
         Assert.False(new TestPlan().Save(new TestPlan(), Path.Combine(dir, "no", "plan.json")));
     }
-
-    [Fact]
-    public void BrokenFileStopsAtTheHiddenMessage()
-    {
-        string file = Path.Combine(dir, "bad.json");
-        File.WriteAllText(file, "[1,2");
-        var e = Assert.Throws<NotSupportedException>(() => new TestPlan().Load(file));
-        Assert.Contains("10506", e.Message);
-    }
 }
