@@ -28,6 +28,18 @@ public class InverterControllerTests
         return listener;
     }
 
+    /// <summary>
+    /// The board side of the connection that ConnectBoard opens.
+    /// </summary>
+    static TcpClient ConnectedBoard(InverterController controller)
+    {
+        var listener = StartBoard();
+        controller.ConnectBoard();
+        TcpClient board = listener.AcceptTcpClient();
+        listener.Stop();
+        return board;
+    }
+
     static void Write(BinaryWriter board, string name, string payload)
     {
         foreach (byte[] block in new[] { Encoding.UTF8.GetBytes(name), Encoding.UTF8.GetBytes(payload) })
@@ -54,10 +66,7 @@ public class InverterControllerTests
     [Fact]
     public void ConnectBoardReachesConfiguredAddressAndFramesArriveWhole()
     {
-        var listener = StartBoard();
-        new InverterController(true).ConnectBoard();
-        using var board = listener.AcceptTcpClient();
-        listener.Stop();
+        using var board = ConnectedBoard(new InverterController(true));
         var reader = new BinaryReader(board.GetStream());
 
         new InverterController(false).transmit_message_to_CAN(new Frame("shm_th_input", new byte[] { 3, 1 }));
@@ -71,11 +80,8 @@ public class InverterControllerTests
     [Fact]
     public void BoardReportsComeBackThroughGetReadingsAndNextStatusMessage()
     {
-        var listener = StartBoard();
         var acquisition = new InverterController(true);
-        acquisition.ConnectBoard();
-        using var board = listener.AcceptTcpClient();
-        listener.Stop();
+        using var board = ConnectedBoard(acquisition);
         var writer = new BinaryWriter(board.GetStream());
 
         Write(writer, "readings", "{\"temperature1\":41.5,\"rpmAverage\":800,\"auxRaw\":-1}");
@@ -99,11 +105,8 @@ public class InverterControllerTests
     [Fact]
     public void MeasurementStartsFromZeroOnTheBoardAndItsFlowIsScaled()
     {
-        var listener = StartBoard();
         var measurer = new InverterController(false);
-        measurer.ConnectBoard();
-        using var board = listener.AcceptTcpClient();
-        listener.Stop();
+        using var board = ConnectedBoard(measurer);
         var writer = new BinaryWriter(board.GetStream());
         var reader = new BinaryReader(board.GetStream());
 
@@ -130,11 +133,8 @@ public class InverterControllerTests
         Assert.NotEqual("", InverterController.GetErrorText());
         new InverterController(false).transmit_message_to_CAN(new Frame("shm_th_input", new byte[] { 3, 1 }));
 
-        listener = StartBoard();
         var acquisition = new InverterController(true);
-        acquisition.ConnectBoard();
-        listener.AcceptTcpClient().Close();
-        listener.Stop();
+        ConnectedBoard(acquisition).Close();
         WaitFor(() => InverterController.GetErrorText() != "");
         acquisition.transmit_message_to_CAN(new Frame("shm_th_input", new byte[] { 3, 1 }));
     }
