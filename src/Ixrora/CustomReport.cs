@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Newtonsoft.Json;
 
 namespace Ixrora
 {
@@ -30,13 +29,13 @@ namespace Ixrora
         public CustomReport GetCustomReport()
         {
             if (File.Exists(FilePath))
-                currdata = JsonConvert.DeserializeObject<CustomData>(File.ReadAllText(FilePath));
+                currdata = Serializer.ayp<CustomData>(File.ReadAllText(FilePath));
             return this;
         }
 
         public void SaveCustomReport()
         {
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(currdata));
+            File.WriteAllText(FilePath, Serializer.byo(currdata));
         }
     }
 }
