@@ -55,7 +55,7 @@ namespace Ixrora
                     RadioFrench.IsChecked = true;
                     activeLanguage = "fr-FR";
                     break;
-                case "es-Pa":
+                case "es-PA":
                     langRd.Source = new Uri("..\\Resources\\lang/StringResource_spa.xaml", UriKind.Relative);
                     RadioSpanish.IsChecked = true;
                     activeLanguage = "es-Pa";
@@ -85,9 +85,9 @@ namespace Ixrora
         {
             var r = "";
             if (RadioItalian.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("ita")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_it")).FirstOrDefault()[str];
             else if (RadioEnglish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("EN")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_en")).FirstOrDefault()[str];
             else if (RadioSpanish.IsChecked == true)
                 r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("spa")).FirstOrDefault()[str];
             else if (RadioGerman.IsChecked == true)
