@@ -343,9 +343,9 @@ namespace Ixrora
                 DateTime dnow = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
                 dnow = dnow.AddSeconds(injectorCount);
                 PlotGraph flow_man_v = new PlotGraph(dnow, flow_m);
-                // Flow and rpm are trimmed under the same condition and appended together, so both
-                // lists keep matching lengths and timestamps.
-                if (injectorCount > ResourceAccess.GetInt(33))
+                // Flow and rpm are trimmed once the shared counter passes the threshold (flow only
+                // when it has entries, as in the other append methods) and appended together.
+                if (flowPlotGraphs.Count > ResourceAccess.GetInt(1) && injectorCount > ResourceAccess.GetInt(33))
                 {
                     flowPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
@@ -371,7 +371,7 @@ namespace Ixrora
 
                 // rpmPlotGraphs is shared by both kinds, so pump points from flow and pressure
                 // calls interleave in one series.
-                if (injectorCount > ResourceAccess.GetInt(33))
+                if (pressurePlotGraphs.Count > ResourceAccess.GetInt(1) && injectorCount > ResourceAccess.GetInt(33))
                 {
                     pressurePlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
