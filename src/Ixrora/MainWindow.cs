@@ -321,15 +321,15 @@ namespace Ixrora
 		/// </summary>
 		private bool IsCodingTest(string FileName)
 		{
-			bool result = ResourceAccess.GetInt(4) != 0;
+			bool result = ResourceAccess.GetInt(1) != 0;
 			bool flag = FileName.Contains(StringResources.LookupString(32652));
 			if (flag)
 			{
-				result = (ResourceAccess.GetInt(1) != 0);
+				result = (ResourceAccess.GetInt(4) != 0);
 			}
 			else if (FileName.Contains(StringResources.LookupString(32640)))
 			{
-				result = (ResourceAccess.GetInt(1) != 0);
+				result = (ResourceAccess.GetInt(4) != 0);
 			}
 			return result;
 		}
@@ -427,6 +427,14 @@ namespace Ixrora
 					this.chkbox_alltestch4.IsEnabled = (ResourceAccess.GetInt(1) != 0);
 					this.chkbox_alltestch4.IsChecked = new bool?(ResourceAccess.GetInt(1) != 0);
 					break;
+				case 4:
+					this.chkbox_alltestch5.IsEnabled = (ResourceAccess.GetInt(1) != 0);
+					this.chkbox_alltestch5.IsChecked = new bool?(ResourceAccess.GetInt(1) != 0);
+					break;
+				case 5:
+					this.chkbox_alltestch6.IsEnabled = (ResourceAccess.GetInt(1) != 0);
+					this.chkbox_alltestch6.IsChecked = new bool?(ResourceAccess.GetInt(1) != 0);
+					break;
 				}
 			}
 		}
@@ -502,7 +510,7 @@ namespace Ixrora
 				num4 = (float)Math.Round((double)(current.DirectNominalFlow + num), ResourceAccess.GetInt(4));
 				text = num3.ToString() + StringResources.LookupString(31800) + num4.ToString();
 			}
-			else if (!current.Name.Contains(StringResources.LookupString(31803)))
+			else if (current.Name == null || !current.Name.Contains(StringResources.LookupString(31803)))
 			{
 				num = current.NominalFlow * (current.FlowRange / ResourceAccess.GetFloat(0));
 				num3 = (float)Math.Round((double)(current.NominalFlow - num), ResourceAccess.GetInt(4));
