@@ -108,7 +108,6 @@ namespace Ixrora
             p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_injector"] + " " + ParamDataInj.current_InjectorData.Release));
             doc.Blocks.Add(p1);
             AddResultsTable(doc);
-            doc.Blocks.Add(p1);
             //nf-ntc
             if (ParamDataPump.current_PumpData.Manufacturer == "ntc") 
             {
