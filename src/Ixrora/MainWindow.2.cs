@@ -242,7 +242,6 @@ namespace Ixrora
 			{
 				this.NumUpDwAngle.IsEnabled = true;
 				this.BtnSetAngle.IsEnabled = true;
-				this.cbox_pumping.SelectedIndex = 0;
 				this.cbox_pumping.IsEnabled = true;
 				this.cbox_pumping.Items.Clear();
 				this.cbox_pumping.Items.Add(StringResources.LookupString(32223));
@@ -251,6 +250,7 @@ namespace Ixrora
 				{
 					this.cbox_pumping.Items.Add(StringResources.LookupString(32209));
 				}
+				this.cbox_pumping.SelectedIndex = 0;
 			}
 			else
 			{

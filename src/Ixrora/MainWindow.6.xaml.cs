@@ -461,7 +461,7 @@ namespace Ixrora
                     }
                     tblock_cyl_pos.Text = dev.auxInt.ToString();
                     // Raw injector time channels are shown only for these machine names.
-                    if (Calibration.curr_calibration.machine.Contains("SYRIO"))
+                    if (Calibration.curr_calibration.machine.Contains("SYRIO") && !Calibration.curr_calibration.machine.Contains("EVOSYRIO"))
                     {
                         tblock_inj_t1.Text = dev.channel1Raw.ToString();
                         tblock_inj_t2.Text = dev.channel2Raw.ToString();
