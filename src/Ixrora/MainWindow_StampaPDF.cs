@@ -486,7 +486,7 @@ namespace Ixrora
                 // Scans results of every channel, not only chan. A "5" stops the scan and takes
                 // precedence, a "1" is kept unless a "5" appears later, and with neither the line
                 // is omitted.
-                if (ParamDataInj.current_InjectorData.InjectorType == "1")
+                if (ParamDataInj.current_InjectorData.InjectorType == "1" && injResults != null)
                 {
                     string press_art = "";
                     for (int i = 0; i < injResults.Count; i += 1)
@@ -612,8 +612,8 @@ namespace Ixrora
                                 row.Cells.Add(new TableCell(new Paragraph(new Run(row_ris.data_result.ToString()))));
                                 row.Cells.Add(new TableCell(new Paragraph(new Run(row_ris.correction.ToString()))));
 
-                                // When result is null no cell is added, so the temperature values
-                                // land one column further left in that row.
+                                // When result is null an empty cell is added, so the temperature values
+                                // stay under their own headers in that row.
                                 if (row_ris.result != null)
                                 {
                                     System.Windows.Documents.Paragraph resp = new System.Windows.Documents.Paragraph(new Run(row_ris.result.ToString()));
@@ -636,6 +636,10 @@ namespace Ixrora
                                     }
 
                                     row.Cells.Add(new TableCell(resp));
+                                }
+                                else
+                                {
+                                    row.Cells.Add(new TableCell());
                                 }
 
                                 row.Cells.Add(new TableCell(new Paragraph(new Run(row_ris.inj_temp.ToString()))));
