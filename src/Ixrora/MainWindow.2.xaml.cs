@@ -434,7 +434,8 @@ namespace Ixrora
                 // at parts[1], so one malformed line switches the whole file to the other decoder.
                 // Values assigned before the throw are kept.
                 var cipher = new StreamCipher(ResourceAccess.GetInt(26), (byte)0);
-                cipher.DecodeToStream(fileStream, memoryStream);
+                using (fileStream)
+                    cipher.DecodeToStream(fileStream, memoryStream);
                 var streamReader = new StreamReader(memoryStream);
                 var separator = (char)ResourceAccess.GetInt(110);
                 string textLine;
@@ -468,7 +469,8 @@ namespace Ixrora
                 {
                     var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
                     var memoryStream = new MemoryStream();
-                    new StreamCipher(0).DecryptWithKey1(fileStream, memoryStream);
+                    using (fileStream)
+                        new StreamCipher(0).DecryptWithKey1(fileStream, memoryStream);
                     var streamReader = new StreamReader(memoryStream);
                     var separator = (char)ResourceAccess.GetInt(110);
                     string textLine;
