@@ -237,11 +237,12 @@ namespace Ixrora
 		{
 			if (dataStore.GetActiveStage() != StringResources.LookupString(30913))
 				return;
+			if (textRPM.Value == null)
+				return;
 
 			ThMessage message = default(ThMessage);
 			message.id_message = ResourceAccess.GetInt(190);
-			// Value.Value throws if the field is empty. The casts truncate, so 1500.7 is sent as
-			// 1500.
+			// An empty field sends nothing. The casts truncate, so 1500.7 is sent as 1500.
 			message.message = (int)textRPM.Value.Value;
 			new MessageQueues().Enqueue(message, 1);
 
