@@ -104,8 +104,8 @@ namespace Ixrora
             PumpCommandSender.SendStatusFrame(false);
             PumpCommandSender.SendModeFrame(false);
 
-            // Empty or null text sends 0. Convert.ToUInt16 throws on non-digits, on negatives and
-            // on values above 65535.
+            // Empty or null text sends 0. Text that Convert.ToUInt16 refuses (non-digits,
+            // negatives, values above 65535) was already refused by IsPressureValid above.
             ushort pressure_man = 0;
             if (textPressureMan.Text != "" && textPressureMan.Text != null)
                 pressure_man = Convert.ToUInt16(textPressureMan.Text);

@@ -144,10 +144,10 @@ namespace Ixrora
                 }
                 catch
                 {
-                    // Text that fails to convert (not a number, or outside 0..65535) is replaced
-                    // by the pump limit plus ResourceAccess.GetInt(7). The result then depends on
-                    // those values, not on what was typed. With checkPump=false, that fallback is
-                    // still compared against the injector limit.
+                    // Text that fails to convert (not a number, or outside 0..65535) is invalid,
+                    // since the callers convert it again. The pump limit plus
+                    // ResourceAccess.GetInt(7) stands in for it in the comparisons below.
+                    valid = false;
                     pressure = (ushort)(ParamDataPump.current_PumpData.MaxRequiredPressure + ResourceAccess.GetInt(7));
                 }
 
