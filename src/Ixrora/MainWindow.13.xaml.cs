@@ -158,14 +158,16 @@ namespace Ixrora
         private void ApplyAngleClick(object sender, RoutedEventArgs e)
         {
             double? angle = NumUpDwAngle.Value;
+            if (angle == null)
+                return;
             // The angle is sent in hundredths of a degree, for example 12.34 becomes 1234.
             ushort index = (ushort)(angle * 100).Value;
             // In this pumping mode the offset is moved by one lobe pitch, 360 / Lobes. With 12.34
-            // and 3 lobes, 132.34 is cast to 132 before scaling, so 13200 is sent.
+            // and 3 lobes, 132.34 is scaled as it is, so 13234 is sent.
             if ((ParamDataPump.current_PumpData.Pumping == 2 && cbox_pumping.SelectedIndex == 1))
             {
-                index = (ushort)(NumUpDwAngle.Value + (360 / ParamDataPump.current_PumpData.Lobes)).Value;
-                index = (ushort)(index * 100);
+                double shifted = (angle + (360.0 / ParamDataPump.current_PumpData.Lobes)).Value;
+                index = (ushort)(shifted * 100);
             }
             PumpCommandSender.SendProximityOffset(index, ParamDataPump.current_PumpData.Lobes);
         }
