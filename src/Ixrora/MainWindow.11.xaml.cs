@@ -78,7 +78,7 @@ namespace Ixrora
                 InitPlotLists();
                 AppendFlowPoints(ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), ResourceAccess.GetFloat(9), StringResources.LookupString(31037));
                 ThMessage messageThermo = new ThMessage();
-                messageThermo.message = (float)NumUpDwDRVP.Value;
+                messageThermo.message = (float)NumUpDwDRVP.Value.GetValueOrDefault();
                 messageThermo.id_message = ResourceAccess.GetInt(244);
                 MessageQueues thermoQueue = new MessageQueues();
                 // Pressure samples are cleared just before the start message is queued, so
@@ -165,16 +165,16 @@ namespace Ixrora
 
             if (ParamDataPump.current_PumpData.RegulatorType == "IxroraDWA")
             {
-                // The angle is scaled by a looked-up factor. In the branch below the offset is
-                // added and cast to ushort before scaling, so the fraction is dropped first. For
-                // example, with angle 10.5, an offset of 90 and 3 lobes, 10.5 + 30 becomes 40, and
-                // 40 is then scaled.
-                ushort value = (ushort)((double)NumUpDwAngle.Value * ResourceAccess.GetInt(46));
+                // The angle is scaled by a looked-up factor; an empty angle box counts as 0, as
+                // the boxes of the array m do. In the branch below the offset is added before
+                // scaling, so the fraction is kept. For example, with angle 10.5, an offset of 90
+                // and 3 lobes, 10.5 + 30 makes 40.5, and 40.5 is then scaled.
+                ushort value = (ushort)(NumUpDwAngle.Value.GetValueOrDefault() * ResourceAccess.GetInt(46));
 
                 if(ParamDataPump.current_PumpData.Pumping == 2 && cbox_pumping.SelectedIndex == 1)
                 {
-                    value = (ushort)((double)NumUpDwAngle.Value + (ResourceAccess.GetInt(247) / ParamDataPump.current_PumpData.Lobes));
-                    value = (ushort)(value * ResourceAccess.GetInt(46));
+                    double shifted = NumUpDwAngle.Value.GetValueOrDefault() + ((double)ResourceAccess.GetInt(247) / ParamDataPump.current_PumpData.Lobes);
+                    value = (ushort)(shifted * ResourceAccess.GetInt(46));
                 }
 
                 // For this regulator type the message carries {pumping option, angle} in place of
