@@ -206,7 +206,8 @@ namespace Ixrora
                 }
                 // This removes the file name and leaves its folder, e.g. ".../Pump/X/P10" with
                 // name "P10" becomes ".../Pump/X/".
-                pathParametersPump = pathParametersPump.Replace(str, "");
+                if (pathParametersPump.EndsWith(str))
+                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - str.Length);
 
                 defaultTextBuffer = str;
                 buttonSelectPump.IsEnabled = false;
