@@ -730,6 +730,7 @@ namespace Ixrora
 
                     if (CheckInjectorCoding(true))
                     {
+                        SelectAllTestChannels();
                         setCalibration = true;
                     }
 
