@@ -599,7 +599,7 @@ namespace Ixrora
         {
             bool setCalibration = false;
             // The status is read after the click has toggled the box. When it is not 1, the box
-            // keeps its new state and only an alert is shown.
+            // is unticked and an alert is shown.
             byte trimStatus = MapInjectorCodeValue(1);
 
             if (trimStatus == 1)
@@ -641,6 +641,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch1.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -699,6 +700,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch2.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -755,6 +757,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch3.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -809,6 +812,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch4.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
