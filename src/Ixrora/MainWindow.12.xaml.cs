@@ -590,10 +590,10 @@ namespace Ixrora
 		{
 			if (Calibration.curr_calibration.acq_board)
 			{
-				// GetData may return null. In that case the plot is left unchanged but the LED is
-				// still refreshed from ConnectionFlag.
+				// GetData may return null, or a range box may be empty. In that case the plot is
+				// left unchanged but the LED is still refreshed from ConnectionFlag.
 				var plot_press = usbDevice.GetData();
-				if (plot_press != null)
+				if (plot_press != null && num_press_range.Value != null && num_x_min.Value != null && num_x_max.Value != null)
 				{
 					ushort range = (ushort)num_press_range.Value.Value;
 					ushort x = (ushort)num_x_min.Value.Value;
@@ -621,7 +621,7 @@ namespace Ixrora
 			if (Calibration.curr_calibration.acq_board)
 			{
 				var data = usbDevice.GetData();
-				if (data != null)
+				if (data != null && num_press_range.Value != null && num_x_min.Value != null && num_x_max.Value != null)
 				{
 					ushort pressRange = (ushort)num_press_range.Value.Value;
 					ushort xMin = (ushort)num_x_min.Value.Value;
