@@ -206,7 +206,8 @@ namespace Ixrora
                 }
                 // This removes the file name and leaves its folder, e.g. ".../Pump/X/P10" with
                 // name "P10" becomes ".../Pump/X/".
-                pathParametersPump = pathParametersPump.Replace(str, "");
+                if (pathParametersPump.EndsWith(str))
+                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - str.Length);
 
                 defaultTextBuffer = str;
                 buttonSelectPump.IsEnabled = false;
@@ -598,7 +599,7 @@ namespace Ixrora
         {
             bool setCalibration = false;
             // The status is read after the click has toggled the box. When it is not 1, the box
-            // keeps its new state and only an alert is shown.
+            // is unticked and an alert is shown.
             byte trimStatus = MapInjectorCodeValue(1);
 
             if (trimStatus == 1)
@@ -640,6 +641,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch1.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -698,6 +700,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch2.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -729,6 +732,7 @@ namespace Ixrora
 
                     if (CheckInjectorCoding(true))
                     {
+                        SelectAllTestChannels();
                         setCalibration = true;
                     }
 
@@ -753,6 +757,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch3.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
@@ -807,6 +812,7 @@ namespace Ixrora
             }
             else
             {
+                chkb_ch4.IsChecked = false;
                 if (trimStatus == 2)
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)System.Windows.Application.Current.Resources["STR_ChangeChan1"]);
