@@ -10,8 +10,8 @@ namespace Ixrora
 	public partial class MainWindow : Window, IComponentConnector
 	{
 		/// <summary>
-		/// Channel 5 handler. The injector code check runs first: on any other code value only an
-		/// alert is shown and the test list is left as it is, but the manual-channel state is still
+		/// Channel 5 handler. The injector code check runs first: on any other code value the box is
+		/// unticked, an alert is shown and the test list is left as it is, but the manual-channel state is still
 		/// refreshed at the end.
 		/// </summary>
 		private void UpdateChannel5Controls(object a, RoutedEventArgs b)
@@ -24,6 +24,7 @@ namespace Ixrora
 			// needs its own branch here.
 			if (codeValue != ResourceAccess.GetInt(4))
 			{
+				this.ChkChannel5.IsChecked = new bool?(ResourceAccess.GetInt(1) != 0);
 				bool flag4 = codeValue == ResourceAccess.GetInt(3);
 				if (flag4)
 				{
@@ -88,6 +89,7 @@ namespace Ixrora
 			byte codeValue = this.MapInjectorCodeValue((byte)ResourceAccess.GetInt(24));
 			if (codeValue != ResourceAccess.GetInt(4))
 			{
+				this.ChkChannel6.IsChecked = new bool?(ResourceAccess.GetInt(1) != 0);
 				bool flag4 = codeValue == ResourceAccess.GetInt(3);
 				if (flag4)
 				{
