@@ -41,4 +41,14 @@ public class CalibrationTests : IDisposable
         Assert.Null(loaded.machine);
         Assert.Equal(0, loaded.ztemp1);
     }
+
+    [Fact]
+    public void OnePointTableGivesItsValueForAnyReading()
+    {
+        var table = new CalibrationTable();
+        table.AddPoint(new CalibrationPoint(10, 100));
+
+        Assert.Equal(100, table.Execute(15));
+        Assert.Equal(100, table.Execute(5));
+    }
 }

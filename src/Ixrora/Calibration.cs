@@ -330,6 +330,10 @@ namespace Ixrora
 
             //Check Px against out Calibration points
             int ip = CalibrationPoints.BinarySearch(new CalibrationPoint(Px, 0), new PointComparer());
+            // A single point has no segment to follow, so its Programmed value is used for every
+            // reading.
+            if (CalibrationPoints.Count == 1)
+                ip = 0;
             if (ip < 0)
             {
                 // A negative result is the bitwise complement of the index of the first point with
