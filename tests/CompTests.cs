@@ -14,7 +14,6 @@ public class CompTests
         {
             byte[] content = Enumerable.Range(0, 5000).Select(i => (byte)(i % 7)).ToArray();
             File.WriteAllBytes(Path.Combine(dir.FullName, "data.db"), content);
-            TAppConfig.BackupPath = dir.FullName;
 
             Comp.Compress(dir);
             File.Delete(Path.Combine(dir.FullName, "data.db"));

@@ -415,7 +415,7 @@ namespace Ixrora
                         using (GZipStream compressionStream = new GZipStream(compressedFileStream, CompressionMode.Compress))
                             originalFileStream.CopyTo(compressionStream);
                     }
-                    var info = new FileInfo(TAppConfig.BackupPath + Path.DirectorySeparatorChar + fileToCompress.Name + ".gz");
+                    var info = new FileInfo(fileToCompress.FullName + ".gz");
                     Console.WriteLine($"Compressed {fileToCompress.Name} from {fileToCompress.Length.ToString()} to {info.Length.ToString()} bytes.");
                 }
             }
