@@ -33,8 +33,8 @@ namespace Ixrora
                     logger.Info(string.Format("正在删除过期的文件，删除路径为【{0}】", f.FullName));
                     // Delete would throw on a read-only file, so the flag is cleared first.
                     f.IsReadOnly = false;
-                    f.Delete();
                     freedMegabytes += (f.Length / 1024.0 / 1024.0);
+                    f.Delete();
                 }
             }
             if (recursive)
@@ -60,8 +60,8 @@ namespace Ixrora
                 {
                     logger.Info(string.Format("正在删除过期的文件，删除路径为【{0}】", file.FullName));
                     file.IsReadOnly = false;
-                    file.Delete();
                     freedMegabytes += (file.Length / 1024.0 / 1024.0);
+                    file.Delete();
                 }
             }
             if (recursive)
