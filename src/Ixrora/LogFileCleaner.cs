@@ -6,8 +6,8 @@ namespace Ixrora
     class LogFileCleaner
     {
         /// <summary>
-        /// Running total shared by both delete methods and every recursion level; nothing here
-        /// resets it, so each report includes earlier deletions.
+        /// Running total shared by both delete methods and every recursion level;
+        /// DeleteFilesOlderThanDays resets it, so its report counts only that run's deletions.
         /// </summary>
         private static double freedMegabytes;
         public static void DeleteFilesOlderThanDays(string path, double days, bool recursive)
@@ -15,6 +15,7 @@ namespace Ixrora
             var logger = log4net.LogManager.GetLogger("DeleteFilesByNumDays");
 
             logger.Info(string.Format("开始删除{0}天前的日志", days));
+            freedMegabytes = 0;
             // The cutoff is in local time; with days = 7, only files last written more than 7 days
             // before now are removed.
             DeleteFilesBefore(path, DateTime.Now.AddDays(-days), recursive);
