@@ -12,7 +12,7 @@ namespace MccDaq
     public enum FunctionType { AiFunction }
 
     [Flags]
-    public enum ScanOptions { ExtTrigger = 1, ContinuousOp = 2, ConvertData = 4 }
+    public enum ScanOptions { ExtTrigger = 1, ContinuousOp = 2, ConvertData = 4, ScaleData = 8 }
 
     public enum Range { Bip10Volts }
 

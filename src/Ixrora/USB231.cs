@@ -96,7 +96,7 @@ namespace Ixrora
             if (this.MemHandle == IntPtr.Zero)
                 return -1;
 
-            ScanOptions ScanOptions = ScanOptions.ExtTrigger | ScanOptions.ContinuousOp | ScanOptions.ConvertData;
+            ScanOptions ScanOptions = ScanOptions.ExtTrigger | ScanOptions.ContinuousOp | ScanOptions.ConvertData | ScanOptions.ScaleData;
             DaqBoard.AInputMode(AInputMode.SingleEnded);
 
             // The board may adjust SamplingRate, but the changed value is not passed back to the
