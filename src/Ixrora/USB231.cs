@@ -36,6 +36,7 @@ namespace Ixrora
         {
             ErrorInfo ULStat = DaqDeviceManager.ReleaseDaqDevice(DaqBoard);
             ErrorInfo ULStat2 = MccDaq.MccService.WinBufFreeEx(this.MemHandle);
+            this.MemHandle = IntPtr.Zero;
 
             ConnectionFlag = false;
 
@@ -73,7 +74,7 @@ namespace Ixrora
             ErrorInfo err = DaqBoard.StopBackground(FunctionType.AiFunction);
 
             ErrorInfo ULStat2 = MccDaq.MccService.WinBufFreeEx(this.MemHandle);
-
+            this.MemHandle = IntPtr.Zero;
 
         }
 
