@@ -88,9 +88,9 @@ class PayloadFile
 
         uint tmp_check_summ = 0;
 
-        // The sum of bytes 0..131 must equal the UInt32 at offset 130. The sum is at most 132 *
-        // 255 = 33660, so it cannot wrap.
-        for (int i = 0; i < 132; i++)
+        // The sum of bytes 0..129 must equal the UInt32 at offset 130. The sum is at most 130 *
+        // 255 = 33150, so it cannot wrap.
+        for (int i = 0; i < 130; i++)
         {
             tmp_check_summ += ((uint)this.ORIGINAL[i]);
         }
