@@ -50,9 +50,10 @@ public class ParamPumpTests : IDisposable
         using (var fs = new FileStream(file, FileMode.Open, FileAccess.Read))
             Assert.Throws<ArgumentNullException>(() => new StreamCipher(3).DecryptWithKey5(fs, new MemoryStream()));
 
-        // ... and the loaders report the file as unreadable.
+        // ... and the loaders report the file as unreadable and leave it closed.
         Assert.False(new ParamDataPump().ReadFile(file, 3));
         Assert.Equal("OORANGED", ParamDataPump.current_PumpData.PumpType);
+        File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         Assert.False(new ParamDataPump().ReadFileCrXML(file, 3));
     }
 }

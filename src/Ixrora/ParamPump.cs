@@ -148,11 +148,10 @@ namespace Ixrora
 
             try
             {
-                System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-
                 System.IO.MemoryStream m = new System.IO.MemoryStream();
 
-                bc.DecryptWithKey5(file, m);
+                using (System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    bc.DecryptWithKey5(file, m);
 
 
                 string s = "testo lalalal";
