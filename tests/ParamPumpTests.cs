@@ -55,5 +55,6 @@ public class ParamPumpTests : IDisposable
         Assert.Equal("OORANGED", ParamDataPump.current_PumpData.PumpType);
         File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         Assert.False(new ParamDataPump().ReadFileCrXML(file, 3));
+        File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
     }
 }

@@ -399,6 +399,10 @@ namespace Ixrora
                     {
                         result = false;
                     }
+                    finally
+                    {
+                        file.Close();
+                    }
 
 
 
