@@ -160,8 +160,6 @@ namespace Ixrora
 
                 char[] StrSplit1 = { ';' };
 
-                string l = "";
-
                 string test = "";
 
                 while (!reader.EndOfStream)
@@ -243,19 +241,9 @@ namespace Ixrora
                                 // new test 
                                 if (current_PumpTestData.Vacuum != null)
                                 {
-                                    // Naming lags one step. The first stored step takes the
-                                    // TestType value current at that moment. Each later one takes
-                                    // the value remembered at the previous flush.
-                                    if (l == "")
-                                    {
-                                        current_PumpTestData.TestName = test;
-                                    }
-                                    else
-                                    {
-                                        current_PumpTestData.TestName = l;
-                                    }
-
-                                    l = test;
+                                    // The stored step takes the latest TestType value, which is
+                                    // its own when it has one.
+                                    current_PumpTestData.TestName = test;
 
 
                                     current_PumpTestDataList.Add(current_PumpTestData);
