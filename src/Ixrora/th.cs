@@ -190,20 +190,21 @@ class MessageQueues
                     }
                 }
 
-                // Ids outside 1..4 get no queue.
+                // Ids outside 1..4 get no queue. The new queue is set under that queue's own lock,
+                // so Enqueue and Dequeue never see it change in the middle of their work.
                 switch (id_thread)
                 {
                     case 1:
-                        MessageQueues.thread_Queue_0 = new Queue();
+                        lock (MessageQueues.SynchBlock_0) MessageQueues.thread_Queue_0 = new Queue();
                         break;
                     case 2:
-                        MessageQueues.thread_Queue_1 = new Queue();
+                        lock (MessageQueues.SynchBlock_1) MessageQueues.thread_Queue_1 = new Queue();
                         break;
                     case 3:
-                        MessageQueues.thread_Queue_2 = new Queue();
+                        lock (MessageQueues.SynchBlock_2) MessageQueues.thread_Queue_2 = new Queue();
                         break;
                     case 4:
-                        MessageQueues.thread_Queue_3 = new Queue();
+                        lock (MessageQueues.Synch_3) MessageQueues.thread_Queue_3 = new Queue();
                         break;
                 }
             }
