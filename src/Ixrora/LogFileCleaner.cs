@@ -6,8 +6,8 @@ namespace Ixrora
     class LogFileCleaner
     {
         /// <summary>
-        /// Running total shared by both delete methods and every recursion level; nothing here
-        /// resets it, so each report includes earlier deletions.
+        /// Running total shared by both delete methods and every recursion level;
+        /// DeleteFilesOlderThanDays resets it, so its report counts only that run's deletions.
         /// </summary>
         private static double freedMegabytes;
         public static void DeleteFilesOlderThanDays(string path, double days, bool recursive)
@@ -15,6 +15,7 @@ namespace Ixrora
             var logger = log4net.LogManager.GetLogger("DeleteFilesByNumDays");
 
             logger.Info(string.Format("开始删除{0}天前的日志", days));
+            freedMegabytes = 0;
             // The cutoff is in local time; with days = 7, only files last written more than 7 days
             // before now are removed.
             DeleteFilesBefore(path, DateTime.Now.AddDays(-days), recursive);
@@ -33,8 +34,8 @@ namespace Ixrora
                     logger.Info(string.Format("正在删除过期的文件，删除路径为【{0}】", f.FullName));
                     // Delete would throw on a read-only file, so the flag is cleared first.
                     f.IsReadOnly = false;
-                    f.Delete();
                     freedMegabytes += (f.Length / 1024.0 / 1024.0);
+                    f.Delete();
                 }
             }
             if (recursive)
@@ -60,8 +61,8 @@ namespace Ixrora
                 {
                     logger.Info(string.Format("正在删除过期的文件，删除路径为【{0}】", file.FullName));
                     file.IsReadOnly = false;
-                    file.Delete();
                     freedMegabytes += (file.Length / 1024.0 / 1024.0);
+                    file.Delete();
                 }
             }
             if (recursive)

@@ -148,11 +148,10 @@ namespace Ixrora
 
             try
             {
-                System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-
                 System.IO.MemoryStream m = new System.IO.MemoryStream();
 
-                bc.DecryptWithKey5(file, m);
+                using (System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    bc.DecryptWithKey5(file, m);
 
 
                 string s = "testo lalalal";
@@ -160,8 +159,6 @@ namespace Ixrora
                 System.IO.StreamReader reader = new System.IO.StreamReader(m);
 
                 char[] StrSplit1 = { ';' };
-
-                string l = "";
 
                 string test = "";
 
@@ -244,19 +241,9 @@ namespace Ixrora
                                 // new test 
                                 if (current_PumpTestData.Vacuum != null)
                                 {
-                                    // Naming lags one step. The first stored step takes the
-                                    // TestType value current at that moment. Each later one takes
-                                    // the value remembered at the previous flush.
-                                    if (l == "")
-                                    {
-                                        current_PumpTestData.TestName = test;
-                                    }
-                                    else
-                                    {
-                                        current_PumpTestData.TestName = l;
-                                    }
-
-                                    l = test;
+                                    // The stored step takes the latest TestType value, which is
+                                    // its own when it has one.
+                                    current_PumpTestData.TestName = test;
 
 
                                     current_PumpTestDataList.Add(current_PumpTestData);
@@ -399,6 +386,10 @@ namespace Ixrora
                     catch (Exception)
                     {
                         result = false;
+                    }
+                    finally
+                    {
+                        file.Close();
                     }
 
 

@@ -36,6 +36,7 @@ namespace Ixrora
         {
             ErrorInfo ULStat = DaqDeviceManager.ReleaseDaqDevice(DaqBoard);
             ErrorInfo ULStat2 = MccDaq.MccService.WinBufFreeEx(this.MemHandle);
+            this.MemHandle = IntPtr.Zero;
 
             ConnectionFlag = false;
 
@@ -73,7 +74,7 @@ namespace Ixrora
             ErrorInfo err = DaqBoard.StopBackground(FunctionType.AiFunction);
 
             ErrorInfo ULStat2 = MccDaq.MccService.WinBufFreeEx(this.MemHandle);
-
+            this.MemHandle = IntPtr.Zero;
 
         }
 
@@ -96,7 +97,7 @@ namespace Ixrora
             if (this.MemHandle == IntPtr.Zero)
                 return -1;
 
-            ScanOptions ScanOptions = ScanOptions.ExtTrigger | ScanOptions.ContinuousOp | ScanOptions.ConvertData;
+            ScanOptions ScanOptions = ScanOptions.ExtTrigger | ScanOptions.ContinuousOp | ScanOptions.ConvertData | ScanOptions.ScaleData;
             DaqBoard.AInputMode(AInputMode.SingleEnded);
 
             // The board may adjust SamplingRate, but the changed value is not passed back to the
