@@ -138,7 +138,7 @@ internal sealed class Inflater
 					// Stored bytes skip decoding but still go into the window, so later matches
 					// can refer back to them.
 					int length = Math.Min(count, storedRemaining);
-					reader.ReadBytes(buffer, offset, length);
+					length = reader.ReadBytes(buffer, offset, length);
 					window.Write(buffer, offset, length);
 					storedRemaining -= length;
 					count -= length;
@@ -395,11 +395,12 @@ internal sealed class Inflater
 			bitBuffer = 0u;
 		}
 
-		internal void ReadBytes(byte[] buffer, int offset, int count)
+		internal int ReadBytes(byte[] buffer, int offset, int count)
 		{
 			int read = stream.Read(buffer, offset, count);
 			// BitPosition is in bits, so the number of bytes read is multiplied by 8.
 			BitPosition += read << 3;
+			return read;
 		}
 	}
 

@@ -17,14 +17,16 @@ public class InflaterTests
         Assert.Equal(original, Inflate(WithInflaterHeader(Deflate(original), rfcType, type)));
     }
 
-    [Fact]
-    public void InflatesAStoredBlockAndTheBlockAfterIt()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void InflatesAStoredBlockAndTheBlockAfterIt(bool fewBytesPerRead)
     {
         byte[] stored = Encoding.ASCII.GetBytes("stored, "), after = Text(40);
         // Not final, type 11; the length follows at the byte boundary, XORed with 41736.
         int length = stored.Length ^ 41736;
         byte[] data = new byte[] { 11 << 1, (byte)length, (byte)(length >> 8) }.Concat(stored).Concat(WithInflaterHeader(Deflate(after), 1, 10)).ToArray();
-        Assert.Equal(stored.Concat(after), Inflate(data));
+        Assert.Equal(stored.Concat(after), Inflate(data, fewBytesPerRead));
     }
 
     private static byte[] Text(int size)
@@ -59,10 +61,18 @@ public class InflaterTests
         return result;
     }
 
-    private static byte[] Inflate(byte[] data)
+    private static byte[] Inflate(byte[] data, bool fewBytesPerRead = false)
     {
         var output = new MemoryStream();
-        Inflater.Decompress(new MemoryStream(data), output);
+        Inflater.Decompress(fewBytesPerRead ? new FewBytesStream(data) : new MemoryStream(data), output);
         return output.ToArray();
+    }
+
+    /// <summary>Returns at most three bytes per Read, as a network stream may.</summary>
+    private sealed class FewBytesStream : MemoryStream
+    {
+        public FewBytesStream(byte[] data) : base(data) { }
+
+        public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, System.Math.Min(count, 3));
     }
 }
