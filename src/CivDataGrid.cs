@@ -41,7 +41,7 @@ internal partial class CivDataGrid
     public static readonly string CodePrefix;
     public static readonly string DataFolder;
 
-    private Calibration calibration;
+    private Calibration calibration = new Calibration();
     private InverterController pumpController;
     private byte currentMode;
     public const byte ModeOne = 1;
@@ -334,7 +334,8 @@ internal partial class CivDataGrid
                     {
                         // A fresh Calibration is assigned before deserializing, so if the file
                         // throws, calibration is left as a default object rather than the one held
-                        // before. When the file is missing, the calibration already held is kept.
+                        // before. When the file is missing, the calibration already held is kept, a
+                        // default one until a file has been read.
                         calibration = new Calibration();
                         try
                         {
