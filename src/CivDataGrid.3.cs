@@ -152,7 +152,7 @@ partial class CivDataGrid
 
             // The correction amount is written only in the START state and must be one or two
             // characters long. Convert.ToInt32 throws on non-numeric text, and the catch below
-            // logs it. A signed two-character value such as "-5" passes.
+            // logs it and rejects the code. A signed two-character value such as "-5" passes.
             if (testState == "START")
             {
                 if (CurrentLabel.Length == 1 || CurrentLabel.Length == 2)
@@ -171,6 +171,7 @@ partial class CivDataGrid
         }
         catch (Exception ea)
         {
+            fatto = false;
             LoggingSetup.LogInfo("An error has occured on getting Bosh C parameters: " + ea.Message);
         }
 
@@ -302,6 +303,7 @@ partial class CivDataGrid
         }
         catch (Exception ea)
         {
+            fatto = false;
             LoggingSetup.LogInfo(StringResources.LookupString(5236) + ea.Message);
         }
 
