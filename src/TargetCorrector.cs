@@ -44,6 +44,11 @@ internal class TargetCorrector
 		try
 		{
 			List<double> parameters = this.DecodeParameters(parameterCode);
+			// A code that fails to decode gives a one-element list, and the file is left as it is.
+			if (parameters.Count == ResourceAccess.GetInt(4))
+			{
+				return ResourceAccess.GetInt(1) != 0;
+			}
 			// The cast truncates toward zero. For example, 500 - (int)12.7 = 488.
 			target.ReturnTime = returnTime - (int)parameters[ResourceAccess.GetInt(1)];
 			string content = Serializer.byo((object)target);
@@ -89,9 +94,10 @@ internal class TargetCorrector
 			family.StageFour = ResourceAccess.GetInt(162);
 			family.StageFive = ResourceAccess.GetInt(163);
 		}
-		if (!result)
+		// A one-element parameter list is the mark of a code that failed to decode.
+		if (!result || parameters.Count == ResourceAccess.GetInt(4))
 		{
-			return result;
+			return ResourceAccess.GetInt(1) != 0;
 		}
 		int startTime = this.FindStartTime(measurements);
 		// The pilot-stage line is forced through (startTime, GetFloat(8)). XValueAt0 and
@@ -536,7 +542,7 @@ internal class TargetCorrector
 	public List<int> ComputeCorrectionValues(civdata[] measurements, string targetPath, string familyPath, int returnTime)
 	{
 		civfam family = default(civfam);
-		// Load failures are only logged. The method goes on with default structs.
+		// A load failure is logged and gives an empty list, with no correction values.
 		try
 		{
 			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
@@ -544,6 +550,7 @@ internal class TargetCorrector
 		catch (Exception ex)
 		{
 			LoggingSetup.LogError(StringResources.LookupString(10231) + ex.Message);
+			return new List<int>();
 		}
 		trgdata target = default(trgdata);
 		try
@@ -553,6 +560,7 @@ internal class TargetCorrector
 		catch (Exception ex2)
 		{
 			LoggingSetup.LogError(StringResources.LookupString(10211) + ex2.Message);
+			return new List<int>();
 		}
 		if (family.StageFour == 0)
 		{
