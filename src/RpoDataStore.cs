@@ -21,9 +21,10 @@ class RpoDataStore
 
     public void SetItems(List<RpoData> items)
     {
-        // Clearing empties the old list, including any copy a caller got from GetItems; the given
-        // list is then kept without copying.
-        Items.Clear();
+        // Clearing empties the old list, including any copy a caller got from GetItems, unless it is
+        // the given list; the given list is then kept without copying.
+        if (items != Items)
+            Items.Clear();
         Items = items;
     }
 
