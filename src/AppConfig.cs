@@ -111,14 +111,14 @@ class AppConfig
     public static bool ContainsListedValue(string port)
     {
         bool isEnabled = false;
-        // "COM1;COM3" gives two entries. A trailing or doubled ';' gives an empty entry, and
-        // Contains of an empty string is true for any port.
+        // "COM1;COM3" gives two entries. A trailing or doubled ';' gives an empty entry, which
+        // matches no port name.
         string[] arrayPort = ReadSetting("PortEnable").Split(';');
         foreach (string p in arrayPort)
         {
-            // This is a substring test, so the entry "COM1" also matches "COM10". A null port
+            // The whole name must match, so the entry "COM1" does not match "COM10". A null port
             // throws.
-            if (port.Contains(p))
+            if (port.Equals(p))
             {
                 isEnabled = true;
                 break;
