@@ -242,6 +242,7 @@ class BlockCipher
         if (output == null) return ResourceAccess.GetInt(1);
 
         if (output.Length < input.Length) return ResourceAccess.GetInt(1);
+        if (input.Length == ResourceAccess.GetInt(1)) return ResourceAccess.GetInt(1);
 
         int remainder = input.Length % ResourceAccess.GetInt(29);
         int blockCount = input.Length / ResourceAccess.GetInt(29) + (remainder > ResourceAccess.GetInt(1) ? 1 : 0);
@@ -284,7 +285,7 @@ class BlockCipher
             DecryptBlock(block, ref block);
             System.Array.Copy(block, ResourceAccess.GetInt(1), output, offset, ResourceAccess.GetInt(29));
         }
-        return offset + ResourceAccess.GetInt(29);
+        return blockCount * ResourceAccess.GetInt(29);
     }
 
 }

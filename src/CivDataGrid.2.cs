@@ -472,8 +472,9 @@ internal partial class CivDataGrid
                                     injectionResults[ResultIndex].result = text;
                                     // Pressure samples are cleared before the channel status is
                                     // read. A code is produced only for a selected channel whose
-                                    // status is 2899. Status 2857 stores the fixed 2892 marker,
-                                    // and any other status clears newcode.
+                                    // status is 2899, where an empty code stores the fixed 2892
+                                    // marker. Status 2857 stores that marker too, and any other
+                                    // status clears newcode.
                                     if (HasSelectedOnChannel())
                                     {
                                         Measurer.ClearPressureSamples();
@@ -486,7 +487,7 @@ internal partial class CivDataGrid
                                                 string text3 = BuildCode(ParamDataInj.current_InjectorData.CodeType, ParamDataInj.current_InjectorData.K_Coefficient, ParamDataInj.current_InjectorData.InjectorType);
                                                 if (text3 == "")
                                                 {
-                                                    text3 = StringResources.LookupString(2892);
+                                                    injectionResults[ResultIndex].newcode = StringResources.LookupString(2892);
                                                 }
                                                 else if (MainWindow.credit_device)
                                                 {
@@ -549,6 +550,7 @@ internal partial class CivDataGrid
                                     injectionResults[ResultIndex].time_correction = LastCorrection;
                                     injectionResults[ResultIndex].result = StringResources.LookupString(2920);
                                     UiState = (byte)ResourceAccess.GetInt(1);
+                                    PauseCounter = ResourceAccess.GetInt(3);
                                 }
                                 else if (measuredFlow >= CodingMinFlow && measuredFlow <= CodingMaxFlow)
                                 {

@@ -492,7 +492,7 @@ internal partial class CivDataGrid
         value_nominal = Convert.ToByte(isaVNP[ResourceAccess.GetInt(1)]);
         string[] regIsaNP = isaVNP[ResourceAccess.GetInt(4)].Split(separator);
         // Branch order matters. A value at or below the low pressure takes the low entry directly,
-        // and a value at or above nominal is checked before the mid cases. With no mid pressure,
+        // and a value at or above nominal takes the nominal entry before the mid cases. With no mid pressure,
         // the last branch draws one line from low to nominal.
         if (value <= current_value)
         {
@@ -500,8 +500,7 @@ internal partial class CivDataGrid
         }
         else if (value >= value_nominal)
         {
-            // Math.Round uses banker's rounding by default, so 2.5 gives 2 and 3.5 gives 4.
-            binding = (byte)Math.Round(Serializer.Interpolation.Linear(value, current_value, value_nominal, Convert.ToByte(regIsaLP[column]), Convert.ToByte(regIsaNP[column])));
+            binding = Convert.ToByte(regIsaNP[column]);
         }
         else if (value == value_bar)
         {

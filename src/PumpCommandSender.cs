@@ -373,7 +373,7 @@ internal static class PumpCommandSender
 		{
 			amessage[ResourceAccess.GetInt(4)] = (byte)ResourceAccess.GetInt(1);
 			// Mode mirrors the byte just chosen and is set before the frame is transmitted.
-			Mode = (byte)ResourceAccess.GetInt(3);
+			Mode = (byte)ResourceAccess.GetInt(1);
 		}
 		else
 		{
