@@ -1,4 +1,4 @@
-// Test helper, not the program: ControlSolenoidDatamanager.cs imports System.Windows.Forms and
+// Test helper, not the program: ParamData.cs imports System.Windows.Forms and
 // uses nothing from it. Windows Forms is not on this platform, so the namespace is declared here
 // for the linked file to compile.
 namespace System.Windows.Forms

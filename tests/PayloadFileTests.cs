@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-public class AwspirseTests
+public class PayloadFileTests
 {
     [Fact]
     public void FileWithChecksumOfItsDataLoads()
