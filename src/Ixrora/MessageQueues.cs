@@ -86,7 +86,7 @@ class MessageQueues
     private static readonly object SynchBlock_0 = new object();
     private static readonly object SynchBlock_1 = new object();
     private static readonly object SynchBlock_2 = new object();
-    private static readonly object Synch_3 = new object();
+    private static readonly object SynchBlock_3 = new object();
 
     #endregion
 
@@ -98,18 +98,18 @@ class MessageQueues
     /// </summary>
     public struct QueueEntry
     {
-        private int separated_id;
+        private int signal;
         private int id_th;
 
         public int Signal
         {
             get
             {
-                return this.separated_id;
+                return this.signal;
             }
             set
             {
-                this.separated_id = value;
+                this.signal = value;
             }
 
         }
@@ -143,7 +143,7 @@ class MessageQueues
     /// Add stores a copy of the struct. Duplicate ids make duplicate entries, but AssignSignal and
     /// ClearSignal change only the first match.
     /// </summary>
-    public void InitializeEntries(List<int> id_los)
+    public void InitializeEntries(List<int> threadIds)
     {
         //Определяем список структур QueueEntry
         PairList = new List<QueueEntry>();
@@ -152,7 +152,7 @@ class MessageQueues
         QueueEntry pair = new QueueEntry();
 
         // Заполняем структуру и добавляем в лист
-        foreach (int Item in id_los)
+        foreach (int Item in threadIds)
         {
             pair.Channel = Item;
             pair.Signal = 0;
@@ -204,7 +204,7 @@ class MessageQueues
                         lock (MessageQueues.SynchBlock_2) MessageQueues.thread_Queue_2 = new Queue();
                         break;
                     case 4:
-                        lock (MessageQueues.Synch_3) MessageQueues.thread_Queue_3 = new Queue();
+                        lock (MessageQueues.SynchBlock_3) MessageQueues.thread_Queue_3 = new Queue();
                         break;
                 }
             }
@@ -294,12 +294,12 @@ class MessageQueues
                 break;
 
             case 4:
-                lock (Synch_3)
+                lock (SynchBlock_3)
                 {
-                    if (MessageQueues.Synch_3 != null)
+                    if (MessageQueues.SynchBlock_3 != null)
                     {
                         MessageQueues.thread_queue_3.Enqueue(message);
-                        Monitor.Pulse(MessageQueues.Synch_3);
+                        Monitor.Pulse(MessageQueues.SynchBlock_3);
                     }
                 }
                 break;
@@ -311,11 +311,11 @@ class MessageQueues
     /// Blocks with no timeout until the matching queue has a message. Ids outside 1..4 return null
     /// at once, which looks the same as a queued null.
     /// </summary>
-    public object Dequeue(int id_affirmed)
+    public object Dequeue(int id_thread)
     {
-        //Выполняется для потока id_affirmed
+        //Выполняется для потока id_thread
         // Блокируем монитор на доступ к объекту синхронизации
-        switch (id_affirmed)
+        switch (id_thread)
         {
             case 1:
 
@@ -356,11 +356,11 @@ class MessageQueues
                 }
 
             case 4:
-                lock (MessageQueues.Synch_3)
+                lock (MessageQueues.SynchBlock_3)
                 {
                     while (MessageQueues.thread_queue_3.Count == 0)
                     {
-                        Monitor.Wait(MessageQueues.Synch_3);
+                        Monitor.Wait(MessageQueues.SynchBlock_3);
                     }
                     return MessageQueues.thread_queue_3.Dequeue();
                 }
