@@ -10,7 +10,7 @@ namespace Ixrora
         private MccDaq.MccBoard DaqBoard;
         private int TotalCount;
         private int CurrentCount;
-        private int PreviousIndex;
+        private int PreviousBlockMarker;
         private IntPtr MemHandle = IntPtr.Zero;
 
         public bool ConnectionFlag { get; private set; }
@@ -86,7 +86,7 @@ namespace Ixrora
             // Получаем ошибку о остановке прошлого асинхронного запроса (AIn)
             ErrorInfo err = DaqBoard.StopBackground(FunctionType.AiFunction);
             CurrentCount = 0;
-            PreviousIndex = 0;
+            PreviousBlockMarker = 0;
             TotalCount = PointsNumber;
 
             ErrorInfo Err2 = MccDaq.MccService.WinBufFreeEx(this.MemHandle);
@@ -143,7 +143,7 @@ namespace Ixrora
             double[] DataBuffer = new double[TotalCount];
             bool DataFlag = false;
 
-            Int32 WaitCount = 0;
+            Int32 BlockMarker = 0;
 
             // Copies a block the scan is not writing into. While the scan index is in block 0,
             // block 1 is read; otherwise block 0 is read. The index is checked again after the
@@ -163,7 +163,7 @@ namespace Ixrora
                         continue;
 
                     // 3 marks a read of block 1, and 4 marks a read of block 0.
-                    WaitCount = 3;
+                    BlockMarker = 3;
                     DataFlag = true;
                     break;
                 }
@@ -177,7 +177,7 @@ namespace Ixrora
 
                 if (CurIndex >= TotalCount)
                 {
-                    WaitCount = 4;
+                    BlockMarker = 4;
                     DataFlag = true;
                     break;
                 }
@@ -193,7 +193,7 @@ namespace Ixrora
             {
                 // The same block as last time is returned again only after at least TotalCount new
                 // samples.
-                if (PreviousIndex == WaitCount)
+                if (PreviousBlockMarker == BlockMarker)
                 {
                     if ((CurCount - CurrentCount) < TotalCount)
                     {
@@ -202,7 +202,7 @@ namespace Ixrora
                 }
 
                 CurrentCount = CurCount;
-                PreviousIndex = WaitCount;
+                PreviousBlockMarker = BlockMarker;
 
                 return DataBuffer;
             }
