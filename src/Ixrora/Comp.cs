@@ -214,13 +214,13 @@ namespace Ixrora
 
         
         /// <summary>
-        /// Returns a new array of lengh bytes starting at offset receive. Array.Copy throws
-        /// ArgumentException if that range runs past oriArry.
+        /// Returns a new array of length bytes taken from source at offset. Array.Copy throws
+        /// ArgumentException if that range runs past the end of source.
         /// </summary>
-        private static byte[] CopyToByteArray(int receive, int lengh, byte[] oriArry)
+        private static byte[] CopyToByteArray(int offset, int length, byte[] source)
         {
-            byte[] tmpArry = new byte[lengh];
-            Array.Copy(oriArry, receive, tmpArry, 0, lengh);
+            byte[] tmpArry = new byte[length];
+            Array.Copy(source, offset, tmpArry, 0, length);
             return tmpArry;
         }
     /// <example> 
@@ -245,15 +245,15 @@ namespace Ixrora
             // bytes, l is 0 and the result is a plain copy.
             int BlockLength = (data.Length / 9);
             int l = BlockLength;
-            byte[] t1 = CopyToByteArray(receive: 0, lengh: l, oriArry: data);
-            byte[] t2 = CopyToByteArray(receive: l, lengh: l, oriArry: data);
-            byte[] t3 = CopyToByteArray(receive: (l * 2), lengh: l, oriArry: data);
-            byte[] t4 = CopyToByteArray(receive: (l * 3), lengh: l, oriArry: data);
-            byte[] t5 = CopyToByteArray(receive: (l * 4), lengh: l, oriArry: data);
-            byte[] t6 = CopyToByteArray(receive: (l * 5), lengh: l, oriArry: data);
-            byte[] t7 = CopyToByteArray(receive: (l * 6), lengh: l, oriArry: data);
-            byte[] t8 = CopyToByteArray(receive: (l * 7), lengh: l, oriArry: data);
-            byte[] t9 = CopyToByteArray(receive: (l * 8), lengh: l, oriArry: data);
+            byte[] t1 = CopyToByteArray(offset: 0, length: l, source: data);
+            byte[] t2 = CopyToByteArray(offset: l, length: l, source: data);
+            byte[] t3 = CopyToByteArray(offset: (l * 2), length: l, source: data);
+            byte[] t4 = CopyToByteArray(offset: (l * 3), length: l, source: data);
+            byte[] t5 = CopyToByteArray(offset: (l * 4), length: l, source: data);
+            byte[] t6 = CopyToByteArray(offset: (l * 5), length: l, source: data);
+            byte[] t7 = CopyToByteArray(offset: (l * 6), length: l, source: data);
+            byte[] t8 = CopyToByteArray(offset: (l * 7), length: l, source: data);
+            byte[] t9 = CopyToByteArray(offset: (l * 8), length: l, source: data);
 
             //Merge to original Array
             byte[] cloneArray = new byte[data.Length];
@@ -330,15 +330,15 @@ namespace Ixrora
             // block count and sequence.
             int BlockLength = (data.Length / 9);
             int l = BlockLength;
-            byte[] t1 = CopyToByteArray(receive: 0, lengh: l, oriArry: data);
-            byte[] t2 = CopyToByteArray(receive: l, lengh: l, oriArry: data);
-            byte[] t3 = CopyToByteArray(receive: (l * 2), lengh: l, oriArry: data);
-            byte[] t4 = CopyToByteArray(receive: (l * 3), lengh: l, oriArry: data);
-            byte[] t5 = CopyToByteArray(receive: (l * 4), lengh: l, oriArry: data);
-            byte[] t6 = CopyToByteArray(receive: (l * 5), lengh: l, oriArry: data);
-            byte[] t7 = CopyToByteArray(receive: (l * 6), lengh: l, oriArry: data);
-            byte[] t8 = CopyToByteArray(receive: (l * 7), lengh: l, oriArry: data);
-            byte[] t9 = CopyToByteArray(receive: (l * 8), lengh: l, oriArry: data);
+            byte[] t1 = CopyToByteArray(offset: 0, length: l, source: data);
+            byte[] t2 = CopyToByteArray(offset: l, length: l, source: data);
+            byte[] t3 = CopyToByteArray(offset: (l * 2), length: l, source: data);
+            byte[] t4 = CopyToByteArray(offset: (l * 3), length: l, source: data);
+            byte[] t5 = CopyToByteArray(offset: (l * 4), length: l, source: data);
+            byte[] t6 = CopyToByteArray(offset: (l * 5), length: l, source: data);
+            byte[] t7 = CopyToByteArray(offset: (l * 6), length: l, source: data);
+            byte[] t8 = CopyToByteArray(offset: (l * 7), length: l, source: data);
+            byte[] t9 = CopyToByteArray(offset: (l * 8), length: l, source: data);
 
             //Merge to original Array
             byte[] cloneArray = new byte[data.Length];
