@@ -166,7 +166,7 @@ namespace Ixrora
                 cb = new Calibration();
                 try
                 {
-                    cb = (Calibration)Serializer.DeserializeFileObject<Calibration>(file);
+                    cb = Serializer.DeserializeFileObject<Calibration>(file);
 
                 }
                 catch (Exception e)

@@ -823,7 +823,7 @@ namespace Ixrora
                     ParamData paramDataM = new ParamData();
 
 
-                    paramDataM = (ParamData)Serializer.DeserializeFileObject<ParamData>(filename);
+                    paramDataM = Serializer.DeserializeFileObject<ParamData>(filename);
 
                     injectorDataT.InjectorCode = paramDataM.Injname;
 

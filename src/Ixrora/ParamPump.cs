@@ -193,36 +193,36 @@ namespace Ixrora
                     {
                         switch (name)
                         {
-                            case "N1": current_PumpData.PulseFileName = (string)value.Trim(); break;
-                            case "N2": current_PumpData.Serial = (string)value.Trim(); break;
-                            case "N4": current_PumpData.CalibrationTests = (string)value.Trim(); break;
-                            case "N3": current_PumpData.Model = (string)value.Trim(); break;
+                            case "N1": current_PumpData.PulseFileName = value.Trim(); break;
+                            case "N2": current_PumpData.Serial = value.Trim(); break;
+                            case "N4": current_PumpData.CalibrationTests = value.Trim(); break;
+                            case "N3": current_PumpData.Model = value.Trim(); break;
                             // One key fills both date and Release with the same text.
-                            case "N6": current_PumpData.date = (string)value.Trim(); current_PumpData.Release = (string)value.Trim(); break;
-                            case "N7": current_PumpData.Manufacturer = (string)value.Trim(); break;
-                            case "N8": current_PumpData.PumpCode = (string)value.Trim(); break;
+                            case "N6": current_PumpData.date = value.Trim(); current_PumpData.Release = value.Trim(); break;
+                            case "N7": current_PumpData.Manufacturer = value.Trim(); break;
+                            case "N8": current_PumpData.PumpCode = value.Trim(); break;
                             // Integer keys go through Convert.ToInt16 with the current culture. A
                             // value above 32767 or with a decimal point throws and fails the load.
                             case "MaxRequiredPressure": current_PumpData.MaxRequiredPressure = Convert.ToInt16(value); break;
-                            case "N9": current_PumpData.PumpType = (string)value.Trim(); break;
-                            case "N30": current_PumpData.AuxInfoTwo = (string)value.Trim(); break;
+                            case "N9": current_PumpData.PumpType = value.Trim(); break;
+                            case "N30": current_PumpData.AuxInfoTwo = value.Trim(); break;
                             // One key fills both VacuumPressure and AuxInfoThree.
-                            case "N31": current_PumpData.VacuumPressure = (string)value.Trim(); current_PumpData.AuxInfoThree = (string)value.Trim() ; break;
-                            case "N32": current_PumpData.AuxInfoFour = (string)value.Trim();  break;
-                            case "N33": current_PumpData.AuxInfoFive = (string)value.Trim(); break;
-                            case "N34": current_PumpData.AuxInfoSix = (string)value.Trim(); break;
-                            case "N35": current_PumpData.AuxInfoSeven = (string)value.Trim(); break;
-                            case "N36": current_PumpData.AuxInfoEight = (string)value.Trim(); break;
-                            case "N37": current_PumpData.AuxInfoNine = (string)value.Trim(); break;
-                            case "N38": current_PumpData.AuxInfoTen = (string)value.Trim(); break;
-                            case "N10": current_PumpData.PumpEquipment = (string)value.Trim(); break;
-                            case "N11": current_PumpData.PressureControl = (string)value.Trim(); break;
+                            case "N31": current_PumpData.VacuumPressure = value.Trim(); current_PumpData.AuxInfoThree = value.Trim() ; break;
+                            case "N32": current_PumpData.AuxInfoFour = value.Trim();  break;
+                            case "N33": current_PumpData.AuxInfoFive = value.Trim(); break;
+                            case "N34": current_PumpData.AuxInfoSix = value.Trim(); break;
+                            case "N35": current_PumpData.AuxInfoSeven = value.Trim(); break;
+                            case "N36": current_PumpData.AuxInfoEight = value.Trim(); break;
+                            case "N37": current_PumpData.AuxInfoNine = value.Trim(); break;
+                            case "N38": current_PumpData.AuxInfoTen = value.Trim(); break;
+                            case "N10": current_PumpData.PumpEquipment = value.Trim(); break;
+                            case "N11": current_PumpData.PressureControl = value.Trim(); break;
                             case "N12": current_PumpData.DRVP_NominalCurrent = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "N13": current_PumpData.PumpDirection = (string)value.Trim(); break;
-                            case "N14": current_PumpData.RegulatorType = (string)value.Trim(); break;
+                            case "N13": current_PumpData.PumpDirection = value.Trim(); break;
+                            case "N14": current_PumpData.RegulatorType = value.Trim(); break;
                             case "N15": current_PumpData.WorkingTemperature = Convert.ToInt16(value); break;
                             case "N16": current_PumpData.InnerVolume = Convert.ToInt16(value); break;
-                            case "N19": current_PumpData.RPO_Table = (string)value.Trim(); break;
+                            case "N19": current_PumpData.RPO_Table = value.Trim(); break;
                             case "N17": current_PumpData.I_RegulatorCurrentForInjTests =  (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture) ; break;
                             case "N18": current_PumpData.II_RegulatorCurrentForInjTests = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N20": current_PumpData.SwitchingCurrent = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
@@ -231,7 +231,7 @@ namespace Ixrora
                             case "N23": current_PumpData.SCV_HighVoltage = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N24": current_PumpData.SCV_CurrentLevel = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N25": current_PumpData.SCV_SlopeUp = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "N26": current_PumpData.SCV_SlopeMultiplier = (string)value.Trim(); break;
+                            case "N26": current_PumpData.SCV_SlopeMultiplier = value.Trim(); break;
                             case "SupplyPressure": current_PumpData.SupplyPressure = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "TestType": test = value.Trim(); break;
                             // A "Test" key starts a new step. The pending step is only stored if
@@ -337,7 +337,7 @@ namespace Ixrora
                 try
                 {
                     ParamPump pumpParam = new ParamPump();
-                    pumpParam = (ParamPump)Serializer.DeserializeFileObject<ParamPump>(filename);
+                    pumpParam = Serializer.DeserializeFileObject<ParamPump>(filename);
 
                     // These replace the reset values outright. PumpTestDataList is whatever the
                     // serializer produced.

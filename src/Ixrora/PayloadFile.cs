@@ -60,7 +60,7 @@ class PayloadFile
     /// </summary>
     public bool Load(string Path)
     {
-        this.ORIGINAL = (byte[])null;
+        this.ORIGINAL = null;
 
         int BtsReaded = 0;
 
@@ -68,7 +68,7 @@ class PayloadFile
         {
             this.ORIGINAL = new Byte[134];
 
-            FS.Seek((long)0, SeekOrigin.Begin);
+            FS.Seek(0, SeekOrigin.Begin);
             while (BtsReaded < 134)
             {
                 int NewBytes = FS.Read(this.ORIGINAL, BtsReaded, 134 - BtsReaded);
@@ -82,7 +82,7 @@ class PayloadFile
 
         if (BtsReaded != 134)
         {
-            this.ORIGINAL = (byte[])null;
+            this.ORIGINAL = null;
             return false;
         }
 
@@ -92,12 +92,12 @@ class PayloadFile
         // 255 = 33150, so it cannot wrap.
         for (int i = 0; i < 130; i++)
         {
-            tmp_check_summ += ((uint)this.ORIGINAL[i]);
+            tmp_check_summ += this.ORIGINAL[i];
         }
 
         if (tmp_check_summ != BitConverter.ToUInt32(this.ORIGINAL, 130))
         {
-            this.ORIGINAL = (byte[])null;
+            this.ORIGINAL = null;
             return false;
         }
 
@@ -207,10 +207,10 @@ class PayloadFile
 
     public float ComputeRate(float value)
     {
-        float Res = ((float)RES);
+        float Res = RES;
         // Tau is read from ORIGINAL rather than the field, so a TAU written by WriteTail is used
         // here.
-        float Tau = ((float)BitConverter.ToUInt32(ORIGINAL, 48));
+        float Tau = BitConverter.ToUInt32(ORIGINAL, 48);
         float Pga = PGA_INDEX;
         float Exponent = EXPONENT;
 
