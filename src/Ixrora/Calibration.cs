@@ -151,12 +151,8 @@ namespace Ixrora
         {
 
             string file = AppDomain.CurrentDomain.BaseDirectory + "settings.json";
-            // cmd refers to the same object as cb, so in the else branch the assignments through
-            // cmd and cb fill one object.
             Calibration cb = new Calibration();
-            Calibration cmd = cb;
-            string mio = "";
-            cmd.machine = mio;
+            cb.machine = "";
 
             if (System.IO.File.Exists(file))
             {
@@ -182,7 +178,7 @@ namespace Ixrora
             {
                 // These defaults apply only when no settings file exists. All three temperature
                 // sensors share one pair, and all four channels share another.
-                cmd.ztemp1 = ResourceAccess.GetInt(159);
+                cb.ztemp1 = ResourceAccess.GetInt(159);
                 cb.ktemp1 = ResourceAccess.GetFloat(3);
                 cb.ztemp2 = ResourceAccess.GetInt(159);
                 cb.ktemp2 = ResourceAccess.GetFloat(3);

@@ -243,8 +243,7 @@ namespace Ixrora
             // block order. The last Length % 9 bytes stay where they are. For 20 bytes, l = 2, so
             // the output is bytes 16,17,14,15,...,2,3,0,1, then 18,19 unchanged. With fewer than 9
             // bytes, l is 0 and the result is a plain copy.
-            int BlockLength = (data.Length / 9);
-            int l = BlockLength;
+            int l = (data.Length / 9);
             byte[] t1 = CopyToByteArray(offset: 0, length: l, source: data);
             byte[] t2 = CopyToByteArray(offset: l, length: l, source: data);
             byte[] t3 = CopyToByteArray(offset: (l * 2), length: l, source: data);
@@ -328,8 +327,7 @@ namespace Ixrora
             // This is the same block reversal as Myshrink. Reversing nine equal blocks twice
             // restores the original order, so this undoes Myshrink only while both keep the same
             // block count and sequence.
-            int BlockLength = (data.Length / 9);
-            int l = BlockLength;
+            int l = (data.Length / 9);
             byte[] t1 = CopyToByteArray(offset: 0, length: l, source: data);
             byte[] t2 = CopyToByteArray(offset: l, length: l, source: data);
             byte[] t3 = CopyToByteArray(offset: (l * 2), length: l, source: data);

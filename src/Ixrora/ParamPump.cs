@@ -432,8 +432,7 @@ namespace Ixrora
             settings.XmlResolver = null;
             using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(stream, settings))
             {
-                ParamPump data = (ParamPump)serializer.Deserialize(xmlReader);
-                return data;
+                return (ParamPump)serializer.Deserialize(xmlReader);
             }
         }
 
