@@ -90,8 +90,8 @@ namespace Ixrora
         {
             // The cast assumes the default hierarchy repository; additivity false keeps this
             // logger's events away from its ancestors' appenders.
-            Logger lager = (Logger)LogManager.GetRepository().GetLogger(loggerName);
-            lager.Additivity = additivity;
+            Logger logger = (Logger)LogManager.GetRepository().GetLogger(loggerName);
+            logger.Additivity = additivity;
         }
 
         public static void InitializeLogging(string name)
