@@ -243,7 +243,7 @@ namespace Ixrora
                 securityM.DecryptWithKey5(fs, ms);
 
                 string line = "";
-                string related_file = "";
+                string currentTestName = "";
                 // StreamReader starts at the MemoryStream's current position, so ms must be
                 // positioned at the start of the decrypted text.
                 StreamReader sr = new StreamReader(ms);
@@ -252,15 +252,15 @@ namespace Ixrora
                     line = sr.ReadLine();
                     // Only the text before the first '=' and between the first and second '=' is
                     // used. "A=b=c" yields field "A" and value "b". A non-empty line without '='
-                    // makes test[1] throw and ends the read as invalid.
-                    string[] test = line.Split(new char[] { '=' });
+                    // makes parts[1] throw and ends the read as invalid.
+                    string[] parts = line.Split(new char[] { '=' });
                     string field = null;
                     string value = null;
                     // Empty lines leave field null and are skipped.
                     if (line.Length > 0)
                     {
-                        field = test[0];
-                        value = test[1].Trim();
+                        field = parts[0];
+                        value = parts[1].Trim();
 
                         // "-1" becomes a placeholder of asterisks. Numeric keys then fail
                         // conversion on it, while PARAM_TEST_INFO maps it back to empty.
@@ -400,9 +400,9 @@ namespace Ixrora
                                     ParamDataInj.current_InjectorTestDataList.Add(testdataT);
                                     testdataT = new ParamDataInj.InjectorData.TestData();
                                 }
-                                // related_file keeps the name of the test currently being filled.
-                                related_file = value.Trim();
-                                testdataT.Name = related_file;
+                                // currentTestName keeps the name of the test currently being filled.
+                                currentTestName = value.Trim();
+                                testdataT.Name = currentTestName;
                                 break;
                             case "PARAM_TEST_INFO":
                                 // Both an empty value and the "-1" placeholder give an empty Info
