@@ -144,14 +144,14 @@ namespace Ixrora
 
             ParamDataPump.current_PumpTestDataList = new List<PumpData.TestData>();
 
-            StreamCipher bc = new StreamCipher(offset);
+            StreamCipher cipher = new StreamCipher(offset);
 
             try
             {
                 System.IO.MemoryStream m = new System.IO.MemoryStream();
 
                 using (System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
-                    bc.DecryptWithKey5(file, m);
+                    cipher.DecryptWithKey5(file, m);
 
 
                 string s = "testo lalalal";
@@ -160,7 +160,7 @@ namespace Ixrora
 
                 char[] StrSplit1 = { ';' };
 
-                string test = "";
+                string testType = "";
 
                 while (!reader.EndOfStream)
                 {
@@ -233,7 +233,7 @@ namespace Ixrora
                             case "N25": current_PumpData.SCV_SlopeUp = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N26": current_PumpData.SCV_SlopeMultiplier = value.Trim(); break;
                             case "SupplyPressure": current_PumpData.SupplyPressure = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "TestType": test = value.Trim(); break;
+                            case "TestType": testType = value.Trim(); break;
                             // A "Test" key starts a new step. The pending step is only stored if
                             // it already has a Vacuum value. Without one, its fields carry over
                             // into the next step and its Test text is overwritten.
@@ -243,7 +243,7 @@ namespace Ixrora
                                 {
                                     // The stored step takes the latest TestType value, which is
                                     // its own when it has one.
-                                    current_PumpTestData.TestName = test;
+                                    current_PumpTestData.TestName = testType;
 
 
                                     current_PumpTestDataList.Add(current_PumpTestData);
@@ -296,7 +296,7 @@ namespace Ixrora
 
                 // The last pending step is always appended, even if the file had no Test key. That
                 // yields one default step named with the latest TestType, or "" if there was none.
-                current_PumpTestData.TestName = test;
+                current_PumpTestData.TestName = testType;
 
                 current_PumpTestDataList.Add(current_PumpTestData);
 
@@ -372,7 +372,7 @@ namespace Ixrora
                 if (System.IO.File.Exists(filename))
                 {
 
-                    StreamCipher bc = new StreamCipher(offset);
+                    StreamCipher cipher = new StreamCipher(offset);
 
 
                     System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -381,7 +381,7 @@ namespace Ixrora
                     {
                         // A decryption failure only sets the result. Deserialisation is still
                         // attempted on whatever reached the buffer.
-                        bc.DecryptWithKey5(file, m);
+                        cipher.DecryptWithKey5(file, m);
                     }
                     catch (Exception)
                     {
@@ -444,14 +444,14 @@ namespace Ixrora
         {
             for (int i = 0; i < ParamDataPump.current_PumpTestDataList.Count; i++)
             {
-                PumpData.TestData a = ParamDataPump.current_PumpTestDataList[i];
+                PumpData.TestData step = ParamDataPump.current_PumpTestDataList[i];
 
-                if (a.TestName == "oo")
+                if (step.TestName == "oo")
                 {
                     // Remove matches by struct value equality and deletes the first equal element.
                     // The step at i is that element, because every earlier "oo" step has already
                     // been removed.
-                    ParamDataPump.current_PumpTestDataList.Remove(a);
+                    ParamDataPump.current_PumpTestDataList.Remove(step);
                     // The list shifted left, so index i is visited again for the element that
                     // moved into it.
                     i--;
