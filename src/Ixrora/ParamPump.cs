@@ -144,14 +144,14 @@ namespace Ixrora
 
             ParamDataPump.current_PumpTestDataList = new List<PumpData.TestData>();
 
-            StreamCipher bc = new StreamCipher(offset);
+            StreamCipher cipher = new StreamCipher(offset);
 
             try
             {
                 System.IO.MemoryStream m = new System.IO.MemoryStream();
 
                 using (System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
-                    bc.DecryptWithKey5(file, m);
+                    cipher.DecryptWithKey5(file, m);
 
 
                 string s = "testo lalalal";
@@ -160,7 +160,7 @@ namespace Ixrora
 
                 char[] StrSplit1 = { ';' };
 
-                string test = "";
+                string testType = "";
 
                 while (!reader.EndOfStream)
                 {
@@ -193,36 +193,36 @@ namespace Ixrora
                     {
                         switch (name)
                         {
-                            case "N1": current_PumpData.PulseFileName = (string)value.Trim(); break;
-                            case "N2": current_PumpData.Serial = (string)value.Trim(); break;
-                            case "N4": current_PumpData.CalibrationTests = (string)value.Trim(); break;
-                            case "N3": current_PumpData.Model = (string)value.Trim(); break;
+                            case "N1": current_PumpData.PulseFileName = value.Trim(); break;
+                            case "N2": current_PumpData.Serial = value.Trim(); break;
+                            case "N4": current_PumpData.CalibrationTests = value.Trim(); break;
+                            case "N3": current_PumpData.Model = value.Trim(); break;
                             // One key fills both date and Release with the same text.
-                            case "N6": current_PumpData.date = (string)value.Trim(); current_PumpData.Release = (string)value.Trim(); break;
-                            case "N7": current_PumpData.Manufacturer = (string)value.Trim(); break;
-                            case "N8": current_PumpData.PumpCode = (string)value.Trim(); break;
+                            case "N6": current_PumpData.date = value.Trim(); current_PumpData.Release = value.Trim(); break;
+                            case "N7": current_PumpData.Manufacturer = value.Trim(); break;
+                            case "N8": current_PumpData.PumpCode = value.Trim(); break;
                             // Integer keys go through Convert.ToInt16 with the current culture. A
                             // value above 32767 or with a decimal point throws and fails the load.
                             case "MaxRequiredPressure": current_PumpData.MaxRequiredPressure = Convert.ToInt16(value); break;
-                            case "N9": current_PumpData.PumpType = (string)value.Trim(); break;
-                            case "N30": current_PumpData.AuxInfoTwo = (string)value.Trim(); break;
+                            case "N9": current_PumpData.PumpType = value.Trim(); break;
+                            case "N30": current_PumpData.AuxInfoTwo = value.Trim(); break;
                             // One key fills both VacuumPressure and AuxInfoThree.
-                            case "N31": current_PumpData.VacuumPressure = (string)value.Trim(); current_PumpData.AuxInfoThree = (string)value.Trim() ; break;
-                            case "N32": current_PumpData.AuxInfoFour = (string)value.Trim();  break;
-                            case "N33": current_PumpData.AuxInfoFive = (string)value.Trim(); break;
-                            case "N34": current_PumpData.AuxInfoSix = (string)value.Trim(); break;
-                            case "N35": current_PumpData.AuxInfoSeven = (string)value.Trim(); break;
-                            case "N36": current_PumpData.AuxInfoEight = (string)value.Trim(); break;
-                            case "N37": current_PumpData.AuxInfoNine = (string)value.Trim(); break;
-                            case "N38": current_PumpData.AuxInfoTen = (string)value.Trim(); break;
-                            case "N10": current_PumpData.PumpEquipment = (string)value.Trim(); break;
-                            case "N11": current_PumpData.PressureControl = (string)value.Trim(); break;
+                            case "N31": current_PumpData.VacuumPressure = value.Trim(); current_PumpData.AuxInfoThree = value.Trim() ; break;
+                            case "N32": current_PumpData.AuxInfoFour = value.Trim();  break;
+                            case "N33": current_PumpData.AuxInfoFive = value.Trim(); break;
+                            case "N34": current_PumpData.AuxInfoSix = value.Trim(); break;
+                            case "N35": current_PumpData.AuxInfoSeven = value.Trim(); break;
+                            case "N36": current_PumpData.AuxInfoEight = value.Trim(); break;
+                            case "N37": current_PumpData.AuxInfoNine = value.Trim(); break;
+                            case "N38": current_PumpData.AuxInfoTen = value.Trim(); break;
+                            case "N10": current_PumpData.PumpEquipment = value.Trim(); break;
+                            case "N11": current_PumpData.PressureControl = value.Trim(); break;
                             case "N12": current_PumpData.DRVP_NominalCurrent = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "N13": current_PumpData.PumpDirection = (string)value.Trim(); break;
-                            case "N14": current_PumpData.RegulatorType = (string)value.Trim(); break;
+                            case "N13": current_PumpData.PumpDirection = value.Trim(); break;
+                            case "N14": current_PumpData.RegulatorType = value.Trim(); break;
                             case "N15": current_PumpData.WorkingTemperature = Convert.ToInt16(value); break;
                             case "N16": current_PumpData.InnerVolume = Convert.ToInt16(value); break;
-                            case "N19": current_PumpData.RPO_Table = (string)value.Trim(); break;
+                            case "N19": current_PumpData.RPO_Table = value.Trim(); break;
                             case "N17": current_PumpData.I_RegulatorCurrentForInjTests =  (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture) ; break;
                             case "N18": current_PumpData.II_RegulatorCurrentForInjTests = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N20": current_PumpData.SwitchingCurrent = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
@@ -231,9 +231,9 @@ namespace Ixrora
                             case "N23": current_PumpData.SCV_HighVoltage = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N24": current_PumpData.SCV_CurrentLevel = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
                             case "N25": current_PumpData.SCV_SlopeUp = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "N26": current_PumpData.SCV_SlopeMultiplier = (string)value.Trim(); break;
+                            case "N26": current_PumpData.SCV_SlopeMultiplier = value.Trim(); break;
                             case "SupplyPressure": current_PumpData.SupplyPressure = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); break;
-                            case "TestType": test = value.Trim(); break;
+                            case "TestType": testType = value.Trim(); break;
                             // A "Test" key starts a new step. The pending step is only stored if
                             // it already has a Vacuum value. Without one, its fields carry over
                             // into the next step and its Test text is overwritten.
@@ -243,7 +243,7 @@ namespace Ixrora
                                 {
                                     // The stored step takes the latest TestType value, which is
                                     // its own when it has one.
-                                    current_PumpTestData.TestName = test;
+                                    current_PumpTestData.TestName = testType;
 
 
                                     current_PumpTestDataList.Add(current_PumpTestData);
@@ -296,7 +296,7 @@ namespace Ixrora
 
                 // The last pending step is always appended, even if the file had no Test key. That
                 // yields one default step named with the latest TestType, or "" if there was none.
-                current_PumpTestData.TestName = test;
+                current_PumpTestData.TestName = testType;
 
                 current_PumpTestDataList.Add(current_PumpTestData);
 
@@ -337,7 +337,7 @@ namespace Ixrora
                 try
                 {
                     ParamPump pumpParam = new ParamPump();
-                    pumpParam = (ParamPump)Serializer.DeserializeFileObject<ParamPump>(filename);
+                    pumpParam = Serializer.DeserializeFileObject<ParamPump>(filename);
 
                     // These replace the reset values outright. PumpTestDataList is whatever the
                     // serializer produced.
@@ -372,7 +372,7 @@ namespace Ixrora
                 if (System.IO.File.Exists(filename))
                 {
 
-                    StreamCipher bc = new StreamCipher(offset);
+                    StreamCipher cipher = new StreamCipher(offset);
 
 
                     System.IO.FileStream file = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -381,7 +381,7 @@ namespace Ixrora
                     {
                         // A decryption failure only sets the result. Deserialisation is still
                         // attempted on whatever reached the buffer.
-                        bc.DecryptWithKey5(file, m);
+                        cipher.DecryptWithKey5(file, m);
                     }
                     catch (Exception)
                     {
@@ -432,8 +432,7 @@ namespace Ixrora
             settings.XmlResolver = null;
             using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(stream, settings))
             {
-                ParamPump data = (ParamPump)serializer.Deserialize(xmlReader);
-                return data;
+                return (ParamPump)serializer.Deserialize(xmlReader);
             }
         }
 
@@ -445,14 +444,14 @@ namespace Ixrora
         {
             for (int i = 0; i < ParamDataPump.current_PumpTestDataList.Count; i++)
             {
-                PumpData.TestData a = ParamDataPump.current_PumpTestDataList[i];
+                PumpData.TestData step = ParamDataPump.current_PumpTestDataList[i];
 
-                if (a.TestName == "oo")
+                if (step.TestName == "oo")
                 {
                     // Remove matches by struct value equality and deletes the first equal element.
                     // The step at i is that element, because every earlier "oo" step has already
                     // been removed.
-                    ParamDataPump.current_PumpTestDataList.Remove(a);
+                    ParamDataPump.current_PumpTestDataList.Remove(step);
                     // The list shifted left, so index i is visited again for the element that
                     // moved into it.
                     i--;
