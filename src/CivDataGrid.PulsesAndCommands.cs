@@ -144,7 +144,7 @@ internal partial class CivDataGrid
     {
         return this.CurrentTestIndex;
     }
-    public byte GetSelectedChannel2()
+    public byte GetCurrentMode()
     {
         return this.currentMode;
     }
@@ -157,7 +157,7 @@ internal partial class CivDataGrid
         return ActiveProfile;
     }
     /// <summary>
-    /// The state as GetSelectedChannel2 reads it, ModeOne or ModeTwo, as text.
+    /// The state as GetCurrentMode reads it, ModeOne or ModeTwo, as text.
     /// </summary>
     public string GetConfState()
     {

@@ -859,7 +859,7 @@ internal partial class CivDataGrid
         warningWindow.Show();
     }
 
-    public int AverageFlowSamples()
+    public int GetRemainingTime()
     {
         // This throws DivideByZeroException if the divisor read from ResourceAccess is zero.
         return RemainingTime / ResourceAccess.GetInt(4);
@@ -883,14 +883,14 @@ internal partial class CivDataGrid
         return IsStepComplete;
     }
 
-    public int AverageVolumeSamples()
+    public int GetRemainingProgress()
     {
-        // This is the same computation as AverageFlowSamples and carries the same divide-by-zero
+        // This is the same computation as GetRemainingTime and carries the same divide-by-zero
         // condition.
         return RemainingTime / ResourceAccess.GetInt(4);
     }
 
-    public int GetResultCode()
+    public int GetResultIndex()
     {
         return ResultIndex;
     }

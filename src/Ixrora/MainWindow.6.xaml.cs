@@ -96,17 +96,17 @@ namespace Ixrora
             }
             bool quickupdate = false;
             // Only the values 2 and 1 change the LAN light. Any other value leaves it as it was.
-            if (dataStore.GetSelectedChannel2() == 2)
+            if (dataStore.GetCurrentMode() == 2)
             {
                 ledLAN.Background = System.Windows.Media.Brushes.LimeGreen;
                 quickupdate = true;
             }
-            else if (dataStore.GetSelectedChannel2() == 1)
+            else if (dataStore.GetCurrentMode() == 1)
             {
                 ledLAN.Background = System.Windows.Media.Brushes.Red;
             }
-            // Everything from here to the every-fifth-tick block runs only on ticks where the LAN
-            // channel reads 2. That includes the lights, text fields, gauges and chart points.
+            // Everything from here to the every-fifth-tick block runs only on ticks where the
+            // current mode reads 2. That includes the lights, text fields, gauges and chart points.
             // With any other value, all of them keep whatever they showed last.
             if (quickupdate)
             {

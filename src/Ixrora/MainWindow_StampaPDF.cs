@@ -46,12 +46,12 @@ namespace Ixrora
             listViewAuto.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boh));
 
             TestBlocknametest.Text = dataStore.GetTestName();
-            TestBlocktesttime.Text = StringResources.LookupString(30320) + dataStore.AverageFlowSamples().ToString();
+            TestBlocktesttime.Text = StringResources.LookupString(30320) + dataStore.GetRemainingTime().ToString();
 
-            // The sample-count text is replaced by an acquisition-progress text only when every
-            // condition holds. Otherwise the average-flow text set above remains.
+            // The remaining-time text is replaced by an acquisition-progress text only when every
+            // condition holds. Otherwise the remaining-time text set above remains.
             if (InverterController.featureFlags.atj
-                && dataStore.AverageFlowSamples() == 0
+                && dataStore.GetRemainingTime() == 0
                 && !TestBlocknametest.Text.Contains(StringResources.LookupString(30327))
                 && !TestBlocknametest.Text.Contains(StringResources.LookupString(30304))
                 && acquisition.GetSampleCount() <= Calibration.curr_calibration.n_meausure)
@@ -60,7 +60,7 @@ namespace Ixrora
                     + StringResources.LookupString(30302) + Calibration.curr_calibration.n_meausure.ToString();
             }
 
-            SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.AverageVolumeSamples());
+            SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.GetRemainingProgress());
 
             byte step = dataStore.GetCurrentStep();
             // Steps 1 to 3 each select an image. Any other step value clears it.
@@ -172,9 +172,9 @@ namespace Ixrora
             // Queued rather than called, so boi runs after this refresh returns.
             listViewAutoPump.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boi));
 
-            TestBlocktesttimePump.Text = StringResources.LookupString(30229) + dataStore.AverageFlowSamples().ToString();
+            TestBlocktesttimePump.Text = StringResources.LookupString(30229) + dataStore.GetRemainingTime().ToString();
 
-            SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.AverageVolumeSamples());
+            SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.GetRemainingProgress());
         }
 
         // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. This
