@@ -26,7 +26,7 @@ internal partial class CivDataGrid
             if (Ixrora.ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(4633))
             {
                 file_name = DataFolder + StringResources.LookupString(4647) + Ixrora.ParamDataInj.current_InjectorData.Coil2_NewPulseFileName;
-                pumpQueue.Load(file_name);
+                coil2Pulse.Load(file_name);
                 if (Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil2_TotalPulseTime == ResourceAccess.GetFloat(9))
                 {
                     PumpCommandSender.SendIdByte((byte)ResourceAccess.GetInt(1));
@@ -43,8 +43,8 @@ internal partial class CivDataGrid
                 elapsedSeconds = (int)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].TotalPulseTime;
                 PulseController.WriteRanges((uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].TotalPulseTime, (uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil1_Delay);
                 SendPrimaryFrame(PulseController.ExtractPayload());
-                pumpQueue.WriteRanges((uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil2_TotalPulseTime, (uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil2_Delay);
-                SendSecondaryFrame(pumpQueue.ExtractPayload());
+                coil2Pulse.WriteRanges((uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil2_TotalPulseTime, (uint)Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Coil2_Delay);
+                SendSecondaryFrame(coil2Pulse.ExtractPayload());
             }
             else
             {
@@ -369,7 +369,7 @@ internal partial class CivDataGrid
     }
     /// <summary>
     /// Splits IsaVoltage on a separator character and drops one entry counted from the end. It then
-    /// fills IsaVersions reading the list from its end, and sends the first entry as a piezo value
+    /// fills IsaVoltages reading the list from its end, and sends the first entry as a piezo value
     /// only when it is not zero.
     /// </summary>
     private void ApplyIsaVoltage(int param)
@@ -382,13 +382,13 @@ internal partial class CivDataGrid
             List<string> list_temp = new List<string>(isaV);
             list_temp.RemoveAt(list_temp.Count - ResourceAccess.GetInt(4));
             isaV = list_temp.ToArray();
-            IsaVersions = new string[isaV.Length];
+            IsaVoltages = new string[isaV.Length];
             for (int i = ResourceAccess.GetInt(1); i < isaV.Length; i += ResourceAccess.GetInt(4))
             {
-                IsaVersions[i] = isaV[isaV.Length - (ResourceAccess.GetInt(4) + i)];
+                IsaVoltages[i] = isaV[isaV.Length - (ResourceAccess.GetInt(4) + i)];
             }
             // Convert.ToByte throws on empty or non-numeric text and on values above 255.
-            byte isaTemp = Convert.ToByte(IsaVersions[ResourceAccess.GetInt(1)]);
+            byte isaTemp = Convert.ToByte(IsaVoltages[ResourceAccess.GetInt(1)]);
             if (isaTemp != 0)
             {
                 float complemento = PulseController.ComputeRate((float)isaTemp);
@@ -545,7 +545,7 @@ internal partial class CivDataGrid
                     CodingSampleIndex = (byte)ResourceAccess.GetInt(1);
                     return success;
                 }
-                HoldCount = (byte)ResourceAccess.GetInt(3);
+                StepIndicator = (byte)ResourceAccess.GetInt(3);
             }
             else if (mode == StringResources.LookupString(4927))
             {
@@ -556,9 +556,9 @@ internal partial class CivDataGrid
                     CodingSampleIndex = (byte)ResourceAccess.GetInt(1);
                     return success;
                 }
-                HoldCount = (byte)ResourceAccess.GetInt(3);
+                StepIndicator = (byte)ResourceAccess.GetInt(3);
             }
-            // A mode that matches neither name returns here with HoldCount and CodingSampleIndex
+            // A mode that matches neither name returns here with StepIndicator and CodingSampleIndex
             // untouched.
             return success;
         }
@@ -571,36 +571,36 @@ internal partial class CivDataGrid
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    activeCount = ComputeLowerLimit(code, measured, upper, lower);
+                    stepLimit = ComputeLowerLimit(code, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    activeCount = LookupStepIndex(code, measured, upper, lower);
+                    stepLimit = LookupStepIndex(code, measured, upper, lower);
                 }
                 // Integer division truncates toward zero. When mode matches neither name,
-                // activeCount keeps its value from an earlier call.
-                correction = activeCount / ResourceAccess.GetInt(3);
+                // stepLimit keeps its value from an earlier call.
+                correction = stepLimit / ResourceAccess.GetInt(3);
             }
             if (measured > upper)
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    activeCount = ComputeLowerLimit(code, measured, upper, lower);
+                    stepLimit = ComputeLowerLimit(code, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    activeCount = LookupStepIndex(code, measured, upper, lower);
+                    stepLimit = LookupStepIndex(code, measured, upper, lower);
                 }
                 // Above the band the divisor depends on whether measured reaches a second resource
-                // threshold, so a different fraction of activeCount is used.
+                // threshold, so a different fraction of stepLimit is used.
                 if (measured >= ResourceAccess.GetFloat(1))
                 {
-                    correction = activeCount / ResourceAccess.GetInt(3);
+                    correction = stepLimit / ResourceAccess.GetInt(3);
                     correction *= -1;
                 }
                 else
                 {
-                    correction = activeCount / ResourceAccess.GetInt(12);
+                    correction = stepLimit / ResourceAccess.GetInt(12);
                     correction *= -1;
                 }
             }
@@ -648,27 +648,27 @@ internal partial class CivDataGrid
                 abs_correction = correction;
                 abs_last = LastCorrection;
             }
-            // A step larger than the limit is clamped to activeCount with the sign of the previous
+            // A step larger than the limit is clamped to stepLimit with the sign of the previous
             // correction. It fails instead when the sample count has reached its maximum or the
             // previous step was already at the limit.
-            if (abs_correction > activeCount || CodingSampleIndex >= ResourceAccess.GetInt(6))
+            if (abs_correction > stepLimit || CodingSampleIndex >= ResourceAccess.GetInt(6))
             {
                 if (CodingSampleIndex >= ResourceAccess.GetInt(6))
                 {
                     success = ResourceAccess.GetInt(1) != 0;
                 }
-                else if (abs_last == activeCount)
+                else if (abs_last == stepLimit)
                 {
                     success = ResourceAccess.GetInt(1) != 0;
                 }
                 else if (LastCorrection < ResourceAccess.GetInt(1))
                 {
-                    correction = activeCount;
+                    correction = stepLimit;
                     correction *= -1;
                 }
                 else
                 {
-                    correction = activeCount;
+                    correction = stepLimit;
                 }
             }
         }
@@ -697,18 +697,18 @@ internal partial class CivDataGrid
         LoggingSetup.LogTrace(StringResources.LookupString(5075) + mode
             + StringResources.LookupString(4878) + code
             + StringResources.LookupString(5062) + correction.ToString());
-        // LastCorrection and HoldCount change only when the flow is outside the band, and
-        // HoldCount differs for a low and a high flow. If lower exceeds upper both blocks run and
+        // LastCorrection and StepIndicator change only when the flow is outside the band, and
+        // StepIndicator differs for a low and a high flow. If lower exceeds upper both blocks run and
         // the second wins.
         if (measured < lower)
         {
             LastCorrection = correction;
-            HoldCount = (byte)ResourceAccess.GetInt(3);
+            StepIndicator = (byte)ResourceAccess.GetInt(3);
         }
         if (measured > upper)
         {
             LastCorrection = correction;
-            HoldCount = (byte)ResourceAccess.GetInt(4);
+            StepIndicator = (byte)ResourceAccess.GetInt(4);
         }
         return success;
     }

@@ -393,7 +393,7 @@ internal partial class CivDataGrid
                 this.CodingSampleIndex = (byte)ResourceAccess.GetInt(1);
                 return found;
             }
-            this.HoldCount = (byte)ResourceAccess.GetInt(3);
+            this.StepIndicator = (byte)ResourceAccess.GetInt(3);
             return found;
         }
 
@@ -514,13 +514,13 @@ internal partial class CivDataGrid
         if (value < lowerLimit)
         {
             LastCorrection = correction;
-            this.HoldCount = (byte)ResourceAccess.GetInt(3);
+            this.StepIndicator = (byte)ResourceAccess.GetInt(3);
         }
-        // HoldCount differs by direction: one value below lowerLimit, another above upperLimit.
+        // StepIndicator differs by direction: one value below lowerLimit, another above upperLimit.
         if (value > upperLimit)
         {
             LastCorrection = correction;
-            this.HoldCount = (byte)ResourceAccess.GetInt(4);
+            this.StepIndicator = (byte)ResourceAccess.GetInt(4);
         }
         return found;
     }

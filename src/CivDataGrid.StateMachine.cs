@@ -28,14 +28,14 @@ internal partial class CivDataGrid
         {
             PauseCounter -= ResourceAccess.GetInt(4);
         }
-        switch (UiState)
+        switch (TestState)
         {
             // Entry state. It checks whether the injector needs cooling, waits out PauseCounter,
             // then picks and starts the next test.
             case 0:
             {
                 IsStepComplete = (ResourceAccess.GetInt(1) != 0);
-                HoldCount = (byte)ResourceAccess.GetInt(1);
+                StepIndicator = (byte)ResourceAccess.GetInt(1);
                 // The temperature is read before ResetReadings, which clears what Measurer holds
                 // for the next step.
                 float temperature = (float)Math.Round((double)Measurer.GetInjectorTemperature(), ResourceAccess.GetInt(4));
@@ -46,7 +46,7 @@ internal partial class CivDataGrid
                 if (temperature > Calibration.curr_calibration.cooling_high && ParamDataInj.current_InjectorData.Manufacturer == StringResources.LookupString(3466) && CurrentInjectorResult != null)
                 {
                     statusText = (string)Application.Current.Resources[StringResources.LookupString(3456)];
-                    UiState = (byte)ResourceAccess.GetInt(12);
+                    TestState = (byte)ResourceAccess.GetInt(12);
                     SubState = (byte)ResourceAccess.GetInt(11);
                     LoggingSetup.LogInfo(StringResources.LookupString(2680) + temperature.ToString());
                     return;
@@ -62,7 +62,7 @@ internal partial class CivDataGrid
                 CurrentInjectorResult = SelectInjectorTest();
                 if (CurrentInjectorResult.testName == null || IsAborted)
                 {
-                    UiState = (byte)ResourceAccess.GetInt(11);
+                    TestState = (byte)ResourceAccess.GetInt(11);
                     statusText = (string)Application.Current.Resources[StringResources.LookupString(2662)];
                     // End of run, reached when no test is left or on abort. The response times are
                     // averaged before the status line is built.
@@ -98,7 +98,7 @@ internal partial class CivDataGrid
                 if (Calibration.curr_calibration.machine.Contains(StringResources.LookupString(2646)))
                 {
                     statusText = string.Concat((string)Application.Current.Resources[StringResources.LookupString(2636)], GetMotorSpeedText(ResourceAccess.GetInt(4) != 0), StringResources.LookupString(2630));
-                    UiState = (byte)ResourceAccess.GetInt(10);
+                    TestState = (byte)ResourceAccess.GetInt(10);
                     if (CurrentMotorSpeed == ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].MotorSpeed)
                     {
                         IsSpeedChangePending = (ResourceAccess.GetInt(4) != 0);
@@ -123,7 +123,7 @@ internal partial class CivDataGrid
                 // grades against MinAcceptedFlow and MaxAcceptedFlow.
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
-                UiState = (byte)ResourceAccess.GetInt(4);
+                TestState = (byte)ResourceAccess.GetInt(4);
                 string str35 = StringResources.LookupString(2614);
                 string text12 = ParamDataInj.current_InjectorData.Model;
                 string str36 = StringResources.LookupString(2599);
@@ -161,7 +161,7 @@ internal partial class CivDataGrid
                 }
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
-                UiState = (byte)ResourceAccess.GetInt(4);
+                TestState = (byte)ResourceAccess.GetInt(4);
                 string str35 = StringResources.LookupString(2614);
                 string text12 = ParamDataInj.current_InjectorData.Model;
                 string str36 = StringResources.LookupString(2599);
@@ -232,13 +232,13 @@ internal partial class CivDataGrid
                     if (CodingMode == StringResources.LookupString(2787) && ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].CodeField == StringResources.LookupString(2777))
                     {
                         CodingPhase = (byte)ResourceAccess.GetInt(1);
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(3);
                     }
                     else if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].AdjustingTime == 0)
                     {
                         RemainingTime = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].TestTime;
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(4);
                         IsAdjusting = (ResourceAccess.GetInt(1) != 0);
                         statusText = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name + StringResources.LookupString(2655) + (string)Application.Current.Resources[StringResources.LookupString(2781)];
@@ -246,7 +246,7 @@ internal partial class CivDataGrid
                     else
                     {
                         RemainingTime = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].AdjustingTime;
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(1);
                         statusText = (string)Application.Current.Resources[StringResources.LookupString(2774)];
                     }
@@ -263,7 +263,7 @@ internal partial class CivDataGrid
                 // entry.
                 IsAborted = (ResourceAccess.GetInt(4) != 0);
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2767)];
-                UiState = (byte)ResourceAccess.GetInt(1);
+                TestState = (byte)ResourceAccess.GetInt(1);
                 injectionResults[ResultIndex].result = StringResources.LookupString(2744);
                 return;
             }
@@ -537,7 +537,7 @@ internal partial class CivDataGrid
                                             injectionResults[ResultIndex].newcode = "";
                                         }
                                     }
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     // Starts the pause that state 0 waits out before the next
                                     // test.
                                     PauseCounter = ResourceAccess.GetInt(3);
@@ -549,7 +549,7 @@ internal partial class CivDataGrid
                                     injectionResults[ResultIndex].data_result = measuredFlow;
                                     injectionResults[ResultIndex].time_correction = LastCorrection;
                                     injectionResults[ResultIndex].result = StringResources.LookupString(2920);
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     PauseCounter = ResourceAccess.GetInt(3);
                                 }
                                 else if (measuredFlow >= CodingMinFlow && measuredFlow <= CodingMaxFlow)
@@ -560,7 +560,7 @@ internal partial class CivDataGrid
                                     ApplyCorrection(FlowDeviation);
                                     injectionResults[ResultIndex].time_correction = LastCorrection;
                                     injectionResults[ResultIndex].result = StringResources.LookupString(2913);
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     PauseCounter = ResourceAccess.GetInt(3);
                                     // Only this CodingMode and CodeType, and only tests with a
                                     // non-zero Position, write a symbol. Position is cast to byte,
@@ -636,7 +636,7 @@ internal partial class CivDataGrid
                                             ApplyCorrection(FlowDeviation);
                                             injectionResults[ResultIndex].time_correction = LastCorrection;
                                             injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                            UiState = (byte)ResourceAccess.GetInt(1);
+                                            TestState = (byte)ResourceAccess.GetInt(1);
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
@@ -670,7 +670,7 @@ internal partial class CivDataGrid
                                             ApplyCorrection(FlowDeviation);
                                             injectionResults[ResultIndex].time_correction = LastCorrection;
                                             injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                            UiState = (byte)ResourceAccess.GetInt(1);
+                                            TestState = (byte)ResourceAccess.GetInt(1);
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
@@ -682,7 +682,7 @@ internal partial class CivDataGrid
                                         ApplyCorrection(FlowDeviation);
                                         injectionResults[ResultIndex].time_correction = LastCorrection;
                                         injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                        UiState = (byte)ResourceAccess.GetInt(1);
+                                        TestState = (byte)ResourceAccess.GetInt(1);
                                         PauseCounter = ResourceAccess.GetInt(3);
                                     }
                                 }
@@ -699,7 +699,7 @@ internal partial class CivDataGrid
                                 // The sign here is measured minus nominal, the opposite of
                                 // FlowDeviation in the coding path.
                                 ApplyCorrection(measuredFlow - ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow);
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 // Injectors with at least the ResourceAccess value 65 Points are
                                 // coded here after the result is stored. isTrg entries save the
@@ -767,16 +767,16 @@ internal partial class CivDataGrid
                                 list = new List<string>(array);
                                 list.RemoveAt(list.Count - ResourceAccess.GetInt(4));
                                 array = list.ToArray();
-                                IsaVersions = new string[text9.Length];
+                                IsaVoltages = new string[text9.Length];
                                 IsaLabels = new string[text9.Length];
                                 // The table is filled in reverse order. IsaLevel must have at
                                 // least as many entries as IsaVoltage, or the index into array
                                 // throws outside any handler.
                                 for (int i = ResourceAccess.GetInt(1); i < text9.Length; i += ResourceAccess.GetInt(4))
                                 {
-                                    IsaVersions[i] = text9[text9.Length - (ResourceAccess.GetInt(4) + i)];
+                                    IsaVoltages[i] = text9[text9.Length - (ResourceAccess.GetInt(4) + i)];
                                     IsaLabels[i] = array[text9.Length - (ResourceAccess.GetInt(4) + i)];
-                                    LoggingSetup.LogTrace(StringResources.LookupString(2823) + IsaVersions[i] + StringResources.LookupString(3070) + IsaLabels[i]);
+                                    LoggingSetup.LogTrace(StringResources.LookupString(2823) + IsaVoltages[i] + StringResources.LookupString(3070) + IsaLabels[i]);
                                 }
                                 CodeIndex = (byte)ResourceAccess.GetInt(1);
                                 CodingPhase = (byte)ResourceAccess.GetInt(3);
@@ -786,7 +786,7 @@ internal partial class CivDataGrid
                             // level has been tried, the search moves on with CurrentLabel cleared.
                             case 2:
                             {
-                                if (IsaVersions.Length > CodeIndex)
+                                if (IsaVoltages.Length > CodeIndex)
                                 {
                                     try
                                     {
@@ -794,7 +794,7 @@ internal partial class CivDataGrid
                                         // above 255. That failure, like a label index outside the
                                         // 3061 string, is caught and moves CodingPhase to the
                                         // error phase.
-                                        byte level = Convert.ToByte(IsaVersions[(int)CodeIndex]);
+                                        byte level = Convert.ToByte(IsaVoltages[(int)CodeIndex]);
                                         float rate = PulseController.ComputeRate((float)level);
                                         // SendPiezoValue returns the level actually used, and that
                                         // value is what gets logged.
@@ -809,7 +809,7 @@ internal partial class CivDataGrid
                                     }
                                     catch (Exception ex)
                                     {
-                                        LoggingSetup.LogError(StringResources.LookupString(2984) + IsaVersions[(int)CodeIndex] + StringResources.LookupString(2969) + ex.Message);
+                                        LoggingSetup.LogError(StringResources.LookupString(2984) + IsaVoltages[(int)CodeIndex] + StringResources.LookupString(2969) + ex.Message);
                                         CodingPhase = (byte)ResourceAccess.GetInt(10);
                                     }
                                     return;
@@ -865,7 +865,7 @@ internal partial class CivDataGrid
                                 // text.
                                 char label = labels[(int)Convert.ToByte(CurrentLabel)];
                                 entry.result = prefix + label.ToString();
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             }
@@ -876,7 +876,7 @@ internal partial class CivDataGrid
                                 injectionResults[ResultIndex].result = StringResources.LookupString(2956);
                                 IsAborted = (ResourceAccess.GetInt(4) != 0);
                                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2170)];
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             case 6:
@@ -896,7 +896,7 @@ internal partial class CivDataGrid
                                 }
                                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2170)];
                                 IsAborted = (ResourceAccess.GetInt(4) != 0);
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             default:
@@ -984,7 +984,7 @@ internal partial class CivDataGrid
                     {
                         PumpCommandSender.SendToggle(ResourceAccess.GetInt(4) != 0);
                     }
-                    HoldCount = (byte)ResourceAccess.GetInt(11);
+                    StepIndicator = (byte)ResourceAccess.GetInt(11);
                     SubState = (byte)ResourceAccess.GetInt(10);
                     return;
                 }
@@ -1013,13 +1013,13 @@ internal partial class CivDataGrid
                     PumpCommandSender.SendToggle(ResourceAccess.GetInt(1) != 0);
                 }
                 SendStatusFrame(ResourceAccess.GetInt(1) != 0);
-                UiState = (byte)ResourceAccess.GetInt(1);
-                HoldCount = (byte)ResourceAccess.GetInt(1);
+                TestState = (byte)ResourceAccess.GetInt(1);
+                StepIndicator = (byte)ResourceAccess.GetInt(1);
                 IsStepComplete = (ResourceAccess.GetInt(1) != 0);
                 return;
             }
             // Waits for RetryCount to run out. After that, a new message is queued on every call
-            // until UiState is changed elsewhere.
+            // until TestState is changed elsewhere.
             case 3:
             {
                 if (RetryCount != 0)

@@ -76,7 +76,7 @@ internal partial class CivDataGrid
     private int pendingTimeout;
     private const int MaxWaitMs = 200;
     private int PauseCounter;
-    private byte UiState;
+    private byte TestState;
     private ResultTestInj CurrentInjectorResult;
     private int ResultIndex;
     private byte ChannelNumber;
@@ -129,27 +129,27 @@ internal partial class CivDataGrid
     private int elapsedSeconds;
     private string CodingMode;
     public byte CodingPhase;
-    private string[] IsaVersions;
+    private string[] IsaVoltages;
     private string[] IsaLabels;
     private byte CodeIndex;
     private string CurrentLabel;
     private const string CodingErrorPrefix = "Coding impossible ";
     private const string ResponseTimeoutMessage = "Response time out of range";
     private static int LastCorrection;
-    private static int activeCount;
+    private static int stepLimit;
     private float[] CodingFlows;
     private int[] CodingTimes;
     private float FlowDeviation;
     private const byte MaxRetries = 8;
     private byte CodingSampleIndex;
-    private byte HoldCount;
+    private byte StepIndicator;
     public const byte StateOff = 0;
     public const byte StateOn = 1;
     public const byte StateStandby = 2;
     public const byte StateError = 3;
     private bool IsSpeedChangePending;
     private PayloadFile PulseController;
-    private PayloadFile pumpQueue;
+    private PayloadFile coil2Pulse;
     public civdata[] Entries;
     public civdata[] pumpData;
     private WinWarning warningWindow;
@@ -313,10 +313,10 @@ internal partial class CivDataGrid
         // with that index in this class feeds this loop, and index ResourceAccess.GetInt(3) goes
         // to another queue.
         chQueue.AssignSignal(ret, ResourceAccess.GetInt(4));
-        // PulseController, pumpQueue and Measurer are created on this thread before the loop
+        // PulseController, coil2Pulse and Measurer are created on this thread before the loop
         // starts. ConfigureValves and the pulse-file cases rely on them existing.
         PulseController = new PayloadFile();
-        pumpQueue = new PayloadFile();
+        coil2Pulse = new PayloadFile();
         Measurer = new InverterController(ResourceAccess.GetInt(1) != 0);
         while (running)
         {
@@ -410,7 +410,7 @@ internal partial class CivDataGrid
                             string pulseFile = DataFolder + StringResources.LookupString(3250) + payload.Label;
                             PulseController.Load(pulseFile);
                             string coilFile = DataFolder + StringResources.LookupString(3250) + ParamDataInj.current_InjectorData.Coil2_NewPulseFileName;
-                            pumpQueue.Load(coilFile);
+                            coil2Pulse.Load(coilFile);
                             // The id byte depends on whether the second coil has a zero offset.
                             if (payload.Offset == 0)
                                 PumpCommandSender.SendIdByte((byte)ResourceAccess.GetInt(1));
@@ -424,8 +424,8 @@ internal partial class CivDataGrid
                             // the frame is taken from the file's current state.
                             PulseController.WriteRanges(payload.EndTick, payload.StartTick);
                             SendPrimaryFrame(PulseController.ExtractPayload());
-                            pumpQueue.WriteRanges(payload.Offset, payload.Length);
-                            SendSecondaryFrame(pumpQueue.ExtractPayload());
+                            coil2Pulse.WriteRanges(payload.Offset, payload.Length);
+                            SendSecondaryFrame(coil2Pulse.ExtractPayload());
                         }
                         else
                         {
@@ -555,7 +555,7 @@ internal partial class CivDataGrid
                     {
                         ActiveStage = StringResources.LookupString(3352);
                         injectionPending = ResourceAccess.GetInt(4) != 0;
-                        UiState = (byte)ResourceAccess.GetInt(1);
+                        TestState = (byte)ResourceAccess.GetInt(1);
                         PauseCounter = ResourceAccess.GetInt(1);
                     }
                     if (Calibration.curr_calibration.low_pressure_ctrl
@@ -575,7 +575,7 @@ internal partial class CivDataGrid
                     IsAborted = ResourceAccess.GetInt(1) != 0;
                     ActiveStage = StringResources.LookupString(3352);
                     InverterController.flowScale = ResourceAccess.GetFloat(94);
-                    UiState = (byte)ResourceAccess.GetInt(1);
+                    TestState = (byte)ResourceAccess.GetInt(1);
                     if (Calibration.curr_calibration.low_pressure_ctrl
                         && ParamDataPump.current_PumpData.default_vacuum == StringResources.LookupString(3208))
                     {
@@ -627,7 +627,7 @@ internal partial class CivDataGrid
                         else if (ActiveStage == StringResources.LookupString(3352))
                         {
                             injectionPending = ResourceAccess.GetInt(4) != 0;
-                            UiState = (byte)ResourceAccess.GetInt(1);
+                            TestState = (byte)ResourceAccess.GetInt(1);
                             PauseCounter = ResourceAccess.GetInt(1);
                         }
                     }
@@ -814,7 +814,7 @@ internal partial class CivDataGrid
     }
 
     /// <summary>
-    /// Pump counterpart of RunStateMachine. Case 6 leaves UiState at its entry value, so the first
+    /// Pump counterpart of RunStateMachine. Case 6 leaves TestState at its entry value, so the first
     /// call starts the secondary timer. Each selected test then runs with its settings for its
     /// TestTime, which OnTimerTick counts down in delayCounter. When FindFreePumpSlot finds no
     /// other pending test, the timer is stopped and the results are saved.
@@ -825,10 +825,10 @@ internal partial class CivDataGrid
         {
             return;
         }
-        if (UiState == ResourceAccess.GetInt(1))
+        if (TestState == ResourceAccess.GetInt(1))
         {
             StartSecondaryTimer();
-            UiState = (byte)ResourceAccess.GetInt(4);
+            TestState = (byte)ResourceAccess.GetInt(4);
         }
         else
         {
@@ -897,6 +897,6 @@ internal partial class CivDataGrid
 
     public byte GetCurrentStep()
     {
-        return HoldCount;
+        return StepIndicator;
     }
 }
