@@ -538,7 +538,7 @@ internal partial class CivDataGrid
             LastCorrection = correction;
             if (mode == StringResources.LookupString(4947))
             {
-                if (correction > ComputeLowerLimit(code, measured, upper, lower))
+                if (correction > ComputeStepLimit(code, measured, upper, lower))
                 {
                     LoggingSetup.LogInfo(StringResources.LookupString(4950));
                     success = ResourceAccess.GetInt(1) != 0;
@@ -549,7 +549,7 @@ internal partial class CivDataGrid
             }
             else if (mode == StringResources.LookupString(4927))
             {
-                if (correction > LookupStepIndex(code, measured, upper, lower))
+                if (correction > LookupStepLimit(code, measured, upper, lower))
                 {
                     LoggingSetup.LogInfo(StringResources.LookupString(4950));
                     success = ResourceAccess.GetInt(1) != 0;
@@ -571,11 +571,11 @@ internal partial class CivDataGrid
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    stepLimit = ComputeLowerLimit(code, measured, upper, lower);
+                    stepLimit = ComputeStepLimit(code, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    stepLimit = LookupStepIndex(code, measured, upper, lower);
+                    stepLimit = LookupStepLimit(code, measured, upper, lower);
                 }
                 // Integer division truncates toward zero. When mode matches neither name,
                 // stepLimit keeps its value from an earlier call.
@@ -585,11 +585,11 @@ internal partial class CivDataGrid
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    stepLimit = ComputeLowerLimit(code, measured, upper, lower);
+                    stepLimit = ComputeStepLimit(code, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    stepLimit = LookupStepIndex(code, measured, upper, lower);
+                    stepLimit = LookupStepLimit(code, measured, upper, lower);
                 }
                 // Above the band the divisor depends on whether measured reaches a second resource
                 // threshold, so a different fraction of stepLimit is used.
@@ -717,7 +717,7 @@ internal partial class CivDataGrid
     /// A flow inside the band, or a code in neither table, gives the default. The (int) cast drops
     /// the fraction, so 12.9 becomes 12.
     /// </summary>
-    private int ComputeLowerLimit(string code, float measured, float upper, float lower)
+    private int ComputeStepLimit(string code, float measured, float upper, float lower)
     {
         int limit = ResourceAccess.GetInt(1);
         float selected = ResourceAccess.GetFloat(9);

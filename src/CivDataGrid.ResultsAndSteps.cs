@@ -153,13 +153,13 @@ internal partial class CivDataGrid
     }
 
     /// <summary>
-    /// Returns the default index while value is inside the limits. Outside them, the index comes
-    /// from a per-step-name table. A name not in the table leaves step at its default, so index
-    /// becomes that default truncated to int.
+    /// Returns the default step limit while value is inside the limits. Outside them, the step
+    /// limit comes from a per-step-name table. A name not in the table leaves step at its default,
+    /// so limit becomes that default truncated to int.
     /// </summary>
-    private int LookupStepIndex(String stepName, float value, float upperLimit, float lowerLimit)
+    private int LookupStepLimit(String stepName, float value, float upperLimit, float lowerLimit)
     {
-        int index = ResourceAccess.GetInt(1);
+        int limit = ResourceAccess.GetInt(1);
         float step = ResourceAccess.GetFloat(9);
 
         if (value < lowerLimit)
@@ -225,7 +225,7 @@ internal partial class CivDataGrid
                 step = (int)ResourceAccess.GetFloat(38);
             }
 
-            index = (int)step;
+            limit = (int)step;
         }
 
         // Runs after the lower-limit check, so if lowerLimit exceeds upperLimit and both tests
@@ -293,10 +293,10 @@ internal partial class CivDataGrid
                 step = (int)ResourceAccess.GetFloat(340);
             }
 
-            index = (int)step;
+            limit = (int)step;
         }
 
-        return index;
+        return limit;
     }
 
     /// <summary>
