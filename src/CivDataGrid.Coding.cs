@@ -415,7 +415,7 @@ partial class CivDataGrid
         // The value from resource 191 is the not-found marker and must never equal a real index
         // into injectionResults.
         int esiste_c = ResourceAccess.GetInt(191);
-        List<int> Prog_timeB = new List<int>();
+        List<int> responseTimes = new List<int>();
 
         if (injectionResults != null)
         {
@@ -433,14 +433,14 @@ partial class CivDataGrid
 
             // Averaging starts at the first matching entry. Marking and averaging below run only
             // when a match was found.
-            for (int zz = esiste_c; zz < injectionResults.Count; zz++)
+            for (int i = esiste_c; i < injectionResults.Count; i++)
             {
-                if (ChannelNumber == injectionResults[zz].channel)
+                if (ChannelNumber == injectionResults[i].channel)
                 {
-                    if (injectionResults[zz].testName == ParamDataInj.current_InjectorData.TestForResponseTime)
+                    if (injectionResults[i].testName == ParamDataInj.current_InjectorData.TestForResponseTime)
                     {
-                        Prog_timeB.Add(injectionResults[zz].response_time);
-                        LoggingSetup.LogInfo("Response time inj " + injectionResults[zz].response_time.ToString());
+                        responseTimes.Add(injectionResults[i].response_time);
+                        LoggingSetup.LogInfo("Response time inj " + injectionResults[i].response_time.ToString());
                     }
                 }
             }
@@ -453,19 +453,19 @@ partial class CivDataGrid
                     // Average() never sees an empty list here, because the entry at esiste_c
                     // matches both filters and is added first. The cast truncates, so 20.67
                     // becomes 20.
-                    average = (int)Prog_timeB.Average();
+                    average = (int)responseTimes.Average();
                 }
                 else
                 {
                     // Without keepRaw the injector's nominal ResponseTime is subtracted from the
                     // truncated average, e.g. 20 minus 15 gives 5. The result can be negative.
-                    average = (int)Prog_timeB.Average() - ParamDataInj.current_InjectorData.ResponseTime;
+                    average = (int)responseTimes.Average() - ParamDataInj.current_InjectorData.ResponseTime;
                 }
                 // This overwrites the first matching entry with the truncated average, so a later
                 // call averages that stored value with the remaining raw ones. With raw times 10,
                 // 20 and 31 the first entry becomes 20; a second call then averages 20, 20 and 31
                 // to 23.
-                injectionResults[esiste_c].response_time = ((int)Prog_timeB.Average());
+                injectionResults[esiste_c].response_time = ((int)responseTimes.Average());
             }
         }
 
@@ -495,7 +495,7 @@ partial class CivDataGrid
         {
             // A channel's results are addressed as offsets from its first entry, using fixed
             // offsets 2 to 5 plus offsets read from resources.
-            int b_to_b = FindChannelIndex();
+            int channelStart = FindChannelIndex();
             CodeEncoder.CodeResult result;
             string mode = CodingMode;
 
@@ -506,22 +506,22 @@ partial class CivDataGrid
                 // The two fixed-layout encoders get the average minus the nominal response time.
                 // The EncodeList branch below passes the raw average.
                 if (ParamDataInj.current_InjectorData.CodeType == StringResources.LookupString(5146))
-                    result = CodeEncoder.EncodeInputs(ComputeAverageResponseTime(false), injectionResults[2 + b_to_b].time_correction, injectionResults[3 + b_to_b].time_correction, injectionResults[4 + b_to_b].time_correction, injectionResults[5 + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(24) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(42) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(6) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(43) + b_to_b].time_correction, ParamDataInj.current_InjectorData.CheckSum_M);
+                    result = CodeEncoder.EncodeInputs(ComputeAverageResponseTime(false), injectionResults[2 + channelStart].time_correction, injectionResults[3 + channelStart].time_correction, injectionResults[4 + channelStart].time_correction, injectionResults[5 + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(24) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(42) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(6) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(43) + channelStart].time_correction, ParamDataInj.current_InjectorData.CheckSum_M);
 
                 else if (ParamDataInj.current_InjectorData.CodeType == StringResources.LookupString(5148))
 
-                    result = CodeEncoder.EncodeWideInputs(ComputeAverageResponseTime(false), injectionResults[2 + b_to_b].time_correction, injectionResults[3 + b_to_b].time_correction, injectionResults[4 + b_to_b].time_correction, injectionResults[5 + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(24) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(42) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(6) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(43) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(46) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(47) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(44) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(48) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(49) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(50) + b_to_b].time_correction, injectionResults[ResourceAccess.GetInt(29) + b_to_b].time_correction, ParamDataInj.current_InjectorData.CheckSum_M);
+                    result = CodeEncoder.EncodeWideInputs(ComputeAverageResponseTime(false), injectionResults[2 + channelStart].time_correction, injectionResults[3 + channelStart].time_correction, injectionResults[4 + channelStart].time_correction, injectionResults[5 + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(24) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(42) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(6) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(43) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(46) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(47) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(44) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(48) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(49) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(50) + channelStart].time_correction, injectionResults[ResourceAccess.GetInt(29) + channelStart].time_correction, ParamDataInj.current_InjectorData.CheckSum_M);
 
                 else if (ParamDataInj.current_InjectorData.CodeType == StringResources.LookupString(5150))
                 {
                     TargetCorrector corrector = new TargetCorrector();
                     civdata[] copy = new civdata[Entries.Length];
 
-                    for (int pu = 0; pu < Entries.Length; pu++)
+                    for (int i = 0; i < Entries.Length; i++)
                     {
-                        copy[pu].ElapsedTime = Entries[pu].ElapsedTime;
-                        copy[pu].press = Entries[pu].press;
-                        copy[pu].InjectedQuantity = Entries[pu].InjectedQuantity;
+                        copy[i].ElapsedTime = Entries[i].ElapsedTime;
+                        copy[i].press = Entries[i].press;
+                        copy[i].InjectedQuantity = Entries[i].InjectedQuantity;
                     }
 
                     string targetPath = MainWindow.pathTrg + ParamDataInj.current_InjectorData.InjectorCode + StringResources.LookupString(5136);
@@ -582,12 +582,12 @@ partial class CivDataGrid
                 result = default(CodeEncoder.CodeResult);
                 // Takes Points consecutive time corrections, starting two entries after the
                 // channel's first entry.
-                int[] time1 = new int[(int)ParamDataInj.current_InjectorData.Points];
-                for (int i1 = 0; i1 < ParamDataInj.current_InjectorData.Points; i1++)
+                int[] timeCorrections = new int[(int)ParamDataInj.current_InjectorData.Points];
+                for (int i = 0; i < ParamDataInj.current_InjectorData.Points; i++)
                 {
-                    time1[i1] = injectionResults[2 + i1 + b_to_b].time_correction;
+                    timeCorrections[i] = injectionResults[2 + i + channelStart].time_correction;
                 }
-                result = CodeEncoder.BuildResult(ParamDataInj.current_InjectorData.CodeType, (int)ParamDataInj.current_InjectorData.Points, ParamDataInj.current_InjectorData.Calibration_Id, time1);
+                result = CodeEncoder.BuildResult(ParamDataInj.current_InjectorData.CodeType, (int)ParamDataInj.current_InjectorData.Points, ParamDataInj.current_InjectorData.Calibration_Id, timeCorrections);
 
                 if (result.IsValid)
                 {
@@ -679,9 +679,9 @@ partial class CivDataGrid
         injectionResults[ResultIndex].correction = value;
     }
 
-    public void UpdateNewCode(int a, string codice)
+    public void UpdateNewCode(int resultIndex, string codice)
     {
-        injectionResults[a].newcode = codice;
+        injectionResults[resultIndex].newcode = codice;
 
         // Appends to the existing status text on every call. A missing "esiti_after_coding"
         // resource adds an empty string.

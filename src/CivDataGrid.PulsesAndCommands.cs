@@ -180,13 +180,13 @@ internal partial class CivDataGrid
         return ResourceAccess.GetInt(1) != 0;
     }
     /// <summary>
-    /// CurrentTestIndex must be in range for the injector list when param is true, and for the pump
-    /// list when it is false.
+    /// CurrentTestIndex must be in range for the injector list when injectorTest is true, and for
+    /// the pump list when it is false.
     /// </summary>
-    public string GetMotorSpeedText(bool param)
+    public string GetMotorSpeedText(bool injectorTest)
     {
         string speed_test = "";
-        if (param)
+        if (injectorTest)
         {
             Ixrora.ParamDataInj.InjectorData.TestData dataTest = Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex];
             speed_test = dataTest.MotorSpeed.ToString();
@@ -372,41 +372,41 @@ internal partial class CivDataGrid
     /// fills IsaVoltages reading the list from its end, and sends the first entry as a piezo value
     /// only when it is not zero.
     /// </summary>
-    private void ApplyIsaVoltage(int param)
+    private void ApplyIsaVoltage(int pressure)
     {
         if (Ixrora.ParamDataInj.current_InjectorData.Manufacturer == StringResources.LookupString(4983) && Ixrora.ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(4973))
         {
             char[] separator = new char[ResourceAccess.GetInt(4)];
             separator[ResourceAccess.GetInt(1)] = (char)ResourceAccess.GetInt(84);
-            string[] isaV = Ixrora.ParamDataInj.current_InjectorData.IsaVoltage.Split(separator);
-            List<string> list_temp = new List<string>(isaV);
+            string[] voltages = Ixrora.ParamDataInj.current_InjectorData.IsaVoltage.Split(separator);
+            List<string> list_temp = new List<string>(voltages);
             list_temp.RemoveAt(list_temp.Count - ResourceAccess.GetInt(4));
-            isaV = list_temp.ToArray();
-            IsaVoltages = new string[isaV.Length];
-            for (int i = ResourceAccess.GetInt(1); i < isaV.Length; i += ResourceAccess.GetInt(4))
+            voltages = list_temp.ToArray();
+            IsaVoltages = new string[voltages.Length];
+            for (int i = ResourceAccess.GetInt(1); i < voltages.Length; i += ResourceAccess.GetInt(4))
             {
-                IsaVoltages[i] = isaV[isaV.Length - (ResourceAccess.GetInt(4) + i)];
+                IsaVoltages[i] = voltages[voltages.Length - (ResourceAccess.GetInt(4) + i)];
             }
             // Convert.ToByte throws on empty or non-numeric text and on values above 255.
-            byte isaTemp = Convert.ToByte(IsaVoltages[ResourceAccess.GetInt(1)]);
-            if (isaTemp != 0)
+            byte voltage = Convert.ToByte(IsaVoltages[ResourceAccess.GetInt(1)]);
+            if (voltage != 0)
             {
-                float complemento = PulseController.ComputeRate((float)isaTemp);
-                isaTemp = PumpCommandSender.SendPiezoValue(isaTemp, ResourceAccess.GetInt(4) != 0, ResourceAccess.GetInt(4) != 0, complemento);
+                float complemento = PulseController.ComputeRate((float)voltage);
+                voltage = PumpCommandSender.SendPiezoValue(voltage, ResourceAccess.GetInt(4) != 0, ResourceAccess.GetInt(4) != 0, complemento);
             }
         }
     }
     /// <summary>
     /// Returns the default byte unless both the manufacturer and the injector type match.
     /// </summary>
-    private byte ComputePressureCode(int param, bool value_high_press)
+    private byte ComputePressureCode(int pressure, bool value_high_press)
     {
         byte result = (byte)ResourceAccess.GetInt(1);
         if (Ixrora.ParamDataInj.current_InjectorData.Manufacturer == StringResources.LookupString(4963))
         {
             if (Ixrora.ParamDataInj.current_InjectorData.InjectorType == StringResources.LookupString(4953))
             {
-                result = ComputeIsaCode(param);
+                result = ComputeIsaCode(pressure);
             }
         }
         return result;
@@ -417,52 +417,52 @@ internal partial class CivDataGrid
     /// </summary>
     private byte ComputeIsaCode(int value)
     {
-        byte binding = (byte)ResourceAccess.GetInt(1);
+        byte result = (byte)ResourceAccess.GetInt(1);
         // Integer division truncates, so the pressure is compared in whole units of this divisor.
         value = value / ResourceAccess.GetInt(46);
         char[] separator = new char[ResourceAccess.GetInt(4)];
         separator[ResourceAccess.GetInt(1)] = (char)ResourceAccess.GetInt(84);
-        string[] isalp = Ixrora.ParamDataInj.current_InjectorData.IsaLevel.Split(separator);
+        string[] isaLevels = Ixrora.ParamDataInj.current_InjectorData.IsaLevel.Split(separator);
         byte column = (byte)ResourceAccess.GetInt(1);
-        bool value_high = (byte)ResourceAccess.GetInt(1) != 0;
+        bool label_found = (byte)ResourceAccess.GetInt(1) != 0;
         // When the first two labels are equal and match CurrentLabel, a fixed column is used;
         // otherwise column is the position of CurrentLabel in the list. A label that is not found,
         // or an empty CurrentLabel, returns the default byte.
-        if (isalp[ResourceAccess.GetInt(1)] == isalp[ResourceAccess.GetInt(4)] && CurrentLabel == isalp[ResourceAccess.GetInt(1)])
+        if (isaLevels[ResourceAccess.GetInt(1)] == isaLevels[ResourceAccess.GetInt(4)] && CurrentLabel == isaLevels[ResourceAccess.GetInt(1)])
         {
             column = (byte)ResourceAccess.GetInt(12);
-            value_high = (byte)ResourceAccess.GetInt(4) != 0;
+            label_found = (byte)ResourceAccess.GetInt(4) != 0;
         }
         else
         {
-            for (int i = ResourceAccess.GetInt(1); i < isalp.Length; i += ResourceAccess.GetInt(4))
+            for (int i = ResourceAccess.GetInt(1); i < isaLevels.Length; i += ResourceAccess.GetInt(4))
             {
-                if (isalp[i] == CurrentLabel)
+                if (isaLevels[i] == CurrentLabel)
                 {
-                    value_high = (byte)ResourceAccess.GetInt(4) != 0;
+                    label_found = (byte)ResourceAccess.GetInt(4) != 0;
                     break;
                 }
                 column = (byte)(column + ResourceAccess.GetInt(4));
             }
         }
-        if (!value_high || CurrentLabel == "")
+        if (!label_found || CurrentLabel == "")
         {
-            return binding;
+            return result;
         }
         // Each table holds a leading pressure followed by a separated list with one value per
         // column. The arrays have a fixed size, so a table with more fields than that throws
         // IndexOutOfRangeException.
-        IEnumerable<string> a = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageLowPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
-        IEnumerable<string> b = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageMidPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
-        IEnumerable<string> c = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageNominalPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
-        byte current_value = (byte)ResourceAccess.GetInt(1);
+        IEnumerable<string> lowFields = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageLowPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
+        IEnumerable<string> midFields = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageMidPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
+        IEnumerable<string> nominalFields = Serializer.SplitFields(Ixrora.ParamDataInj.current_InjectorData.IsaVoltageNominalPressure, StringResources.LookupString(4959), StringResources.LookupString(4945));
+        byte value_low = (byte)ResourceAccess.GetInt(1);
         byte value_bar = (byte)ResourceAccess.GetInt(1);
         byte value_nominal = (byte)ResourceAccess.GetInt(1);
         string[] isaVLP = new string[ResourceAccess.GetInt(3)];
         string[] isaVMP = new string[ResourceAccess.GetInt(3)];
         string[] isaVNP = new string[ResourceAccess.GetInt(3)];
         byte count = (byte)ResourceAccess.GetInt(1);
-        foreach (string item in a)
+        foreach (string item in lowFields)
         {
             isaVLP[count] = item;
             count = (byte)(count + ResourceAccess.GetInt(4));
@@ -470,12 +470,12 @@ internal partial class CivDataGrid
         // Convert.ToByte throws FormatException for non-numeric text and OverflowException above
         // 255. The low and nominal pressures must always be present, while an empty mid pressure
         // leaves value_bar at the default.
-        current_value = Convert.ToByte(isaVLP[ResourceAccess.GetInt(1)]);
+        value_low = Convert.ToByte(isaVLP[ResourceAccess.GetInt(1)]);
         string[] regIsaLP = isaVLP[ResourceAccess.GetInt(4)].Split(separator);
         count = (byte)ResourceAccess.GetInt(1);
-        foreach (string str2 in b)
+        foreach (string item in midFields)
         {
-            isaVMP[count] = str2;
+            isaVMP[count] = item;
             count = (byte)(count + ResourceAccess.GetInt(4));
         }
         if (isaVMP[ResourceAccess.GetInt(1)] != "")
@@ -484,9 +484,9 @@ internal partial class CivDataGrid
         }
         string[] regIsaMP = isaVMP[ResourceAccess.GetInt(4)].Split(separator);
         count = (byte)ResourceAccess.GetInt(1);
-        foreach (string str3 in c)
+        foreach (string item in nominalFields)
         {
-            isaVNP[count] = str3;
+            isaVNP[count] = item;
             count = (byte)(count + ResourceAccess.GetInt(4));
         }
         value_nominal = Convert.ToByte(isaVNP[ResourceAccess.GetInt(1)]);
@@ -494,51 +494,51 @@ internal partial class CivDataGrid
         // Branch order matters. A value at or below the low pressure takes the low entry directly,
         // and a value at or above nominal takes the nominal entry before the mid cases. With no mid pressure,
         // the last branch draws one line from low to nominal.
-        if (value <= current_value)
+        if (value <= value_low)
         {
-            binding = Convert.ToByte(regIsaLP[column]);
+            result = Convert.ToByte(regIsaLP[column]);
         }
         else if (value >= value_nominal)
         {
-            binding = Convert.ToByte(regIsaNP[column]);
+            result = Convert.ToByte(regIsaNP[column]);
         }
         else if (value == value_bar)
         {
-            binding = Convert.ToByte(regIsaMP[column]);
+            result = Convert.ToByte(regIsaMP[column]);
         }
-        else if (value > current_value && value < value_bar)
+        else if (value > value_low && value < value_bar)
         {
-            binding = (byte)Math.Round(Serializer.Interpolation.Linear(value, current_value, value_bar, Convert.ToByte(regIsaLP[column]), Convert.ToByte(regIsaMP[column])));
+            result = (byte)Math.Round(Serializer.Interpolation.Linear(value, value_low, value_bar, Convert.ToByte(regIsaLP[column]), Convert.ToByte(regIsaMP[column])));
         }
         else if (value > value_bar && value < value_nominal && value_bar != 0)
         {
-            binding = (byte)Math.Round(Serializer.Interpolation.Linear(value, value_bar, value_nominal, Convert.ToByte(regIsaMP[column]), Convert.ToByte(regIsaNP[column])));
+            result = (byte)Math.Round(Serializer.Interpolation.Linear(value, value_bar, value_nominal, Convert.ToByte(regIsaMP[column]), Convert.ToByte(regIsaNP[column])));
         }
         else if (value_bar == 0)
         {
-            binding = (byte)Math.Round(Serializer.Interpolation.Linear(value, current_value, value_nominal, Convert.ToByte(regIsaLP[column]), Convert.ToByte(regIsaNP[column])));
+            result = (byte)Math.Round(Serializer.Interpolation.Linear(value, value_low, value_nominal, Convert.ToByte(regIsaLP[column]), Convert.ToByte(regIsaNP[column])));
         }
-        return binding;
+        return result;
     }
     /// <summary>
     /// Works out the next correction for a coding step from the measured flow and reports whether
     /// the coding run may go on. A false result always resets CodingSampleIndex, so the next call
     /// starts again from the first sample.
     /// </summary>
-    private bool TryAdjustStep(string mode, string code, float measured, float upper, float lower, float flow)
+    private bool TryAdjustStep(string mode, string testName, float measured, float upper, float lower, float nominalFlow)
     {
         bool success = ResourceAccess.GetInt(4) != 0;
         int correction = ResourceAccess.GetInt(1);
         // Below the resource threshold the flow is not fitted. The correction is the stored time
         // for the current sample plus a fixed offset, checked only against the limit for this
-        // code. This path returns without advancing CodingSampleIndex.
+        // test. This path returns without advancing CodingSampleIndex.
         if (measured < ResourceAccess.GetFloat(94))
         {
             correction = CodingTimes[CodingSampleIndex] + ResourceAccess.GetInt(55);
             LastCorrection = correction;
             if (mode == StringResources.LookupString(4947))
             {
-                if (correction > ComputeStepLimit(code, measured, upper, lower))
+                if (correction > ComputeStepLimit(testName, measured, upper, lower))
                 {
                     LoggingSetup.LogInfo(StringResources.LookupString(4950));
                     success = ResourceAccess.GetInt(1) != 0;
@@ -549,7 +549,7 @@ internal partial class CivDataGrid
             }
             else if (mode == StringResources.LookupString(4927))
             {
-                if (correction > LookupStepLimit(code, measured, upper, lower))
+                if (correction > LookupStepLimit(testName, measured, upper, lower))
                 {
                     LoggingSetup.LogInfo(StringResources.LookupString(4950));
                     success = ResourceAccess.GetInt(1) != 0;
@@ -563,7 +563,7 @@ internal partial class CivDataGrid
             return success;
         }
         // The first sample has no flow history to fit, so the correction is a fraction of the
-        // limit for the code. It is positive when the flow is below the band and negated when
+        // limit for the test. It is positive when the flow is below the band and negated when
         // above it, and inside the band it keeps the default.
         if (CodingSampleIndex == 0)
         {
@@ -571,11 +571,11 @@ internal partial class CivDataGrid
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    stepLimit = ComputeStepLimit(code, measured, upper, lower);
+                    stepLimit = ComputeStepLimit(testName, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    stepLimit = LookupStepLimit(code, measured, upper, lower);
+                    stepLimit = LookupStepLimit(testName, measured, upper, lower);
                 }
                 // Integer division truncates toward zero. When mode matches neither name,
                 // stepLimit keeps its value from an earlier call.
@@ -585,11 +585,11 @@ internal partial class CivDataGrid
             {
                 if (mode == StringResources.LookupString(4947))
                 {
-                    stepLimit = ComputeStepLimit(code, measured, upper, lower);
+                    stepLimit = ComputeStepLimit(testName, measured, upper, lower);
                 }
                 else if (mode == StringResources.LookupString(4927))
                 {
-                    stepLimit = LookupStepLimit(code, measured, upper, lower);
+                    stepLimit = LookupStepLimit(testName, measured, upper, lower);
                 }
                 // Above the band the divisor depends on whether measured reaches a second resource
                 // threshold, so a different fraction of stepLimit is used.
@@ -610,8 +610,8 @@ internal partial class CivDataGrid
             // Later samples fit the correction on the stored flow and time history. The sentinel
             // index from the finders means no suitable sample was found, and then the two most
             // recent samples are used instead.
-            int peak = FindPeakIndex(flow);
-            int minimum = FindMinimumIndex(flow);
+            int peak = FindPeakIndex(nominalFlow);
+            int minimum = FindMinimumIndex(nominalFlow);
             if (peak == ResourceAccess.GetInt(6))
             {
                 LoggingSetup.LogTrace(StringResources.LookupString(4914));
@@ -627,8 +627,8 @@ internal partial class CivDataGrid
             }
             // Math.Ceiling rounds toward positive infinity, so 2.3 becomes 3 but -2.3 becomes -2;
             // negative corrections move toward zero.
-            correction = (int)Math.Ceiling(Serializer.Interpolation.Linear(flow, CodingFlows[peak], CodingFlows[minimum], CodingTimes[peak], CodingTimes[minimum]));
-            LoggingSetup.LogTrace(StringResources.LookupString(4885) + flow.ToString()
+            correction = (int)Math.Ceiling(Serializer.Interpolation.Linear(nominalFlow, CodingFlows[peak], CodingFlows[minimum], CodingTimes[peak], CodingTimes[minimum]));
+            LoggingSetup.LogTrace(StringResources.LookupString(4885) + nominalFlow.ToString()
                 + StringResources.LookupString(4878) + CodingFlows[peak].ToString()
                 + StringResources.LookupString(4878) + CodingFlows[minimum].ToString()
                 + StringResources.LookupString(4878) + CodingTimes[peak].ToString()
@@ -678,13 +678,13 @@ internal partial class CivDataGrid
             CodingSampleIndex = (byte)ResourceAccess.GetInt(1);
             return success;
         }
-        // The index advances only after a successful step. For this mode and the two codes below,
-        // reaching the given count turns the result into a failure, but the correction is still
-        // logged and stored.
+        // The index advances only after a successful step. For this mode and the two test names
+        // below, reaching the given count turns the result into a failure, but the correction is
+        // still logged and stored.
         CodingSampleIndex = (byte)(CodingSampleIndex + ResourceAccess.GetInt(4));
         if (mode == StringResources.LookupString(4927))
         {
-            if (code == StringResources.LookupString(5112) || code == StringResources.LookupString(5116))
+            if (testName == StringResources.LookupString(5112) || testName == StringResources.LookupString(5116))
             {
                 if (CodingSampleIndex >= ResourceAccess.GetInt(3))
                 {
@@ -695,7 +695,7 @@ internal partial class CivDataGrid
             }
         }
         LoggingSetup.LogTrace(StringResources.LookupString(5075) + mode
-            + StringResources.LookupString(4878) + code
+            + StringResources.LookupString(4878) + testName
             + StringResources.LookupString(5062) + correction.ToString());
         // LastCorrection and StepIndicator change only when the flow is outside the band, and
         // StepIndicator differs for a low and a high flow. If lower exceeds upper both blocks run and
@@ -713,45 +713,45 @@ internal partial class CivDataGrid
         return success;
     }
     /// <summary>
-    /// Returns the step limit for a code, from separate tables for a flow below and above the band.
-    /// A flow inside the band, or a code in neither table, gives the default. The (int) cast drops
-    /// the fraction, so 12.9 becomes 12.
+    /// Returns the step limit for a test name, from separate tables for a flow below and above the
+    /// band. A flow inside the band, or a name in neither table, gives the default. The (int) cast
+    /// drops the fraction, so 12.9 becomes 12.
     /// </summary>
-    private int ComputeStepLimit(string code, float measured, float upper, float lower)
+    private int ComputeStepLimit(string testName, float measured, float upper, float lower)
     {
         int limit = ResourceAccess.GetInt(1);
         float selected = ResourceAccess.GetFloat(9);
         if (measured < lower)
         {
-            if (code == StringResources.LookupString(5053))
+            if (testName == StringResources.LookupString(5053))
             {
                 selected = ResourceAccess.GetFloat(20);
             }
-            else if (code == StringResources.LookupString(5041))
+            else if (testName == StringResources.LookupString(5041))
             {
                 selected = ResourceAccess.GetFloat(353);
             }
-            else if (code == StringResources.LookupString(5045))
+            else if (testName == StringResources.LookupString(5045))
             {
                 selected = ResourceAccess.GetFloat(20);
             }
-            else if (code == StringResources.LookupString(5033))
+            else if (testName == StringResources.LookupString(5033))
             {
                 selected = ResourceAccess.GetFloat(353);
             }
-            else if (code == StringResources.LookupString(5037))
+            else if (testName == StringResources.LookupString(5037))
             {
                 selected = ResourceAccess.GetFloat(18);
             }
-            else if (code == StringResources.LookupString(5025))
+            else if (testName == StringResources.LookupString(5025))
             {
                 selected = ResourceAccess.GetFloat(0);
             }
-            else if (code == StringResources.LookupString(5029))
+            else if (testName == StringResources.LookupString(5029))
             {
                 selected = ResourceAccess.GetFloat(16);
             }
-            else if (code == StringResources.LookupString(5017))
+            else if (testName == StringResources.LookupString(5017))
             {
                 selected = ResourceAccess.GetFloat(0);
             }
@@ -761,35 +761,35 @@ internal partial class CivDataGrid
         // high-side value wins.
         if (measured > upper)
         {
-            if (code == StringResources.LookupString(5053))
+            if (testName == StringResources.LookupString(5053))
             {
                 selected = ResourceAccess.GetFloat(352);
             }
-            else if (code == StringResources.LookupString(5041))
+            else if (testName == StringResources.LookupString(5041))
             {
                 selected = ResourceAccess.GetFloat(352);
             }
-            else if (code == StringResources.LookupString(5045))
+            else if (testName == StringResources.LookupString(5045))
             {
                 selected = ResourceAccess.GetFloat(352);
             }
-            else if (code == StringResources.LookupString(5033))
+            else if (testName == StringResources.LookupString(5033))
             {
                 selected = ResourceAccess.GetFloat(352);
             }
-            else if (code == StringResources.LookupString(5037))
+            else if (testName == StringResources.LookupString(5037))
             {
                 selected = ResourceAccess.GetFloat(354);
             }
-            else if (code == StringResources.LookupString(5025))
+            else if (testName == StringResources.LookupString(5025))
             {
                 selected = ResourceAccess.GetFloat(352);
             }
-            else if (code == StringResources.LookupString(5029))
+            else if (testName == StringResources.LookupString(5029))
             {
                 selected = ResourceAccess.GetFloat(355);
             }
-            else if (code == StringResources.LookupString(5017))
+            else if (testName == StringResources.LookupString(5017))
             {
                 selected = ResourceAccess.GetFloat(352);
             }

@@ -396,32 +396,32 @@ internal partial class CivDataGrid
             Entries[ResourceAccess.GetInt(111)].InjectedQuantity = ResourceAccess.GetFloat(304);
             Entries[ResourceAccess.GetInt(153)].InjectedQuantity = ResourceAccess.GetFloat(305);
 
-            // k1 is used only for the single call at the end of this branch.
-            TargetCorrector k1 = new TargetCorrector();
+            // The corrector is used only for the single call at the end of this branch.
+            TargetCorrector corrector = new TargetCorrector();
 
             // Same length as Entries, so an index means the same entry in both arrays. Because
             // civdata is a value type, the corrector works on separate values and cannot change
-            // Entries through civdata2.
-            Ixrora.civdata[] civdata2 = new Ixrora.civdata[Entries.Length];
+            // Entries through copy.
+            Ixrora.civdata[] copy = new Ixrora.civdata[Entries.Length];
 
             // Only every step-th entry from the stored start index is copied, and only these three
-            // fields. Entries skipped by the step stay zero in civdata2 but are still part of the
+            // fields. Entries skipped by the step stay zero in copy but are still part of the
             // array handed to the corrector.
             for (int i = ResourceAccess.GetInt(1); i < Entries.Length; i += ResourceAccess.GetInt(4))
             {
-                civdata2[i].ElapsedTime = Entries[i].ElapsedTime;
-                civdata2[i].press = Entries[i].press;
-                civdata2[i].InjectedQuantity = Entries[i].InjectedQuantity;
+                copy[i].ElapsedTime = Entries[i].ElapsedTime;
+                copy[i].press = Entries[i].press;
+                copy[i].InjectedQuantity = Entries[i].InjectedQuantity;
             }
 
             // Both strings are looked up by fixed key and passed unchanged to the corrector,
             // together with a stored integer.
-            string text = StringResources.LookupString(5327);
-            string text2 = StringResources.LookupString(5272);
+            string targetPath = StringResources.LookupString(5327);
+            string familyPath = StringResources.LookupString(5272);
 
             // The corrector's result goes straight to the encoder and is not kept on this class,
             // so Entries stays the only record of the input.
-            CodeEncoder.EncodeList(k1.ComputeCorrectionValues(civdata2, text, text2, ResourceAccess.GetInt(193)));
+            CodeEncoder.EncodeList(corrector.ComputeCorrectionValues(copy, targetPath, familyPath, ResourceAccess.GetInt(193)));
         }
     }
 }

@@ -391,17 +391,17 @@ internal partial class CivDataGrid
                                 SendStatusFrame(ResourceAccess.GetInt(1) != 0);
                             }
                             LoggingSetup.LogInfo(StringResources.LookupString(2937) + measuredFlow.ToString());
-                            string text = "";
+                            string grade = "";
                             // When both limits equal the ResourceAccess float 9, the 2920 grade is
                             // given with no range check. Otherwise the window is inclusive: with
                             // limits 10.0 and 12.0, a flow of exactly 12.0 passes.
                             if (MinAcceptedFlow == ResourceAccess.GetFloat(9) && MaxAcceptedFlow == ResourceAccess.GetFloat(9))
                             {
-                                text = StringResources.LookupString(2920);
+                                grade = StringResources.LookupString(2920);
                             }
                             else if (measuredFlow >= MinAcceptedFlow && measuredFlow <= MaxAcceptedFlow)
                             {
-                                text = StringResources.LookupString(2913);
+                                grade = StringResources.LookupString(2913);
                             }
                             else
                             {
@@ -413,7 +413,7 @@ internal partial class CivDataGrid
                                     IsAborted = (ResourceAccess.GetInt(4) != 0);
                                     statusText = (string)Application.Current.Resources[StringResources.LookupString(2918)];
                                 }
-                                text = StringResources.LookupString(2910);
+                                grade = StringResources.LookupString(2910);
                             }
                             // Tests named with the 2794 or 2811 marker are kept out of Entries, so
                             // only regular test points reach that table.
@@ -456,7 +456,7 @@ internal partial class CivDataGrid
                                     SetLimitByName(ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].CodeField, CodingCorrection);
                                     // Both branches store the flow and apply the correction. Only
                                     // canCoding depends on whether the grade was the pass grade.
-                                    if (text == StringResources.LookupString(2913))
+                                    if (grade == StringResources.LookupString(2913))
                                     {
                                         injectionResults[ResultIndex].canCoding = (ResourceAccess.GetInt(4) != 0);
                                         injectionResults[ResultIndex].data_result = measuredFlow;
@@ -469,7 +469,7 @@ internal partial class CivDataGrid
                                         ApplyCorrection(FlowDeviation);
                                     }
                                     injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
-                                    injectionResults[ResultIndex].result = text;
+                                    injectionResults[ResultIndex].result = grade;
                                     // Pressure samples are cleared before the channel status is
                                     // read. A code is produced only for a selected channel whose
                                     // status is 2899, where an empty code stores the fixed 2892
@@ -592,8 +592,8 @@ internal partial class CivDataGrid
                                 }
                                 else
                                 {
-                                    string text2 = CodingMode;
-                                    if (text2 == StringResources.LookupString(2842))
+                                    string mode = CodingMode;
+                                    if (mode == StringResources.LookupString(2842))
                                     {
                                         ResultTestInj entry = injectionResults[ResultIndex];
                                         entry.data = entry.data + StringResources.LookupString(2833) + measuredFlow.ToString();
@@ -640,7 +640,7 @@ internal partial class CivDataGrid
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
-                                    else if (text2 == StringResources.LookupString(3466))
+                                    else if (mode == StringResources.LookupString(3466))
                                     {
                                         ResultTestInj entry = injectionResults[ResultIndex];
                                         entry.data = entry.data + StringResources.LookupString(2833) + measuredFlow.ToString();
@@ -674,7 +674,7 @@ internal partial class CivDataGrid
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
-                                    else if (text2 == StringResources.LookupString(2848))
+                                    else if (mode == StringResources.LookupString(2848))
                                     {
                                         injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
                                         injectionResults[ResultIndex].canCoding = (ResourceAccess.GetInt(1) != 0);
@@ -690,7 +690,7 @@ internal partial class CivDataGrid
                             else
                             {
                                 injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
-                                injectionResults[ResultIndex].result = text;
+                                injectionResults[ResultIndex].result = grade;
                                 injectionResults[ResultIndex].data_result = measuredFlow;
                                 if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2811)))
                                 {
@@ -742,8 +742,8 @@ internal partial class CivDataGrid
                         // a non-zero index.
                         if (InverterController.featureFlags.IsActive && (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2794)) || ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2811))))
                         {
-                            int num3 = FindSelectedTestIndex();
-                            if (num3 != 0 && !ParamDataInj.current_InjectorTestDataList[num3].Name.Contains(StringResources.LookupString(2794)) && !ParamDataInj.current_InjectorTestDataList[num3].Name.Contains(StringResources.LookupString(2811)))
+                            int nextTestIndex = FindSelectedTestIndex();
+                            if (nextTestIndex != 0 && !ParamDataInj.current_InjectorTestDataList[nextTestIndex].Name.Contains(StringResources.LookupString(2794)) && !ParamDataInj.current_InjectorTestDataList[nextTestIndex].Name.Contains(StringResources.LookupString(2811)))
                             {
                                 PumpCommandSender.SendResetCommand();
                             }
@@ -758,24 +758,24 @@ internal partial class CivDataGrid
                             // index-aligned.
                             case 0:
                             {
-                                string[] text9 = ParamDataInj.current_InjectorData.IsaVoltage.Split(BuildSeparator());
-                                List<string> list = new List<string>(text9);
+                                string[] voltages = ParamDataInj.current_InjectorData.IsaVoltage.Split(BuildSeparator());
+                                List<string> list = new List<string>(voltages);
                                 list.RemoveAt(list.Count - ResourceAccess.GetInt(4));
-                                text9 = list.ToArray();
-                                string[] array = ParamDataInj.current_InjectorData.IsaLevel.Split(BuildSeparator());
+                                voltages = list.ToArray();
+                                string[] levels = ParamDataInj.current_InjectorData.IsaLevel.Split(BuildSeparator());
                                 list.Clear();
-                                list = new List<string>(array);
+                                list = new List<string>(levels);
                                 list.RemoveAt(list.Count - ResourceAccess.GetInt(4));
-                                array = list.ToArray();
-                                IsaVoltages = new string[text9.Length];
-                                IsaLabels = new string[text9.Length];
+                                levels = list.ToArray();
+                                IsaVoltages = new string[voltages.Length];
+                                IsaLabels = new string[voltages.Length];
                                 // The table is filled in reverse order. IsaLevel must have at
-                                // least as many entries as IsaVoltage, or the index into array
+                                // least as many entries as IsaVoltage, or the index into levels
                                 // throws outside any handler.
-                                for (int i = ResourceAccess.GetInt(1); i < text9.Length; i += ResourceAccess.GetInt(4))
+                                for (int i = ResourceAccess.GetInt(1); i < voltages.Length; i += ResourceAccess.GetInt(4))
                                 {
-                                    IsaVoltages[i] = text9[text9.Length - (ResourceAccess.GetInt(4) + i)];
-                                    IsaLabels[i] = array[text9.Length - (ResourceAccess.GetInt(4) + i)];
+                                    IsaVoltages[i] = voltages[voltages.Length - (ResourceAccess.GetInt(4) + i)];
+                                    IsaLabels[i] = levels[voltages.Length - (ResourceAccess.GetInt(4) + i)];
                                     LoggingSetup.LogTrace(StringResources.LookupString(2823) + IsaVoltages[i] + StringResources.LookupString(3070) + IsaLabels[i]);
                                 }
                                 CodeIndex = (byte)ResourceAccess.GetInt(1);

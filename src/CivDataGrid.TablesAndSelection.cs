@@ -30,9 +30,9 @@ internal partial class CivDataGrid
 		// loop start of the next, so the bands never overlap. The loops must run before the
 		// ElapsedTime writes only in the sense that both fields belong to the same element;
 		// neither overwrites the other.
-		for (int n4 = ResourceAccess.GetInt(4); n4 < ResourceAccess.GetInt(6); n4 += ResourceAccess.GetInt(4))
+		for (int i = ResourceAccess.GetInt(4); i < ResourceAccess.GetInt(6); i += ResourceAccess.GetInt(4))
 		{
-			this.Entries[n4].press = ResourceAccess.GetInt(164);
+			this.Entries[i].press = ResourceAccess.GetInt(164);
 		}
 		this.Entries[ResourceAccess.GetInt(4)].ElapsedTime = ResourceAccess.GetFloat(102);
 		this.Entries[ResourceAccess.GetInt(3)].ElapsedTime = ResourceAccess.GetFloat(306);
@@ -42,9 +42,9 @@ internal partial class CivDataGrid
 		this.Entries[ResourceAccess.GetInt(24)].ElapsedTime = ResourceAccess.GetFloat(128);
 		this.Entries[ResourceAccess.GetInt(42)].ElapsedTime = ResourceAccess.GetFloat(307);
 		// This is the second pressure band. Its start index is the end bound of the previous loop.
-		for (int n5 = ResourceAccess.GetInt(6); n5 < ResourceAccess.GetInt(69); n5 += ResourceAccess.GetInt(4))
+		for (int i = ResourceAccess.GetInt(6); i < ResourceAccess.GetInt(69); i += ResourceAccess.GetInt(4))
 		{
-			this.Entries[n5].press = ResourceAccess.GetInt(165);
+			this.Entries[i].press = ResourceAccess.GetInt(165);
 		}
 		this.Entries[ResourceAccess.GetInt(6)].ElapsedTime = ResourceAccess.GetFloat(143);
 		this.Entries[ResourceAccess.GetInt(43)].ElapsedTime = ResourceAccess.GetFloat(308);
@@ -66,9 +66,9 @@ internal partial class CivDataGrid
 		this.Entries[ResourceAccess.GetInt(65)].ElapsedTime = ResourceAccess.GetFloat(114);
 		this.Entries[ResourceAccess.GetInt(67)].ElapsedTime = ResourceAccess.GetFloat(116);
 		// This is the third pressure band. It starts where the second band stopped.
-		for (int n6 = ResourceAccess.GetInt(69); n6 < ResourceAccess.GetInt(84); n6 += ResourceAccess.GetInt(4))
+		for (int i = ResourceAccess.GetInt(69); i < ResourceAccess.GetInt(84); i += ResourceAccess.GetInt(4))
 		{
-			this.Entries[n6].press = ResourceAccess.GetInt(162);
+			this.Entries[i].press = ResourceAccess.GetInt(162);
 		}
 		this.Entries[ResourceAccess.GetInt(69)].ElapsedTime = ResourceAccess.GetFloat(143);
 		this.Entries[ResourceAccess.GetInt(70)].ElapsedTime = ResourceAccess.GetFloat(308);
@@ -89,9 +89,9 @@ internal partial class CivDataGrid
 		this.Entries[ResourceAccess.GetInt(92)].ElapsedTime = ResourceAccess.GetFloat(116);
 		// This is the last pressure band. Indices from its end bound up to Entries.Length keep
 		// press at the default value.
-		for (int n7 = ResourceAccess.GetInt(84); n7 < ResourceAccess.GetInt(89); n7 += ResourceAccess.GetInt(4))
+		for (int i = ResourceAccess.GetInt(84); i < ResourceAccess.GetInt(89); i += ResourceAccess.GetInt(4))
 		{
-			this.Entries[n7].press = ResourceAccess.GetInt(163);
+			this.Entries[i].press = ResourceAccess.GetInt(163);
 		}
 		this.Entries[ResourceAccess.GetInt(84)].ElapsedTime = ResourceAccess.GetFloat(143);
 		this.Entries[ResourceAccess.GetInt(93)].ElapsedTime = ResourceAccess.GetFloat(308);
@@ -253,18 +253,18 @@ internal partial class CivDataGrid
 		// therefore shares nothing with Entries, and changes made by the corrector do not reach
 		// this table.
 		TargetCorrector corrector = new TargetCorrector();
-		civdata[] array2 = new civdata[this.Entries.Length];
+		civdata[] copy = new civdata[this.Entries.Length];
 		// Copying starts at the GetInt(1) index. Any slot below it stays at the default value in
-		// array2.
-		for (int n8 = ResourceAccess.GetInt(1); n8 < this.Entries.Length; n8 += ResourceAccess.GetInt(4))
+		// copy.
+		for (int i = ResourceAccess.GetInt(1); i < this.Entries.Length; i += ResourceAccess.GetInt(4))
 		{
-			array2[n8].ElapsedTime = this.Entries[n8].ElapsedTime;
-			array2[n8].press = this.Entries[n8].press;
-			array2[n8].InjectedQuantity = this.Entries[n8].InjectedQuantity;
+			copy[i].ElapsedTime = this.Entries[i].ElapsedTime;
+			copy[i].press = this.Entries[i].press;
+			copy[i].InjectedQuantity = this.Entries[i].InjectedQuantity;
 		}
-		string dt = StringResources.LookupString(5400);
-		string id = StringResources.LookupString(5617);
-		CodeEncoder.EncodeList(corrector.ComputeCorrectionValues(array2, dt, id, ResourceAccess.GetInt(193)));
+		string targetPath = StringResources.LookupString(5400);
+		string familyPath = StringResources.LookupString(5617);
+		CodeEncoder.EncodeList(corrector.ComputeCorrectionValues(copy, targetPath, familyPath, ResourceAccess.GetInt(193)));
 	}
 
 	/// <summary>
@@ -382,15 +382,15 @@ internal partial class CivDataGrid
 		}
 		if (direct)
 		{
-			float num = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow * (ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectFlowRange / ResourceAccess.GetFloat(0));
-			this.MinAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow - num;
-			this.MaxAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow + num;
+			float halfWidth = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow * (ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectFlowRange / ResourceAccess.GetFloat(0));
+			this.MinAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow - halfWidth;
+			this.MaxAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].DirectNominalFlow + halfWidth;
 		}
 		else
 		{
-			float num2 = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow * (ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].FlowRange / ResourceAccess.GetFloat(0));
-			this.MinAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow - num2;
-			this.MaxAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow + num2;
+			float halfWidth = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow * (ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].FlowRange / ResourceAccess.GetFloat(0));
+			this.MinAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow - halfWidth;
+			this.MaxAcceptedFlow = ParamDataInj.current_InjectorTestDataList[this.CurrentTestIndex].NominalFlow + halfWidth;
 		}
 		// A coding range above GetFloat(9) is an absolute width and is not scaled by nominal flow.
 		// It is always centred on NominalFlow, even for the two direct tests.
@@ -477,9 +477,9 @@ internal partial class CivDataGrid
 	/// </summary>
 	private int FindSelectedTestIndex()
 	{
-		int item = ResourceAccess.GetInt(1);
+		int testRow = ResourceAccess.GetInt(1);
 		int count = ParamDataInj.current_InjectorTestDataList.Count;
-		int num = ResourceAccess.GetInt(1);
+		int position = ResourceAccess.GetInt(1);
 		using (List<ResultTestInj>.Enumerator enumerator = this.injectionResults.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -487,13 +487,13 @@ internal partial class CivDataGrid
 				ResultTestInj current = enumerator.Current;
 				if (!current.isExecuted && current.isSelect)
 				{
-					item = num % count;
+					testRow = position % count;
 					break;
 				}
-				num += ResourceAccess.GetInt(4);
+				position += ResourceAccess.GetInt(4);
 			}
 		}
-		return item;
+		return testRow;
 	}
 
 	/// <summary>
@@ -531,26 +531,26 @@ internal partial class CivDataGrid
 	/// </summary>
 	private int FindFreePumpSlot(int excludedIndex)
 	{
-		int item = ResourceAccess.GetInt(1);
+		int position = ResourceAccess.GetInt(1);
 		bool found = ResourceAccess.GetInt(1) != 0;
 		using (List<ResultTestPump>.Enumerator enumerator = this.pumpResults.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				ResultTestPump current = enumerator.Current;
-				if (!current.isExecuted && current.isSelect && excludedIndex != item)
+				if (!current.isExecuted && current.isSelect && excludedIndex != position)
 				{
 					found = ResourceAccess.GetInt(4) != 0;
 					break;
 				}
-				item += ResourceAccess.GetInt(4);
+				position += ResourceAccess.GetInt(4);
 			}
 		}
 		if (!found)
 		{
-			item = ResourceAccess.GetInt(1);
+			position = ResourceAccess.GetInt(1);
 		}
-		return item;
+		return position;
 	}
 
 	/// <summary>

@@ -308,11 +308,11 @@ internal partial class CivDataGrid
     {
         pendingCount = ResourceAccess.GetInt(1);
         MessageQueues chQueue = new MessageQueues();
-        int ret = Thread.CurrentThread.ManagedThreadId;//thread
+        int threadId = Thread.CurrentThread.ManagedThreadId;//thread
         // The queue at index ResourceAccess.GetInt(4) is bound to this thread's id. Every Enqueue
         // with that index in this class feeds this loop, and index ResourceAccess.GetInt(3) goes
         // to another queue.
-        chQueue.AssignSignal(ret, ResourceAccess.GetInt(4));
+        chQueue.AssignSignal(threadId, ResourceAccess.GetInt(4));
         // PulseController, coil2Pulse and Measurer are created on this thread before the loop
         // starts. ConfigureValves and the pulse-file cases rely on them existing.
         PulseController = new PayloadFile();
@@ -853,9 +853,9 @@ internal partial class CivDataGrid
     /// Shows the motor speed to set for the injector test (true) or the pump test (false), as
     /// GetMotorSpeedText reads it. Case 4 closes the window.
     /// </summary>
-    private void ShowWarning(bool param)
+    private void ShowWarning(bool injectorTest)
     {
-        warningWindow = new WinWarning(GetMotorSpeedText(param));
+        warningWindow = new WinWarning(GetMotorSpeedText(injectorTest));
         warningWindow.Show();
     }
 
