@@ -185,18 +185,15 @@ internal partial class CivDataGrid
     /// </summary>
     public string GetMotorSpeedText(bool injectorTest)
     {
-        string speed_test = "";
         if (injectorTest)
         {
             Ixrora.ParamDataInj.InjectorData.TestData dataTest = Ixrora.ParamDataInj.current_InjectorTestDataList[CurrentTestIndex];
-            speed_test = dataTest.MotorSpeed.ToString();
-            return speed_test;
+            return dataTest.MotorSpeed.ToString();
         }
         else
         {
             Ixrora.ParamDataPump.PumpData.TestData dataTest = Ixrora.ParamDataPump.current_PumpTestDataList[CurrentTestIndex];
-            speed_test = dataTest.MotorSpeed.ToString();
-            return speed_test;
+            return dataTest.MotorSpeed.ToString();
         }
     }
     /// <summary>

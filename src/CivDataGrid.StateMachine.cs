@@ -124,11 +124,7 @@ internal partial class CivDataGrid
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
                 TestState = (byte)ResourceAccess.GetInt(4);
-                string str35 = StringResources.LookupString(2614);
-                string text12 = ParamDataInj.current_InjectorData.Model;
-                string str36 = StringResources.LookupString(2599);
-                byte b2 = CurrentInjectorResult.channel;
-                LoggingSetup.LogInfo(str35 + text12 + str36 + b2.ToString());
+                LoggingSetup.LogInfo(StringResources.LookupString(2614) + ParamDataInj.current_InjectorData.Model + StringResources.LookupString(2599) + CurrentInjectorResult.channel.ToString());
                 // Only credit devices clear LastError at test start.
                 if (!MainWindow.credit_device)
                 {
@@ -162,11 +158,7 @@ internal partial class CivDataGrid
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
                 TestState = (byte)ResourceAccess.GetInt(4);
-                string str35 = StringResources.LookupString(2614);
-                string text12 = ParamDataInj.current_InjectorData.Model;
-                string str36 = StringResources.LookupString(2599);
-                byte b2 = CurrentInjectorResult.channel;
-                LoggingSetup.LogInfo(str35 + text12 + str36 + b2.ToString());
+                LoggingSetup.LogInfo(StringResources.LookupString(2614) + ParamDataInj.current_InjectorData.Model + StringResources.LookupString(2599) + CurrentInjectorResult.channel.ToString());
                 return;
             }
             // Waits for the pump to reach the test pressure, then configures the pulse generator
@@ -287,8 +279,7 @@ internal partial class CivDataGrid
                             IsAdjusting = (ResourceAccess.GetInt(1) != 0);
                             if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow != ResourceAccess.GetFloat(9))
                             {
-                                string str137 = (string)Application.Current.Resources[StringResources.LookupString(2739)];
-                                statusText = str137 + ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow.ToString();
+                                statusText = (string)Application.Current.Resources[StringResources.LookupString(2739)] + ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow.ToString();
                             }
                             else
                             {

@@ -20,11 +20,10 @@ internal partial class CivDataGrid
 		// The array length comes from resources. Every index written below must be smaller than
 		// it, or the assignment throws IndexOutOfRangeException.
 		this.Entries = new civdata[ResourceAccess.GetInt(155)];
-		// This is a ref local, so the write on the next lines lands directly in the array element
+		// This is a ref local, so the write on the next line lands directly in the array element
 		// and not in a copy.
 		ref civdata reference = ref this.Entries[ResourceAccess.GetInt(1)];
-		int press = ResourceAccess.GetInt(192);
-		reference.press = press;
+		reference.press = ResourceAccess.GetInt(192);
 		this.Entries[ResourceAccess.GetInt(1)].ElapsedTime = ResourceAccess.GetFloat(11);
 		// Each loop sets press for one contiguous band of indices. The loop end of one band is the
 		// loop start of the next, so the bands never overlap. The loops must run before the
