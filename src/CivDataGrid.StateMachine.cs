@@ -28,14 +28,14 @@ internal partial class CivDataGrid
         {
             PauseCounter -= ResourceAccess.GetInt(4);
         }
-        switch (UiState)
+        switch (TestState)
         {
             // Entry state. It checks whether the injector needs cooling, waits out PauseCounter,
             // then picks and starts the next test.
             case 0:
             {
                 IsStepComplete = (ResourceAccess.GetInt(1) != 0);
-                HoldCount = (byte)ResourceAccess.GetInt(1);
+                StepIndicator = (byte)ResourceAccess.GetInt(1);
                 // The temperature is read before ResetReadings, which clears what Measurer holds
                 // for the next step.
                 float temperature = (float)Math.Round((double)Measurer.GetInjectorTemperature(), ResourceAccess.GetInt(4));
@@ -46,7 +46,7 @@ internal partial class CivDataGrid
                 if (temperature > Calibration.curr_calibration.cooling_high && ParamDataInj.current_InjectorData.Manufacturer == StringResources.LookupString(3466) && CurrentInjectorResult != null)
                 {
                     statusText = (string)Application.Current.Resources[StringResources.LookupString(3456)];
-                    UiState = (byte)ResourceAccess.GetInt(12);
+                    TestState = (byte)ResourceAccess.GetInt(12);
                     SubState = (byte)ResourceAccess.GetInt(11);
                     LoggingSetup.LogInfo(StringResources.LookupString(2680) + temperature.ToString());
                     return;
@@ -62,7 +62,7 @@ internal partial class CivDataGrid
                 CurrentInjectorResult = SelectInjectorTest();
                 if (CurrentInjectorResult.testName == null || IsAborted)
                 {
-                    UiState = (byte)ResourceAccess.GetInt(11);
+                    TestState = (byte)ResourceAccess.GetInt(11);
                     statusText = (string)Application.Current.Resources[StringResources.LookupString(2662)];
                     // End of run, reached when no test is left or on abort. The response times are
                     // averaged before the status line is built.
@@ -98,7 +98,7 @@ internal partial class CivDataGrid
                 if (Calibration.curr_calibration.machine.Contains(StringResources.LookupString(2646)))
                 {
                     statusText = string.Concat((string)Application.Current.Resources[StringResources.LookupString(2636)], GetMotorSpeedText(ResourceAccess.GetInt(4) != 0), StringResources.LookupString(2630));
-                    UiState = (byte)ResourceAccess.GetInt(10);
+                    TestState = (byte)ResourceAccess.GetInt(10);
                     if (CurrentMotorSpeed == ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].MotorSpeed)
                     {
                         IsSpeedChangePending = (ResourceAccess.GetInt(4) != 0);
@@ -123,12 +123,8 @@ internal partial class CivDataGrid
                 // grades against MinAcceptedFlow and MaxAcceptedFlow.
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
-                UiState = (byte)ResourceAccess.GetInt(4);
-                string str35 = StringResources.LookupString(2614);
-                string text12 = ParamDataInj.current_InjectorData.Model;
-                string str36 = StringResources.LookupString(2599);
-                byte b2 = CurrentInjectorResult.channel;
-                LoggingSetup.LogInfo(str35 + text12 + str36 + b2.ToString());
+                TestState = (byte)ResourceAccess.GetInt(4);
+                LoggingSetup.LogInfo(StringResources.LookupString(2614) + ParamDataInj.current_InjectorData.Model + StringResources.LookupString(2599) + CurrentInjectorResult.channel.ToString());
                 // Only credit devices clear LastError at test start.
                 if (!MainWindow.credit_device)
                 {
@@ -161,12 +157,8 @@ internal partial class CivDataGrid
                 }
                 ComputeFlowLimits();
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2619)];
-                UiState = (byte)ResourceAccess.GetInt(4);
-                string str35 = StringResources.LookupString(2614);
-                string text12 = ParamDataInj.current_InjectorData.Model;
-                string str36 = StringResources.LookupString(2599);
-                byte b2 = CurrentInjectorResult.channel;
-                LoggingSetup.LogInfo(str35 + text12 + str36 + b2.ToString());
+                TestState = (byte)ResourceAccess.GetInt(4);
+                LoggingSetup.LogInfo(StringResources.LookupString(2614) + ParamDataInj.current_InjectorData.Model + StringResources.LookupString(2599) + CurrentInjectorResult.channel.ToString());
                 return;
             }
             // Waits for the pump to reach the test pressure, then configures the pulse generator
@@ -232,13 +224,13 @@ internal partial class CivDataGrid
                     if (CodingMode == StringResources.LookupString(2787) && ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].CodeField == StringResources.LookupString(2777))
                     {
                         CodingPhase = (byte)ResourceAccess.GetInt(1);
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(3);
                     }
                     else if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].AdjustingTime == 0)
                     {
                         RemainingTime = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].TestTime;
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(4);
                         IsAdjusting = (ResourceAccess.GetInt(1) != 0);
                         statusText = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name + StringResources.LookupString(2655) + (string)Application.Current.Resources[StringResources.LookupString(2781)];
@@ -246,7 +238,7 @@ internal partial class CivDataGrid
                     else
                     {
                         RemainingTime = ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].AdjustingTime;
-                        UiState = (byte)ResourceAccess.GetInt(3);
+                        TestState = (byte)ResourceAccess.GetInt(3);
                         SubState = (byte)ResourceAccess.GetInt(1);
                         statusText = (string)Application.Current.Resources[StringResources.LookupString(2774)];
                     }
@@ -263,7 +255,7 @@ internal partial class CivDataGrid
                 // entry.
                 IsAborted = (ResourceAccess.GetInt(4) != 0);
                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2767)];
-                UiState = (byte)ResourceAccess.GetInt(1);
+                TestState = (byte)ResourceAccess.GetInt(1);
                 injectionResults[ResultIndex].result = StringResources.LookupString(2744);
                 return;
             }
@@ -287,8 +279,7 @@ internal partial class CivDataGrid
                             IsAdjusting = (ResourceAccess.GetInt(1) != 0);
                             if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow != ResourceAccess.GetFloat(9))
                             {
-                                string str137 = (string)Application.Current.Resources[StringResources.LookupString(2739)];
-                                statusText = str137 + ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow.ToString();
+                                statusText = (string)Application.Current.Resources[StringResources.LookupString(2739)] + ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow.ToString();
                             }
                             else
                             {
@@ -391,17 +382,17 @@ internal partial class CivDataGrid
                                 SendStatusFrame(ResourceAccess.GetInt(1) != 0);
                             }
                             LoggingSetup.LogInfo(StringResources.LookupString(2937) + measuredFlow.ToString());
-                            string text = "";
+                            string grade = "";
                             // When both limits equal the ResourceAccess float 9, the 2920 grade is
                             // given with no range check. Otherwise the window is inclusive: with
                             // limits 10.0 and 12.0, a flow of exactly 12.0 passes.
                             if (MinAcceptedFlow == ResourceAccess.GetFloat(9) && MaxAcceptedFlow == ResourceAccess.GetFloat(9))
                             {
-                                text = StringResources.LookupString(2920);
+                                grade = StringResources.LookupString(2920);
                             }
                             else if (measuredFlow >= MinAcceptedFlow && measuredFlow <= MaxAcceptedFlow)
                             {
-                                text = StringResources.LookupString(2913);
+                                grade = StringResources.LookupString(2913);
                             }
                             else
                             {
@@ -413,7 +404,7 @@ internal partial class CivDataGrid
                                     IsAborted = (ResourceAccess.GetInt(4) != 0);
                                     statusText = (string)Application.Current.Resources[StringResources.LookupString(2918)];
                                 }
-                                text = StringResources.LookupString(2910);
+                                grade = StringResources.LookupString(2910);
                             }
                             // Tests named with the 2794 or 2811 marker are kept out of Entries, so
                             // only regular test points reach that table.
@@ -456,7 +447,7 @@ internal partial class CivDataGrid
                                     SetLimitByName(ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].CodeField, CodingCorrection);
                                     // Both branches store the flow and apply the correction. Only
                                     // canCoding depends on whether the grade was the pass grade.
-                                    if (text == StringResources.LookupString(2913))
+                                    if (grade == StringResources.LookupString(2913))
                                     {
                                         injectionResults[ResultIndex].canCoding = (ResourceAccess.GetInt(4) != 0);
                                         injectionResults[ResultIndex].data_result = measuredFlow;
@@ -469,7 +460,7 @@ internal partial class CivDataGrid
                                         ApplyCorrection(FlowDeviation);
                                     }
                                     injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
-                                    injectionResults[ResultIndex].result = text;
+                                    injectionResults[ResultIndex].result = grade;
                                     // Pressure samples are cleared before the channel status is
                                     // read. A code is produced only for a selected channel whose
                                     // status is 2899, where an empty code stores the fixed 2892
@@ -537,7 +528,7 @@ internal partial class CivDataGrid
                                             injectionResults[ResultIndex].newcode = "";
                                         }
                                     }
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     // Starts the pause that state 0 waits out before the next
                                     // test.
                                     PauseCounter = ResourceAccess.GetInt(3);
@@ -549,7 +540,7 @@ internal partial class CivDataGrid
                                     injectionResults[ResultIndex].data_result = measuredFlow;
                                     injectionResults[ResultIndex].time_correction = LastCorrection;
                                     injectionResults[ResultIndex].result = StringResources.LookupString(2920);
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     PauseCounter = ResourceAccess.GetInt(3);
                                 }
                                 else if (measuredFlow >= CodingMinFlow && measuredFlow <= CodingMaxFlow)
@@ -560,7 +551,7 @@ internal partial class CivDataGrid
                                     ApplyCorrection(FlowDeviation);
                                     injectionResults[ResultIndex].time_correction = LastCorrection;
                                     injectionResults[ResultIndex].result = StringResources.LookupString(2913);
-                                    UiState = (byte)ResourceAccess.GetInt(1);
+                                    TestState = (byte)ResourceAccess.GetInt(1);
                                     PauseCounter = ResourceAccess.GetInt(3);
                                     // Only this CodingMode and CodeType, and only tests with a
                                     // non-zero Position, write a symbol. Position is cast to byte,
@@ -592,8 +583,8 @@ internal partial class CivDataGrid
                                 }
                                 else
                                 {
-                                    string text2 = CodingMode;
-                                    if (text2 == StringResources.LookupString(2842))
+                                    string mode = CodingMode;
+                                    if (mode == StringResources.LookupString(2842))
                                     {
                                         ResultTestInj entry = injectionResults[ResultIndex];
                                         entry.data = entry.data + StringResources.LookupString(2833) + measuredFlow.ToString();
@@ -636,11 +627,11 @@ internal partial class CivDataGrid
                                             ApplyCorrection(FlowDeviation);
                                             injectionResults[ResultIndex].time_correction = LastCorrection;
                                             injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                            UiState = (byte)ResourceAccess.GetInt(1);
+                                            TestState = (byte)ResourceAccess.GetInt(1);
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
-                                    else if (text2 == StringResources.LookupString(3466))
+                                    else if (mode == StringResources.LookupString(3466))
                                     {
                                         ResultTestInj entry = injectionResults[ResultIndex];
                                         entry.data = entry.data + StringResources.LookupString(2833) + measuredFlow.ToString();
@@ -670,11 +661,11 @@ internal partial class CivDataGrid
                                             ApplyCorrection(FlowDeviation);
                                             injectionResults[ResultIndex].time_correction = LastCorrection;
                                             injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                            UiState = (byte)ResourceAccess.GetInt(1);
+                                            TestState = (byte)ResourceAccess.GetInt(1);
                                             PauseCounter = ResourceAccess.GetInt(3);
                                         }
                                     }
-                                    else if (text2 == StringResources.LookupString(2848))
+                                    else if (mode == StringResources.LookupString(2848))
                                     {
                                         injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
                                         injectionResults[ResultIndex].canCoding = (ResourceAccess.GetInt(1) != 0);
@@ -682,7 +673,7 @@ internal partial class CivDataGrid
                                         ApplyCorrection(FlowDeviation);
                                         injectionResults[ResultIndex].time_correction = LastCorrection;
                                         injectionResults[ResultIndex].result = StringResources.LookupString(2910);
-                                        UiState = (byte)ResourceAccess.GetInt(1);
+                                        TestState = (byte)ResourceAccess.GetInt(1);
                                         PauseCounter = ResourceAccess.GetInt(3);
                                     }
                                 }
@@ -690,7 +681,7 @@ internal partial class CivDataGrid
                             else
                             {
                                 injectionResults[ResultIndex].isExecuted = (ResourceAccess.GetInt(4) != 0);
-                                injectionResults[ResultIndex].result = text;
+                                injectionResults[ResultIndex].result = grade;
                                 injectionResults[ResultIndex].data_result = measuredFlow;
                                 if (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2811)))
                                 {
@@ -699,7 +690,7 @@ internal partial class CivDataGrid
                                 // The sign here is measured minus nominal, the opposite of
                                 // FlowDeviation in the coding path.
                                 ApplyCorrection(measuredFlow - ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].NominalFlow);
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 // Injectors with at least the ResourceAccess value 65 Points are
                                 // coded here after the result is stored. isTrg entries save the
@@ -742,8 +733,8 @@ internal partial class CivDataGrid
                         // a non-zero index.
                         if (InverterController.featureFlags.IsActive && (ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2794)) || ParamDataInj.current_InjectorTestDataList[CurrentTestIndex].Name.Contains(StringResources.LookupString(2811))))
                         {
-                            int num3 = FindSelectedTestIndex();
-                            if (num3 != 0 && !ParamDataInj.current_InjectorTestDataList[num3].Name.Contains(StringResources.LookupString(2794)) && !ParamDataInj.current_InjectorTestDataList[num3].Name.Contains(StringResources.LookupString(2811)))
+                            int nextTestIndex = FindSelectedTestIndex();
+                            if (nextTestIndex != 0 && !ParamDataInj.current_InjectorTestDataList[nextTestIndex].Name.Contains(StringResources.LookupString(2794)) && !ParamDataInj.current_InjectorTestDataList[nextTestIndex].Name.Contains(StringResources.LookupString(2811)))
                             {
                                 PumpCommandSender.SendResetCommand();
                             }
@@ -758,25 +749,25 @@ internal partial class CivDataGrid
                             // index-aligned.
                             case 0:
                             {
-                                string[] text9 = ParamDataInj.current_InjectorData.IsaVoltage.Split(BuildSeparator());
-                                List<string> list = new List<string>(text9);
+                                string[] voltages = ParamDataInj.current_InjectorData.IsaVoltage.Split(BuildSeparator());
+                                List<string> list = new List<string>(voltages);
                                 list.RemoveAt(list.Count - ResourceAccess.GetInt(4));
-                                text9 = list.ToArray();
-                                string[] array = ParamDataInj.current_InjectorData.IsaLevel.Split(BuildSeparator());
+                                voltages = list.ToArray();
+                                string[] levels = ParamDataInj.current_InjectorData.IsaLevel.Split(BuildSeparator());
                                 list.Clear();
-                                list = new List<string>(array);
+                                list = new List<string>(levels);
                                 list.RemoveAt(list.Count - ResourceAccess.GetInt(4));
-                                array = list.ToArray();
-                                IsaVersions = new string[text9.Length];
-                                IsaLabels = new string[text9.Length];
+                                levels = list.ToArray();
+                                IsaVoltages = new string[voltages.Length];
+                                IsaLabels = new string[voltages.Length];
                                 // The table is filled in reverse order. IsaLevel must have at
-                                // least as many entries as IsaVoltage, or the index into array
+                                // least as many entries as IsaVoltage, or the index into levels
                                 // throws outside any handler.
-                                for (int i = ResourceAccess.GetInt(1); i < text9.Length; i += ResourceAccess.GetInt(4))
+                                for (int i = ResourceAccess.GetInt(1); i < voltages.Length; i += ResourceAccess.GetInt(4))
                                 {
-                                    IsaVersions[i] = text9[text9.Length - (ResourceAccess.GetInt(4) + i)];
-                                    IsaLabels[i] = array[text9.Length - (ResourceAccess.GetInt(4) + i)];
-                                    LoggingSetup.LogTrace(StringResources.LookupString(2823) + IsaVersions[i] + StringResources.LookupString(3070) + IsaLabels[i]);
+                                    IsaVoltages[i] = voltages[voltages.Length - (ResourceAccess.GetInt(4) + i)];
+                                    IsaLabels[i] = levels[voltages.Length - (ResourceAccess.GetInt(4) + i)];
+                                    LoggingSetup.LogTrace(StringResources.LookupString(2823) + IsaVoltages[i] + StringResources.LookupString(3070) + IsaLabels[i]);
                                 }
                                 CodeIndex = (byte)ResourceAccess.GetInt(1);
                                 CodingPhase = (byte)ResourceAccess.GetInt(3);
@@ -786,7 +777,7 @@ internal partial class CivDataGrid
                             // level has been tried, the search moves on with CurrentLabel cleared.
                             case 2:
                             {
-                                if (IsaVersions.Length > CodeIndex)
+                                if (IsaVoltages.Length > CodeIndex)
                                 {
                                     try
                                     {
@@ -794,7 +785,7 @@ internal partial class CivDataGrid
                                         // above 255. That failure, like a label index outside the
                                         // 3061 string, is caught and moves CodingPhase to the
                                         // error phase.
-                                        byte level = Convert.ToByte(IsaVersions[(int)CodeIndex]);
+                                        byte level = Convert.ToByte(IsaVoltages[(int)CodeIndex]);
                                         float rate = PulseController.ComputeRate((float)level);
                                         // SendPiezoValue returns the level actually used, and that
                                         // value is what gets logged.
@@ -809,7 +800,7 @@ internal partial class CivDataGrid
                                     }
                                     catch (Exception ex)
                                     {
-                                        LoggingSetup.LogError(StringResources.LookupString(2984) + IsaVersions[(int)CodeIndex] + StringResources.LookupString(2969) + ex.Message);
+                                        LoggingSetup.LogError(StringResources.LookupString(2984) + IsaVoltages[(int)CodeIndex] + StringResources.LookupString(2969) + ex.Message);
                                         CodingPhase = (byte)ResourceAccess.GetInt(10);
                                     }
                                     return;
@@ -865,7 +856,7 @@ internal partial class CivDataGrid
                                 // text.
                                 char label = labels[(int)Convert.ToByte(CurrentLabel)];
                                 entry.result = prefix + label.ToString();
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             }
@@ -876,7 +867,7 @@ internal partial class CivDataGrid
                                 injectionResults[ResultIndex].result = StringResources.LookupString(2956);
                                 IsAborted = (ResourceAccess.GetInt(4) != 0);
                                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2170)];
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             case 6:
@@ -896,7 +887,7 @@ internal partial class CivDataGrid
                                 }
                                 statusText = (string)Application.Current.Resources[StringResources.LookupString(2170)];
                                 IsAborted = (ResourceAccess.GetInt(4) != 0);
-                                UiState = (byte)ResourceAccess.GetInt(1);
+                                TestState = (byte)ResourceAccess.GetInt(1);
                                 PauseCounter = ResourceAccess.GetInt(3);
                                 return;
                             default:
@@ -984,7 +975,7 @@ internal partial class CivDataGrid
                     {
                         PumpCommandSender.SendToggle(ResourceAccess.GetInt(4) != 0);
                     }
-                    HoldCount = (byte)ResourceAccess.GetInt(11);
+                    StepIndicator = (byte)ResourceAccess.GetInt(11);
                     SubState = (byte)ResourceAccess.GetInt(10);
                     return;
                 }
@@ -1013,13 +1004,13 @@ internal partial class CivDataGrid
                     PumpCommandSender.SendToggle(ResourceAccess.GetInt(1) != 0);
                 }
                 SendStatusFrame(ResourceAccess.GetInt(1) != 0);
-                UiState = (byte)ResourceAccess.GetInt(1);
-                HoldCount = (byte)ResourceAccess.GetInt(1);
+                TestState = (byte)ResourceAccess.GetInt(1);
+                StepIndicator = (byte)ResourceAccess.GetInt(1);
                 IsStepComplete = (ResourceAccess.GetInt(1) != 0);
                 return;
             }
             // Waits for RetryCount to run out. After that, a new message is queued on every call
-            // until UiState is changed elsewhere.
+            // until TestState is changed elsewhere.
             case 3:
             {
                 if (RetryCount != 0)
