@@ -295,7 +295,7 @@ namespace Ixrora
         /// A failed calibration load disables the working tabs. The config file, database writes
         /// and the background worker still run either way.
         /// </summary>
-        private void OnWindowLoaded2(object sender, EventArgs e)
+        private void OnWindowContentRendered(object sender, EventArgs e)
         {
 			CheckLicense();
 			ConfigureForMachine();

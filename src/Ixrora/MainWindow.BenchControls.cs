@@ -141,7 +141,7 @@ namespace Ixrora
 			objComWebBrowser.GetType().InvokeMember("Silent", BindingFlags.SetProperty, null, objComWebBrowser, new object[] { Hide });
 		}
 
-		private void ScriptErrorsButton_Click(object sender, RoutedEventArgs e)
+		private void OnWebBrowserLoaded(object sender, RoutedEventArgs e)
 		{
 			HideScriptErrors(localweb, true);
 		}
@@ -196,7 +196,7 @@ namespace Ixrora
 			}
 		}
 
-		private void SendStatusRequest(object sender, RoutedEventArgs e)
+		private void MainStopClick(object sender, RoutedEventArgs e)
 		{
 			ThMessage message = default(ThMessage);
 			message.id_message = ResourceAccess.GetInt(240);

@@ -139,7 +139,7 @@ namespace Ixrora
         /// <summary>
         /// It Wakes up/Starts the Pump
         /// </summary>
-        private void OnPumpListSelectionChanged(object sender, RoutedEventArgs e)
+        private void OnSelectPumpClick(object sender, RoutedEventArgs e)
         {
             // A null selection, for example after the list is cleared, leaves the screen
             // unchanged.
@@ -213,8 +213,8 @@ namespace Ixrora
                 buttonSelectPump.IsEnabled = false;
                 TextTPPump.Text = defaultTextBuffer;
 
-                // This mirrors the list selection handler but does not save the last pump, since
-                // the pump was just read from there.
+                // This mirrors OnSelectPumpClick but does not save the last pump, since the pump
+                // was just read from there.
                 PumpAcquisition(defaultTextBuffer);
                 tab_autotest.IsEnabled = true;
                 tab_manual.IsEnabled = true;

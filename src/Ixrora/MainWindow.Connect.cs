@@ -72,11 +72,11 @@ namespace Ixrora
                 // drawn.
                 case 0:
                     MainWindow1 = (MainWindow)target;
-                    MainWindow1.Closed += OnWindowLoaded;
+                    MainWindow1.Closed += OnWindowClosed;
                     // None of the alarm indicators gets a handler here, so they only display state
                     // that code sets elsewhere.
                     MainWindow1.KeyDown += OnMainWindowKeyDown;
-                    MainWindow1.ContentRendered += OnWindowLoaded2;
+                    MainWindow1.ContentRendered += OnWindowContentRendered;
                     break;
                 case 1: MainMenu = (RadControls.RadMenu)target; break;
                 case 2: MenuFile = (RadControls.RadMenuItem)target; break;
@@ -244,7 +244,7 @@ namespace Ixrora
                     break;
                 case 83:
                     buttonSelectPump = (RadControls.RadButton)target;
-                    ((ButtonBase)buttonSelectPump).Click += OnPumpListSelectionChanged;
+                    ((ButtonBase)buttonSelectPump).Click += OnSelectPumpClick;
                     break;
                 case 84:
                     buttonRemovePump = (RadControls.RadButton)target;
@@ -261,7 +261,7 @@ namespace Ixrora
                 case 90: tb_serialPump = (TextBox)target; break;
                 case 91:
                     btn_LastPump = (RadControls.RadRibbonButton)target;
-                    ((ButtonBase)btn_LastPump).Click += StartAcquisitionClick;
+                    ((ButtonBase)btn_LastPump).Click += LoadLastPumpClick;
                     break;
                 case 92: tab_select_inj = (TabItem)target; break;
                 case 93: groupInjSelect = (RadControls.GroupBox)target; break;
@@ -285,19 +285,19 @@ namespace Ixrora
                 case 99: labelsnCH1 = (Label)target; break;
                 case 100:
                     btn_orcode1 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode1).Click += SelectSetting1Click;
+                    ((ButtonBase)btn_orcode1).Click += OnOrCode1Click;
                     break;
                 case 101: labelsnCH2 = (Label)target; break;
                 case 102:
                     btn_orcode2 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode2).Click += SelectSetting2Click;
+                    ((ButtonBase)btn_orcode2).Click += OnOrCode2Click;
                     break;
                 case 103: labelsnCH3 = (Label)target; break;
                 case 104:
                     // The auto-refresh check box switches current refresh through Checked and
                     // Unchecked. Assigning IsChecked in code starts or stops the refresh as well.
                     btn_orcode3 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode3).Click += SelectSetting3Click;
+                    ((ButtonBase)btn_orcode3).Click += OnOrCode3Click;
                     // GotFocus bubbles. PlotAcquiredData runs whenever the tab item or any
                     // focusable element inside it takes keyboard focus, not only when the tab is
                     // selected, so it can run many times in a row.
@@ -307,17 +307,17 @@ namespace Ixrora
                 // IsChecked change runs EnablePressRefresh or DisablePressRefresh.
                 case 106:
                     btn_orcode4 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode4).Click += SelectSetting4Click;
+                    ((ButtonBase)btn_orcode4).Click += OnOrCode4Click;
                     break;
                 case 107: labelsnCH5 = (Label)target; break;
                 case 108:
                     btn_orcode5 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode5).Click += SelectSetting5Click;
+                    ((ButtonBase)btn_orcode5).Click += OnOrCode5Click;
                     break;
                 case 109: labelsnCH6 = (Label)target; break;
                 case 110:
                     btn_orcode6 = (RadControls.RadButton)target;
-                    ((ButtonBase)btn_orcode6).Click += SelectSetting6Click;
+                    ((ButtonBase)btn_orcode6).Click += OnOrCode6Click;
                     break;
                 case 111: tb_serialinj1 = (TextBox)target; break;
                 case 112: tb_orcode_inj1 = (Label)target; break;
@@ -407,7 +407,7 @@ namespace Ixrora
                 case 147:
                     // LoadCompleted fires after every finished navigation, including back and
                     // forward. Loaded can fire again each time the browser re-enters the visual
-                    // tree, for example when its tab is shown again, so ScriptErrorsButton_Click
+                    // tree, for example when its tab is shown again, so OnWebBrowserLoaded
                     // may run more than once.
                     ButtonStopAutoPump = (RadControls.RadRibbonButton)target;
                     ((ButtonBase)ButtonStopAutoPump).Click += ClearSelectionAndNotify;
@@ -526,7 +526,7 @@ namespace Ixrora
                     break;
                 case 201:
                     ButtonStopManPump = (RadControls.RadRibbonButton)target;
-                    ((ButtonBase)ButtonStopManPump).Click += StartManualPumpClick;
+                    ((ButtonBase)ButtonStopManPump).Click += StopManualPumpClick;
                     break;
                 case 202:
                     chk_skip_samson = (CheckBox)target;
@@ -542,11 +542,11 @@ namespace Ixrora
                 case 206: grid_manual_inj = (Grid)target; break;
                 case 207:
                     BtnStartManualInj = (RadControls.RadRibbonButton)target;
-                    ((ButtonBase)BtnStartManualInj).Click += RunAutoTest;
+                    ((ButtonBase)BtnStartManualInj).Click += StartManualInjectorClick;
                     break;
                 case 208:
                     BtnStopManualInj = (RadControls.RadRibbonButton)target;
-                    ((ButtonBase)BtnStopManualInj).Click += ResetPumpState;
+                    ((ButtonBase)BtnStopManualInj).Click += StopManualInjectorClick;
                     break;
                 case 209:
                     textInjRate = (TextBox)target;
@@ -554,7 +554,7 @@ namespace Ixrora
                     break;
                 case 210:
                     ButtonInjRate = (RadControls.RadButton)target;
-                    ((ButtonBase)ButtonInjRate).Click += OnModeElevenClick;
+                    ((ButtonBase)ButtonInjRate).Click += OnInjRateClick;
                     break;
                 case 211: CboxProfile = (RadControls.RadComboBox)target; break;
                 case 212: LebelInjrate = (Label)target; break;
@@ -565,7 +565,7 @@ namespace Ixrora
                     break;
                 case 215:
                     ButtonPulsetime = (RadControls.RadButton)target;
-                    ((ButtonBase)ButtonPulsetime).Click += OnModeThreeClick;
+                    ((ButtonBase)ButtonPulsetime).Click += OnPulsetimeClick;
                     break;
                 case 216: ChartFlowMan = (RadControls.RadCartesianChart)target; break;
                 case 217: chart_man_inj = (RadControls.ChartView.LinearAxis)target; break;
@@ -791,8 +791,8 @@ namespace Ixrora
                     break;
                 case 302:
                     Check_LPControl = (CheckBox)target;
-                    Check_LPControl.Checked += SendPrimaryCommandClick;
-                    Check_LPControl.Unchecked += SendSecondaryCommandClick;
+                    Check_LPControl.Checked += OnLowPressureControlChecked;
+                    Check_LPControl.Unchecked += OnLowPressureControlUnchecked;
                     break;
                 case 303: tblock_press_inp_pump = (TextBlock)target; break;
                 case 304: tblock_press_int_pump = (TextBlock)target; break;
@@ -838,7 +838,7 @@ namespace Ixrora
                 case 333:
                     localweb = (WebBrowser)target;
                     localweb.LoadCompleted += WebBrowser_Navigated;
-                    localweb.Loaded += ScriptErrorsButton_Click;
+                    localweb.Loaded += OnWebBrowserLoaded;
                     break;
                 case 334: TabCalib = (TabItem)target; break;
                 case 335: tbox_ip = (TextBox)target; break;
@@ -1059,7 +1059,7 @@ namespace Ixrora
                     break;
                 case 451:
                     btn_MainStop = (RadControls.RadRibbonButton)target;
-                    ((ButtonBase)btn_MainStop).Click += SendStatusRequest;
+                    ((ButtonBase)btn_MainStop).Click += MainStopClick;
                     break;
                 case 452:
                     btn_Fan = (RadControls.RadRibbonButton)target;

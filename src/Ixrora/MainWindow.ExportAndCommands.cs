@@ -126,14 +126,14 @@ namespace Ixrora
         {
             SendStateMessage(false);
         }
-        void SendPrimaryCommandClick(object sender, RoutedEventArgs e)
+        void OnLowPressureControlChecked(object sender, RoutedEventArgs e)
         {
             ThMessage msg = new ThMessage();
             msg.id_message = 10;
             MessageQueues mq = new MessageQueues();
             mq.Enqueue(msg, 2);
         }
-        void SendSecondaryCommandClick(object sender, RoutedEventArgs e)
+        void OnLowPressureControlUnchecked(object sender, RoutedEventArgs e)
         {
             ThMessage msg = new ThMessage();
             msg.id_message = 14;
@@ -171,7 +171,7 @@ namespace Ixrora
             }
             PumpCommandSender.SendProximityOffset(index, ParamDataPump.current_PumpData.Lobes);
         }
-        private void StartAcquisitionClick(object sender, RoutedEventArgs e)
+        private void LoadLastPumpClick(object sender, RoutedEventArgs e)
         {
             // This only loads the pump parameter files.
             LoadPumpParameterFiles();

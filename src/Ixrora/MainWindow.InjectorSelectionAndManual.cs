@@ -10,7 +10,7 @@ namespace Ixrora
 {
     public partial class MainWindow : Window
     {
-        private void RunAutoTest(object sender, RoutedEventArgs e)
+        private void StartManualInjectorClick(object sender, RoutedEventArgs e)
         {
             string stage = dataStore.GetActiveStage();
 
@@ -223,7 +223,7 @@ namespace Ixrora
             PumpCommandSender.SendByte(Convert.ToByte(ParamDataPump.current_PumpData.PumpDirection));
         }
 
-        private void ResetPumpState(object sender, RoutedEventArgs e)
+        private void StopManualInjectorClick(object sender, RoutedEventArgs e)
         {
             ThMessage message = new ThMessage();
             message.id_message = ResourceAccess.GetInt(240);
@@ -240,12 +240,12 @@ namespace Ixrora
             LoggingSetup.LogInfo(StringResources.LookupString(28788));
         }
 
-        private void OnModeThreeClick(object sender, RoutedEventArgs e)
+        private void OnPulsetimeClick(object sender, RoutedEventArgs e)
         {
             SendProfileSettings((byte)ResourceAccess.GetInt(3));
         }
 
-        private void OnModeElevenClick(object sender, RoutedEventArgs e)
+        private void OnInjRateClick(object sender, RoutedEventArgs e)
         {
             SendProfileSettings((byte)ResourceAccess.GetInt(11));
         }
@@ -414,8 +414,8 @@ namespace Ixrora
                 progressBar.Value = progress;
             }
 
-            // The exact call (false, "", 0), as made by ResetPumpState, also clears the correction
-            // image and the test name/time.
+            // The exact call (false, "", 0), as made by StopManualInjectorClick, also clears the
+            // correction image and the test name/time.
             if (!enable && statustext == "" && progress == 0)
             {
                 img_correction.Source = null;

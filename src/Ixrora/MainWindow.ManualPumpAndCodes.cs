@@ -208,7 +208,7 @@ namespace Ixrora
         /// injector machines the manual button is also disabled and lastFrameTicks goes back to
         /// startTicks.
         /// </summary>
-        private void StartManualPumpClick(object sender, RoutedEventArgs e)
+        private void StopManualPumpClick(object sender, RoutedEventArgs e)
         {
             ThMessage messageStop = new ThMessage();
             messageStop.id_message = ResourceAccess.GetInt(240);
@@ -298,37 +298,37 @@ namespace Ixrora
         /// channelMask must be set before the prompt, because the close handler reads it later to
         /// pick the channel.
         /// </summary>
-        private void SelectSetting1Click(object sender, RoutedEventArgs e)
+        private void OnOrCode1Click(object sender, RoutedEventArgs e)
         {
             channelMask = 1;
             PromptForCode();
         }
 
-        private void SelectSetting2Click(object sender, RoutedEventArgs e)
+        private void OnOrCode2Click(object sender, RoutedEventArgs e)
         {
             channelMask = 2;
             PromptForCode();
         }
 
-        private void SelectSetting3Click(object sender, RoutedEventArgs e)
+        private void OnOrCode3Click(object sender, RoutedEventArgs e)
         {
             channelMask = 3;
             PromptForCode();
         }
 
-        private void SelectSetting4Click(object sender, RoutedEventArgs e)
+        private void OnOrCode4Click(object sender, RoutedEventArgs e)
         {
             channelMask = 4;
             PromptForCode();
         }
 
-        private void SelectSetting5Click(object sender, RoutedEventArgs e)
+        private void OnOrCode5Click(object sender, RoutedEventArgs e)
         {
             channelMask = 5;
             PromptForCode();
         }
 
-        private void SelectSetting6Click(object sender, RoutedEventArgs e)
+        private void OnOrCode6Click(object sender, RoutedEventArgs e)
         {
             channelMask = 6;
             PromptForCode();

@@ -403,7 +403,7 @@ namespace Ixrora
             
         }
 
-        private void OnWindowLoaded(object sender, EventArgs e)
+        private void OnWindowClosed(object sender, EventArgs e)
         {
             if (!exitRequested) ShutdownServices();
         }
