@@ -417,7 +417,7 @@ namespace Ixrora
 			tosend.message = this.injResults;
 			messageQueues.Enqueue(tosend, 1);
 			this.InitInjectionPlotList();
-			this.SetSelectionControlsEnabled(true, true);
+			this.DisableSelectionControls(true, true);
 			this.currentTestIndex = ResourceAccess.GetInt(37);
 			this.acquisition.ResetReadings();
 		}
@@ -509,7 +509,7 @@ namespace Ixrora
 			PrintDialog printDialog = new PrintDialog();
 			if (printDialog.ShowDialog().GetValueOrDefault())
 			{
-				FlowDocument flowDocument = this.BuildReportDocument2();
+				FlowDocument flowDocument = this.BuildPumpReportDocument();
 				IDocumentPaginatorSource paginatorSource = flowDocument;
 				// FlowDocument otherwise lays text out in several columns per page; the width is
 				// set before the paginator is used.

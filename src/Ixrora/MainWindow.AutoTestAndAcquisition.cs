@@ -97,7 +97,7 @@ namespace Ixrora
 				new MessageQueues().Enqueue(msg, 1);
 
 				InitPressurePlotList();
-				SetSelectionControlsEnabled(true, true);
+				DisableSelectionControls(true, true);
 				// -1 before the run starts, so no test counts as current yet.
 				currentTestIndex = -1;
             }
@@ -112,14 +112,14 @@ namespace Ixrora
         /// Both flags only ever disable controls; passing false leaves that group as it is.
         /// SetGroupsEnabled is the counterpart that re-enables them.
         /// </summary>
-        private void SetSelectionControlsEnabled(bool a, bool b)
+        private void DisableSelectionControls(bool pumpGroup, bool injectorGroup)
         {
-            if (a)
+            if (pumpGroup)
             {
 				Telerik.Windows.Controls.GroupBox gb = this.groupPumpSelect;
 				gb.IsEnabled = false;
             }
-            if (b)
+            if (injectorGroup)
             {
                 this.groupInjSelect.IsEnabled = false;
 				ChkCalibration1.IsEnabled = false;
@@ -131,11 +131,11 @@ namespace Ixrora
             }
         }
 
-        private void SetGroupsEnabled(bool a, bool b)
+        private void SetGroupsEnabled(bool pumpGroup, bool injectorGroup)
         {
-            if (a)
+            if (pumpGroup)
                 this.groupPumpSelect.IsEnabled = true;
-            if (b)
+            if (injectorGroup)
                 this.groupInjSelect.IsEnabled = true;
         }
 
@@ -330,10 +330,10 @@ namespace Ixrora
 			// Device setup and the startup mail run on a worker thread so the window is not
 			// blocked while the board connects.
 			backgroundWorker = new System.ComponentModel.BackgroundWorker();
-			backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(WriteSessionLog);
+			backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(InitializeDevicesAndSendMail);
 			backgroundWorker.RunWorkerAsync();
 		}
-		private void WriteSessionLog(object sender, DoWorkEventArgs e)
+		private void InitializeDevicesAndSendMail(object sender, DoWorkEventArgs e)
 		{
 			InitializeDevices();
 			DateTime lastDate = Serializer.GetLastReportDate();
@@ -479,7 +479,7 @@ namespace Ixrora
             {
                 try
                 {
-                    FlowDocument doc = BuildReportDocument2();
+                    FlowDocument doc = BuildPumpReportDocument();
 					doc.ColumnWidth = SystemParameters.MaximizedPrimaryScreenWidth / 14.6;
 
 					pd.PrintDocument(((IDocumentPaginatorSource)doc).DocumentPaginator, "Risultati della prova compatta " + DateTime.Now.ToString());
@@ -561,7 +561,7 @@ namespace Ixrora
                         break;
 					case "tab_reportPump":
 
-						FlowDocument docF = BuildReportDocument2();
+						FlowDocument docF = BuildPumpReportDocument();
 						fdsv_pump.Document = docF;
 						fdsv_pump.IsEnabled = true;
 						fdsv_pump.Find();

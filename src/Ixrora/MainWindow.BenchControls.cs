@@ -61,14 +61,14 @@ namespace Ixrora
 
 		private void ToggleEnOutput(object sender, RoutedEventArgs e)
 		{
-			// doorOpen tracks the output-enable button. SetOutputEnabled is only called on the
+			// doorOpen tracks the output-enable button. DisableOutput is only called on the
 			// switch-off path.
 			if (doorOpen)
 			{
 				doorOpen = false;
 				ButtonEnOut.Background = System.Windows.Media.Brushes.Azure;
 				this.ButtonEnOut.Content = (string)System.Windows.Application.Current.Resources["RP_Btn_RPOn"];
-				SetOutputEnabled();
+				DisableOutput();
 				return;
 			}
 

@@ -61,7 +61,7 @@ namespace Ixrora
                 // The profile goes out with pulsetime 1; the mode buttons send
                 // ResourceAccess.GetInt(3) or GetInt(11) instead.
                 SendProfileSettings(1);
-                SetSelectionControlsEnabled(true, true);
+                DisableSelectionControls(true, true);
                 if (chDir.IsChecked.GetValueOrDefault())
                 {
                     SendChannelState(true);
@@ -480,7 +480,7 @@ namespace Ixrora
         /// <summary>
         /// Disables what ValidateOutputState enables.
         /// </summary>
-        private void SetOutputEnabled()
+        private void DisableOutput()
         {
             GridOutput.IsEnabled = false;
             ButtonInjRate.IsEnabled = false;

@@ -85,7 +85,7 @@ namespace Ixrora
                 // readings from an earlier run are not mixed in.
                 acquisition.ClearPressureSamples();
                 thermoQueue.Enqueue(messageThermo, 1);
-                SetSelectionControlsEnabled(true, true);
+                DisableSelectionControls(true, true);
                 InverterController.Update();
                 return;
             }
@@ -190,7 +190,7 @@ namespace Ixrora
             // path.
             acquisition.ClearPressureSamples();
             messig.Enqueue(msTorque, 1);
-            SetSelectionControlsEnabled(true, true);
+            DisableSelectionControls(true, true);
             ButtonSetPressure.IsEnabled = true;
             InverterController.Update();
 
@@ -278,7 +278,7 @@ namespace Ixrora
                 }
                 else if (selectedIndex == ResourceAccess.GetInt(42))
                 {
-                    FlowDocument flowDocument1 = this.BuildReportDocument2();
+                    FlowDocument flowDocument1 = this.BuildPumpReportDocument();
                     fdsv_pump.Document = flowDocument1;
                     fdsv_pump.IsEnabled = true;
                     fdsv_pump.Find(); 

@@ -19,7 +19,7 @@ namespace Ixrora
         /// Builds the pump protocol: logo, workshop and bench header, pump data, comment, results
         /// table, an oil-temperature note for "ntc" pumps, and the protocol number.
         /// </summary>
-        private FlowDocument BuildReportDocument2()
+        private FlowDocument BuildPumpReportDocument()
         {
             double scale = 1;
             FlowDocument doc = new FlowDocument();
@@ -324,7 +324,7 @@ namespace Ixrora
         {
             try
             {
-                FlowDocument flowDocument = BuildReportDocument2();
+                FlowDocument flowDocument = BuildPumpReportDocument();
                 FlowDocument columnWidth = flowDocument;
                 // columnWidth is the same object as flowDocument, so this sets the report's own
                 // ColumnWidth. 3 × 37.795 ≈ 113.4 units, which is 3 cm.
