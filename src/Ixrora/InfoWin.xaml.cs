@@ -85,15 +85,15 @@ namespace Ixrora
             listBoxInfo.Items.Add(StringResources.LookupString(9107) + Serializer.AppInfo.Version?.ToString());
             #region check version
             string exec_ver = Serializer.AppInfo.Version.ToString();
-            string[] curlic = Serializer.AppInfo.ReadDbInfo();
+            string[] dbInfo = Serializer.AppInfo.ReadDbInfo();
 
             // The stored version sits at index ResourceAccess.GetInt(1). The two marker values and
             // the empty string are tested first, so they never reach int.Parse.
-            if (curlic[ResourceAccess.GetInt(1)] == StringResources.LookupString(9100))
+            if (dbInfo[ResourceAccess.GetInt(1)] == StringResources.LookupString(9100))
                 listBoxInfo.Items.Add(StringResources.LookupString(9092));
-            else if (curlic[ResourceAccess.GetInt(1)] == StringResources.LookupString(8293))
+            else if (dbInfo[ResourceAccess.GetInt(1)] == StringResources.LookupString(8293))
                 listBoxInfo.Items.Add(StringResources.LookupString(8281));
-            else if (curlic[ResourceAccess.GetInt(1)] == "")
+            else if (dbInfo[ResourceAccess.GetInt(1)] == "")
                 listBoxInfo.Items.Add(StringResources.LookupString(8278));
             else
             {
@@ -101,20 +101,20 @@ namespace Ixrora
                 // integers. Any other non-digit left in either string makes int.Parse throw, and
                 // nothing here catches it.
                 int execver = int.Parse(exec_ver.Replace(StringResources.LookupString(8232), ""));
-                int dbver = int.Parse(curlic[ResourceAccess.GetInt(1)].Replace(StringResources.LookupString(8232), ""));
+                int dbver = int.Parse(dbInfo[ResourceAccess.GetInt(1)].Replace(StringResources.LookupString(8232), ""));
                 if (execver == dbver)
                     listBoxInfo.Items.Add(StringResources.LookupString(8234));
                 else if (execver < dbver)
-                    listBoxInfo.Items.Add(StringResources.LookupString(8223) + curlic[ResourceAccess.GetInt(1)] + StringResources.LookupString(8204));
+                    listBoxInfo.Items.Add(StringResources.LookupString(8223) + dbInfo[ResourceAccess.GetInt(1)] + StringResources.LookupString(8204));
                 else
                     listBoxInfo.Items.Add(StringResources.LookupString(8400));
             }
             #endregion
-            InverterController fakedec = new InverterController(ResourceAccess.GetInt(1) != 0);
-            InverterController.InverterReadings f = fakedec.GetReadings();
-            listBoxInfo.Items.Add(StringResources.LookupString(8397) + f.messageText1);
-            listBoxInfo.Items.Add(StringResources.LookupString(8376) + f.messageText2);
-            listBoxInfo.Items.Add(StringResources.LookupString(8371) + f.messageText3);
+            InverterController controller = new InverterController(ResourceAccess.GetInt(1) != 0);
+            InverterController.InverterReadings readings = controller.GetReadings();
+            listBoxInfo.Items.Add(StringResources.LookupString(8397) + readings.messageText1);
+            listBoxInfo.Items.Add(StringResources.LookupString(8376) + readings.messageText2);
+            listBoxInfo.Items.Add(StringResources.LookupString(8371) + readings.messageText3);
             #endregion
         }
     }

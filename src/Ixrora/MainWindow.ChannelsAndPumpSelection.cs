@@ -190,13 +190,13 @@ namespace Ixrora
         void LoadPumpParameterFiles()
         {          
             // An empty result means no last pump is stored, and nothing is loaded.
-            string str = new DatabaseRepository(connstr).GetLastPump();
+            string lastPump = new DatabaseRepository(connstr).GetLastPump();
         
-            if (str != "")
+            if (lastPump != "")
             {
                 // The pump name itself is the search pattern, matched in all subfolders of
                 // Parameters/Pump under the application folder.
-                string[] fileEntries = System.IO.Directory.GetFiles(string.Concat(AppDomain.CurrentDomain.BaseDirectory, "Parameters/Pump/"), str, SearchOption.AllDirectories);  
+                string[] fileEntries = System.IO.Directory.GetFiles(string.Concat(AppDomain.CurrentDomain.BaseDirectory, "Parameters/Pump/"), lastPump, SearchOption.AllDirectories);  
 
                 // With several matches, the last file listed wins. With none, pathParametersPump
                 // keeps whatever it held before.
@@ -206,10 +206,10 @@ namespace Ixrora
                 }
                 // This removes the file name and leaves its folder, e.g. ".../Pump/X/P10" with
                 // name "P10" becomes ".../Pump/X/".
-                if (pathParametersPump.EndsWith(str))
-                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - str.Length);
+                if (pathParametersPump.EndsWith(lastPump))
+                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - lastPump.Length);
 
-                defaultTextBuffer = str;
+                defaultTextBuffer = lastPump;
                 buttonSelectPump.IsEnabled = false;
                 TextTPPump.Text = defaultTextBuffer;
 
@@ -249,9 +249,9 @@ namespace Ixrora
         {
             // While the data store reports "ProceedFR" or "CancelFR", the pump cannot be cleared.
             // The operator is warned and nothing on screen changes.
-            string msg_forced_reset = dataStore.GetActiveStage();
+            string stage = dataStore.GetActiveStage();
    
-            if (msg_forced_reset == "ProceedFR" || msg_forced_reset == "CancelFR")
+            if (stage == "ProceedFR" || stage == "CancelFR")
             {
                 MessageBox.Show((string)System.Windows.Application.Current.Resources["STR_NotReset"], (string)System.Windows.Application.Current.Resources["STR_WindowTitle_Warning"], MessageBoxButton.OK, MessageBoxImage.Warning);
 

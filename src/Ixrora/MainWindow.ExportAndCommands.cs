@@ -19,9 +19,9 @@ namespace Ixrora
         #region ---Menu---
         private void ExportGraphClick(object sender, RoutedEventArgs e)
         {
-            double[] d = usbDevice.GetData();
+            double[] data = usbDevice.GetData();
             // Nothing is exported when the device returns no data.
-            if (d != null)
+            if (data != null)
             {
                 try
                 {
@@ -33,10 +33,10 @@ namespace Ixrora
                     {
                         if (sfd.ShowDialog() == true)
                         {
-                            string FilePath1 = sfd.FileName;
-                            List<GraphAcqData.graph_vector> v = acqData.GetVector(1000, d);
-                            Serializer.SerialJson(FilePath1, v, "a");
-                            MessageBox.Show(FilePath1, (string)Application.Current.Resources["GraphSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information);
+                            string filePath = sfd.FileName;
+                            List<GraphAcqData.graph_vector> vector = acqData.GetVector(1000, data);
+                            Serializer.SerialJson(filePath, vector, "a");
+                            MessageBox.Show(filePath, (string)Application.Current.Resources["GraphSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information);
                         }
                     }
                 }
@@ -48,7 +48,7 @@ namespace Ixrora
         }
         private void ExportValuesClick(object sender, RoutedEventArgs e)
         {
-            List<float> at = new List<float>();
+            List<float> table = new List<float>();
             try
             {
                 SaveFileDialog sfd = new SaveFileDialog();
@@ -57,8 +57,8 @@ namespace Ixrora
                 // The table is read before the dialog opens, so it is read even if the user
                 // cancels. Current mode exports the measured amplitude table, otherwise the
                 // planned one.
-                if (radio_curr.IsChecked == true) { at = acquisition.GetTableAmpl(); if (sfd.ShowDialog() == true) { string FilePath = sfd.FileName; Serializer.SerialJson(FilePath, at, "a"); MessageBox.Show(FilePath, (string)Application.Current.Resources["TableAmplSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information); } }
-                else { at = acquisition.GetTableAmplPlan(); if (sfd.ShowDialog() == true) { string FilePath = sfd.FileName; Serializer.SerialJson(FilePath, at, "a"); MessageBox.Show(FilePath, (string)Application.Current.Resources["TableAmplSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information); } }
+                if (radio_curr.IsChecked == true) { table = acquisition.GetTableAmpl(); if (sfd.ShowDialog() == true) { string FilePath = sfd.FileName; Serializer.SerialJson(FilePath, table, "a"); MessageBox.Show(FilePath, (string)Application.Current.Resources["TableAmplSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information); } }
+                else { table = acquisition.GetTableAmplPlan(); if (sfd.ShowDialog() == true) { string FilePath = sfd.FileName; Serializer.SerialJson(FilePath, table, "a"); MessageBox.Show(FilePath, (string)Application.Current.Resources["TableAmplSave_ok"], MessageBoxButton.OK, MessageBoxImage.Information); } }
 
             }
             catch (Exception error) { System.Windows.MessageBox.Show((string)Application.Current.Resources["GraphSave_error"], error.Message, MessageBoxButton.OK, MessageBoxImage.Warning); }

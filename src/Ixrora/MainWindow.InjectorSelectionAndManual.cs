@@ -165,7 +165,7 @@ namespace Ixrora
 
         private void SendPumpSettings(byte activeChannel, bool direct, bool newPulseFile)
         {
-            ushort pressureset2 = 0;
+            ushort pressureSetpoint = 0;
 
             // Every other channel from 1 to ResourceAccess.GetInt(24) is switched off before the
             // active one is switched on, so at most one channel stays on. activeChannel itself is
@@ -209,7 +209,7 @@ namespace Ixrora
 
             // With an empty field the setpoint sent is 0.
             if (textPressureMan.Text != "" && textPressureMan.Text != null)
-                pressureset2 = Convert.ToUInt16(textPressureMan.Text);
+                pressureSetpoint = Convert.ToUInt16(textPressureMan.Text);
 
             // Speed is sent only when the numeric box holds a value; otherwise the bench keeps its
             // previous speed.
@@ -218,7 +218,7 @@ namespace Ixrora
 
             // PumpId holds whatever SendScaledReading returns for this setpoint.
             // OnApplyPressureClick overwrites it the same way.
-            PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressureset2);
+            PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressureSetpoint);
             dataStore.SetCountdown();
             PumpCommandSender.SendByte(Convert.ToByte(ParamDataPump.current_PumpData.PumpDirection));
         }
@@ -292,13 +292,13 @@ namespace Ixrora
         /// <summary>
         /// Sends the direction as a bool: true for direct, false for reverse.
         /// </summary>
-        private void SendChannelState(bool st)
+        private void SendChannelState(bool direct)
         {
-            ThMessage Message = new ThMessage();
-            Message.id_message = ResourceAccess.GetInt(242);
-            MessageQueues c = new MessageQueues();
-            Message.message = st;
-            c.Enqueue(Message, 1);
+            ThMessage message = new ThMessage();
+            message.id_message = ResourceAccess.GetInt(242);
+            MessageQueues queues = new MessageQueues();
+            message.message = direct;
+            queues.Enqueue(message, 1);
         }
 
         private void LoadProfileList()
@@ -547,14 +547,14 @@ namespace Ixrora
                 return;
             }
 
-            bool flag = true;
+            bool allowed = true;
             ParamDataInj.InjectorData injectorData = ParamDataInj.current_InjectorData;
             // DelayEnd == 1 injectors are allowed only when enable_LDE is set.
             if (injectorData.DelayEnd == 1 && !enable_LDE)
             {
-                flag = false;
+                allowed = false;
             }
-            if (flag)
+            if (allowed)
             {
                 buttonSelectInj.IsEnabled = false;
                 SetChannelControlsState(true);
@@ -572,8 +572,8 @@ namespace Ixrora
                 // OnDeselectInjectorClick re-enables them under the same condition.
                 if (InverterController.featureFlags.actAllow && Calibration.curr_calibration.num_channels > ResourceAccess.GetInt(12))
                 {
-                    string empty = cbox_brandinj.SelectedItem.ToString();
-                    if (empty.Contains(StringResources.LookupString(28826)) || empty.Contains(StringResources.LookupString(28816)))
+                    string brand = cbox_brandinj.SelectedItem.ToString();
+                    if (brand.Contains(StringResources.LookupString(28826)) || brand.Contains(StringResources.LookupString(28816)))
                     {
                         ChkChannel5.IsEnabled = false;
                         ChkChannel6.IsEnabled = false;

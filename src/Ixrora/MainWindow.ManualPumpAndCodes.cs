@@ -132,7 +132,7 @@ namespace Ixrora
             ThMessage msTorque = new ThMessage();
             msTorque.id_message = ResourceAccess.GetInt(246);
 
-            MessageQueues messig = new MessageQueues();
+            MessageQueues torqueQueue = new MessageQueues();
 
             // The array holds RPO1, RPO2 and DRVP in that order. Any box left null sends 0.
             ushort[] m = new ushort[3];
@@ -189,7 +189,7 @@ namespace Ixrora
             // Samples are cleared before queuing here too, for the same reason as on the other
             // path.
             acquisition.ClearPressureSamples();
-            messig.Enqueue(msTorque, 1);
+            torqueQueue.Enqueue(msTorque, 1);
             DisableSelectionControls(true, true);
             ButtonSetPressure.IsEnabled = true;
             InverterController.Update();
@@ -449,35 +449,35 @@ namespace Ixrora
         /// </summary>
         public static string GetOrCode(byte channel)
         {
-            string otInj = "";
+            string orCode = "";
 
             switch (channel)
             {
                 case 1:
-                    otInj = PrimaryState;
+                    orCode = PrimaryState;
                     break;
 
                 case 2:
-                    otInj = SecondaryState;
+                    orCode = SecondaryState;
                     break;
 
                 case 3:
-                    otInj = TertiaryState;
+                    orCode = TertiaryState;
                     break;
 
                 case 4:
-                    otInj = QuaternaryState;
+                    orCode = QuaternaryState;
                     break;
 
                 case 5:
-                    otInj = QuinaryState;
+                    orCode = QuinaryState;
                     break;
 
                 case 6:
-                    otInj = SenaryState;
+                    orCode = SenaryState;
                     break;
             }
-            return otInj;
+            return orCode;
         }
 
         /// <summary>

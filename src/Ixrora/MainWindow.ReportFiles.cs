@@ -32,81 +32,81 @@ namespace Ixrora
             CustomReport custom_report = new CustomReport();
             custom_report = custom_report.GetCustomReport();
             //logo
-            string s1 = AppDomain.CurrentDomain.BaseDirectory + CustomReport.currdata.file_logo;
+            string logoPath = AppDomain.CurrentDomain.BaseDirectory + CustomReport.currdata.file_logo;
             // A logo file next to the program takes precedence. Without it, the logo embedded in
             // the Ixrora.Resources assembly is used.
-            if (File.Exists(s1))
+            if (File.Exists(logoPath))
             {
-                Image img2 = new Image();
-                img2.Stretch = Stretch.Uniform;
-                img2.Source = new BitmapImage(new Uri(s1));
-                doc.Blocks.Add(new BlockUIContainer(img2));
+                Image logo = new Image();
+                logo.Stretch = Stretch.Uniform;
+                logo.Source = new BitmapImage(new Uri(logoPath));
+                doc.Blocks.Add(new BlockUIContainer(logo));
             }
             else
             {
-                var s2 = "logo_gpt.PNG";
-                Image img2 = new Image();
-                img2.Stretch = Stretch.Uniform;
-                img2.Source = new BitmapImage(new Uri("pack://application:,,,/Ixrora.Resources;component/Resources/" + s2));
-                doc.Blocks.Add(new BlockUIContainer(img2));
+                var defaultLogo = "logo_gpt.PNG";
+                Image logo = new Image();
+                logo.Stretch = Stretch.Uniform;
+                logo.Source = new BitmapImage(new Uri("pack://application:,,,/Ixrora.Resources;component/Resources/" + defaultLogo));
+                doc.Blocks.Add(new BlockUIContainer(logo));
 
             }
-            Paragraph p1 = new Paragraph();
-            p1.FontSize = scale * 40;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Bold(new Run(System.Windows.Application.Current.Resources["vendor"] + " " + CustomReport.currdata.name)));
-            doc.Blocks.Add(p1);
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["address"] + " " + CustomReport.currdata.address));
-            doc.Blocks.Add(p1);
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run(System.Windows.Application.Current.Resources["name_test_stand"] + " " + textboxINFOpump.Text));
-            doc.Blocks.Add(p1);
+            Paragraph paragraph = new Paragraph();
+            paragraph.FontSize = scale * 40;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Bold(new Run(System.Windows.Application.Current.Resources["vendor"] + " " + CustomReport.currdata.name)));
+            doc.Blocks.Add(paragraph);
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["address"] + " " + CustomReport.currdata.address));
+            doc.Blocks.Add(paragraph);
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run(System.Windows.Application.Current.Resources["name_test_stand"] + " " + textboxINFOpump.Text));
+            doc.Blocks.Add(paragraph);
 
             //Добавлен штемпель
             if (ticket_expired)
             {
-                p1 = new Paragraph();
-                p1.FontSize = scale * 48;
-                p1.Background = Brushes.Yellow;
-                p1.TextAlignment = TextAlignment.Center;
-                p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["LicExpirad"]));
-                doc.Blocks.Add(p1);
+                paragraph = new Paragraph();
+                paragraph.FontSize = scale * 48;
+                paragraph.Background = Brushes.Yellow;
+                paragraph.TextAlignment = TextAlignment.Center;
+                paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["LicExpirad"]));
+                doc.Blocks.Add(paragraph);
             }
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + calibration.machine + " № " + calibration.serial));
-            doc.Blocks.Add(p1);
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["test_pump"] + " " + ParamDataPump.current_PumpData.PumpCode + "№ " + tb_serialPump.Text));
-            doc.Blocks.Add(p1);
-            p1 = new Paragraph();
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run("" + calibration.machine + " № " + calibration.serial));
+            doc.Blocks.Add(paragraph);
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["test_pump"] + " " + ParamDataPump.current_PumpData.PumpCode + "№ " + tb_serialPump.Text));
+            doc.Blocks.Add(paragraph);
+            paragraph = new Paragraph();
             var info_pump = "" + System.Windows.Application.Current.Resources["max_pres"] + ParamDataPump.current_PumpData.MaxRequiredPressure
                             + System.Windows.Application.Current.Resources["pump_equipment"] + ParamDataPump.current_PumpData.PumpEquipment
                             + System.Windows.Application.Current.Resources["pump_split"] + ParamDataPump.current_PumpData.PumpDirection 
                             + System.Windows.Application.Current.Resources["type_regulator"] + ParamDataPump.current_PumpData.RegulatorType;
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run(info_pump));
-            doc.Blocks.Add(p1);
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run(info_pump));
+            doc.Blocks.Add(paragraph);
             //add comment
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + defaultTextBuffer));
-            doc.Blocks.Add(p1);
-            p1 = new Paragraph();
-            p1.FontSize = scale * 48;
-            p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_injector"] + " " + ParamDataInj.current_InjectorData.Release));
-            doc.Blocks.Add(p1);
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + defaultTextBuffer));
+            doc.Blocks.Add(paragraph);
+            paragraph = new Paragraph();
+            paragraph.FontSize = scale * 48;
+            paragraph.TextAlignment = TextAlignment.Center;
+            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_injector"] + " " + ParamDataInj.current_InjectorData.Release));
+            doc.Blocks.Add(paragraph);
             AddResultsTable(doc);
             //nf-ntc
             if (ParamDataPump.current_PumpData.Manufacturer == "ntc") 
@@ -121,9 +121,9 @@ namespace Ixrora
                 }
                 if (temperature != 0)
                 {
-                    p1 = new Paragraph();
-                    p1.FontSize = scale * 48;
-                    p1.TextAlignment = TextAlignment.Center;
+                    paragraph = new Paragraph();
+                    paragraph.FontSize = scale * 48;
+                    paragraph.TextAlignment = TextAlignment.Center;
                     string ntctemp = "";
                     // The range is open at both ends. Negative readings and readings of 71 or more
                     // take the temp_otherprogs text.
@@ -131,16 +131,16 @@ namespace Ixrora
                         ntctemp = "" + System.Windows.Application.Current.Resources["temp_prohg"] + Math.Round(temperature, 2) + string.Format("°C");
                     else
                         ntctemp = "" + System.Windows.Application.Current.Resources["temp_otherprogs"] + Math.Round(temperature, 2) + string.Format("°C");
-                    p1.Inlines.Add(new Run(ntctemp));
-                    doc.Blocks.Add(p1);
+                    paragraph.Inlines.Add(new Run(ntctemp));
+                    doc.Blocks.Add(paragraph);
                 }
             }
-            var p3 = new Paragraph();
-            p3.FontSize = scale * 48;
-            p3.TextAlignment = TextAlignment.Center;
+            var protocol = new Paragraph();
+            protocol.FontSize = scale * 48;
+            protocol.TextAlignment = TextAlignment.Center;
             // If idcomponent_pump is null, the line ends after "№" with no number.
-            p3.Inlines.Add(new Run("Protocol № " + Serializer.AppInfo.idcomponent_pump?.ToString()));
-            doc.Blocks.Add(p3);
+            protocol.Inlines.Add(new Run("Protocol № " + Serializer.AppInfo.idcomponent_pump?.ToString()));
+            doc.Blocks.Add(protocol);
             return doc;
         }
 
@@ -157,7 +157,7 @@ namespace Ixrora
             if (Calibration.curr_calibration.machine == "RH-3U") colcount = colcount + 1;
             try {
                 
-                Table tableHeader = new Table();
+                Table table = new Table();
                 int idCol = 1;
                 // Builds colcount + 2 columns, because the second header row takes two more cells
                 // than colcount: "Parameter value" spans 2 and "Qualification" is extra. With
@@ -171,62 +171,62 @@ namespace Ixrora
                         column.Width = new GridLength(3, GridUnitType.Star);
                     else
                         column.Width = GridLength.Auto;
-                    tableHeader.Columns.Add(column);
+                    table.Columns.Add(column);
                     // idCol is always i + 1. The first column is Beige and columns 2 and 3 are
                     // LightSteelBlue. From the fourth column on, even positions are Beige and odd
                     // ones LightSteelBlue.
                     if (idCol < 4)
                     {
                         if (idCol == 1)
-                            tableHeader.Columns[i].Background = Brushes.Beige;
+                            table.Columns[i].Background = Brushes.Beige;
                         else
-                            tableHeader.Columns[i].Background = Brushes.LightSteelBlue;
+                            table.Columns[i].Background = Brushes.LightSteelBlue;
                     }
                     else
                     {
-                        if (idCol % 2 == 0) tableHeader.Columns[i].Background = Brushes.Beige;
+                        if (idCol % 2 == 0) table.Columns[i].Background = Brushes.Beige;
                         else
-                            tableHeader.Columns[i].Background = Brushes.LightSteelBlue;
+                            table.Columns[i].Background = Brushes.LightSteelBlue;
                     }
                     idCol = idCol + 1;
                 }
-                tableHeader.RowGroups.Add(new TableRowGroup());
-                tableHeader.RowGroups[0].Rows.Add(new TableRow());
-                TableRow tableRow0 = tableHeader.RowGroups[0].Rows[0];
-                tableRow0.Background = Brushes.Silver;
-                tableRow0.FontSize = 20;
-                tableRow0.FontWeight = FontWeights.Bold;
-                tableRow0.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Test pump " + ParamDataPump.current_PumpData.PumpCode))));
+                table.RowGroups.Add(new TableRowGroup());
+                table.RowGroups[0].Rows.Add(new TableRow());
+                TableRow titleRow = table.RowGroups[0].Rows[0];
+                titleRow.Background = Brushes.Silver;
+                titleRow.FontSize = 20;
+                titleRow.FontWeight = FontWeights.Bold;
+                titleRow.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Test pump " + ParamDataPump.current_PumpData.PumpCode))));
                 // The title spans colcount columns, which is two fewer than the table has.
-                tableRow0.Cells[0].ColumnSpan = colcount;
-                tableHeader.RowGroups[0].Rows.Add(new TableRow());
-                TableRow tableRow3 = tableHeader.RowGroups[0].Rows[1];
-                tableRow3.FontSize = 20;
-                tableRow3.FontWeight = FontWeights.Bold;
-                tableRow3.Background = new SolidColorBrush(Colors.LightSkyBlue);
+                titleRow.Cells[0].ColumnSpan = colcount;
+                table.RowGroups[0].Rows.Add(new TableRow());
+                TableRow row = table.RowGroups[0].Rows[1];
+                row.FontSize = 20;
+                row.FontWeight = FontWeights.Bold;
+                row.Background = new SolidColorBrush(Colors.LightSkyBlue);
                 var tableCell1 = new TableCell(new System.Windows.Documents.Paragraph(new Run("Test name")));
                 tableCell1.ColumnSpan = 1;
-                tableRow3.Cells.Add(tableCell1);
+                row.Cells.Add(tableCell1);
                 var tableCell2 = new TableCell(new System.Windows.Documents.Paragraph(new Run("Parameter value")));
                 tableCell2.ColumnSpan = 2;
-                tableRow3.Cells.Add(tableCell2);
-                tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Phase"))));
-                tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Units"))));
-                tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Performance"))));
+                row.Cells.Add(tableCell2);
+                row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Phase"))));
+                row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Units"))));
+                row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Performance"))));
                 // The data rows below must add their cells in this same order. A header cell added
                 // or moved here without the matching data cell shifts every later column.
                 if (Calibration.curr_calibration.use_coriolis)
                 {
                     if (Calibration.curr_calibration.machine == "RH-3U")
-                    { tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Coriolis Flow rate"))));  }
+                    { row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Coriolis Flow rate"))));  }
                     else
-                    { tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Coriolis Leakage")))); }
+                    { row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Coriolis Leakage")))); }
                 }
                 if (Calibration.curr_calibration.machine == "RH-3U")  {
-                    tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Block pressure, atm"))));
+                    row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Block pressure, atm"))));
                 }
-                tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Qualification"))));
-                int colorAtNumRow = 0;
+                row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Qualification"))));
+                int resultRows = 0;
 
                 // The table joins the document only here, at the end. If pumpResults is null or
                 // anything above throws, the report has no results table.
@@ -235,50 +235,50 @@ namespace Ixrora
                     foreach (ResultTestPump one_result in pumpResults)
                     {
                         if (!one_result.isSelect) continue;
-                        tableHeader.RowGroups[0].Rows.Add(new TableRow());
+                        table.RowGroups[0].Rows.Add(new TableRow());
                         // Rows 0 and 1 are the two header rows, so the n-th selected result goes
-                        // to row 2 + n. colorAtNumRow counts only selected results, because
+                        // to row 2 + n. resultRows counts only selected results, because
                         // skipped ones add no row.
-                        tableRow3 = tableHeader.RowGroups[0].Rows[(2 + colorAtNumRow)];
-                        tableRow3.FontSize = 14;
-                        tableRow3.FontWeight = FontWeights.Normal;
+                        row = table.RowGroups[0].Rows[(2 + resultRows)];
+                        row.FontSize = 14;
+                        row.FontWeight = FontWeights.Normal;
                         TableCell tableCell = new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.testName)));
                         tableCell.ColumnSpan = 1;
-                        tableRow3.Cells.Add(tableCell);
+                        row.Cells.Add(tableCell);
                         TableCell tableCell2_1 = new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.data)));
                         tableCell2_1.ColumnSpan = 2;
-                        tableRow3.Cells.Add(tableCell2_1);
-                        tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.testPhase.ToString()))));
-                        tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.units))));
-                        tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.data_result.ToString()))));
+                        row.Cells.Add(tableCell2_1);
+                        row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.testPhase.ToString()))));
+                        row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.units))));
+                        row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.data_result.ToString()))));
                         if (Calibration.curr_calibration.use_coriolis)
                         {
                             // The Coriolis column always shows backflow, whether its header reads
                             // flow rate or leakage.
-                            tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.backflow.ToString()))));
+                            row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.backflow.ToString()))));
                         }
                         if (Calibration.curr_calibration.machine == "RH-3U")
                         {
-                            tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.pressure.ToString()))));
+                            row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.pressure.ToString()))));
                         }
-                        tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.result))));
-                        tableRow3.Cells[0].FontWeight = FontWeights.Bold;
-                        colorAtNumRow = colorAtNumRow + 1;
+                        row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run(one_result.result))));
+                        row.Cells[0].FontWeight = FontWeights.Bold;
+                        resultRows = resultRows + 1;
                     }
-                    tableHeader.RowGroups[0].Rows.Add(new TableRow());
-                    tableRow3 = tableHeader.RowGroups[0].Rows[colorAtNumRow + 2];
-                    tableRow3.Background = Brushes.LightGray;
-                    tableRow3.FontSize = 20;
-                    tableRow3.FontWeight = FontWeights.Normal;
-                    tableRow3.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Date/time report    " + DateTime.Now.ToString()))));
+                    table.RowGroups[0].Rows.Add(new TableRow());
+                    row = table.RowGroups[0].Rows[resultRows + 2];
+                    row.Background = Brushes.LightGray;
+                    row.FontSize = 20;
+                    row.FontWeight = FontWeights.Normal;
+                    row.Cells.Add(new TableCell(new System.Windows.Documents.Paragraph(new Run("Date/time report    " + DateTime.Now.ToString()))));
                     // The date row spans a fixed 6 columns, whatever colcount is.
-                    tableRow3.Cells[0].ColumnSpan = 6;
-                    doc.Blocks.Add(tableHeader);
+                    row.Cells[0].ColumnSpan = 6;
+                    doc.Blocks.Add(table);
                 }
                 // These apply even after the Add above, because the document holds this same Table
                 // object.
-                tableHeader.CellSpacing = 15;
-                tableHeader.Background = Brushes.White;
+                table.CellSpacing = 15;
+                table.Background = Brushes.White;
             }
             catch (Exception ex)
             {
@@ -347,16 +347,16 @@ namespace Ixrora
                 }
                 else
                 {
-                    PdfDocument xpsDocument = new PdfDocument();
+                    PdfDocument pdfDocument = new PdfDocument();
                     MemoryStream memoryStream = new MemoryStream();
                     memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
                     // Rewinds the stream so LoadFromXPS reads from its start, wherever
                     // WritePaginator left the position.
                     memoryStream.Position = 0L;
-                    xpsDocument.LoadFromXPS(memoryStream);
+                    pdfDocument.LoadFromXPS(memoryStream);
                     var data = "Test_pump_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"Tests\" + data;
-                    xpsDocument.SaveToFile(pathpdf, FileFormat.PDF);
+                    pdfDocument.SaveToFile(pathpdf, FileFormat.PDF);
                     if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
@@ -385,14 +385,14 @@ namespace Ixrora
                 }
                 else
                 {
-                    PdfDocument xpsDocument = new PdfDocument();
+                    PdfDocument pdfDocument = new PdfDocument();
                     MemoryStream memoryStream = new MemoryStream();
                     memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
                     memoryStream.Position = 0L;
-                    xpsDocument.LoadFromXPS(memoryStream);
+                    pdfDocument.LoadFromXPS(memoryStream);
                     var data = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"TestsInjector\" + data;
-                    xpsDocument.SaveToFile(pathpdf, FileFormat.PDF);
+                    pdfDocument.SaveToFile(pathpdf, FileFormat.PDF);
                     if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
