@@ -35,8 +35,7 @@ namespace Ixrora
         {
 			string stage = dataStore.GetActiveStage();
 			InverterController.InverterReadings readings = acquisition.GetReadings();
-			bool check_stage = stage == "READY";
-			if (check_stage && IsTestRunnable())
+			if (stage == CivDataGrid.StatusReady && IsTestRunnable())
 			{
 				//check for valid license
 				bool licensed = true;
@@ -116,8 +115,7 @@ namespace Ixrora
         {
             if (pumpGroup)
             {
-				Telerik.Windows.Controls.GroupBox gb = this.groupPumpSelect;
-				gb.IsEnabled = false;
+				this.groupPumpSelect.IsEnabled = false;
             }
             if (injectorGroup)
             {
@@ -554,15 +552,13 @@ namespace Ixrora
 
 
 						// The report is rebuilt on every visit, so it reflects the latest results.
-						FlowDocument doc = BuildReportDocument(); 
-						fdsv.Document = doc;
+						fdsv.Document = BuildReportDocument();
 						fdsv.IsEnabled = true;
 						fdsv.Find();
                         break;
 					case "tab_reportPump":
 
-						FlowDocument docF = BuildPumpReportDocument();
-						fdsv_pump.Document = docF;
+						fdsv_pump.Document = BuildPumpReportDocument();
 						fdsv_pump.IsEnabled = true;
 						fdsv_pump.Find();
 						break;

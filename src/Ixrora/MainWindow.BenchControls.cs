@@ -226,8 +226,7 @@ namespace Ixrora
 			btn_thermo.Background = System.Windows.Media.Brushes.Azure;
 			PumpCommandSender.SendTimingByte(0);
 
-			ParamDataInj.InjectorData injData = ParamDataInj.current_InjectorData;
-			if (injData.DelayEnd == 1)
+			if (ParamDataInj.current_InjectorData.DelayEnd == 1)
 			{
 				PumpCommandSender.SendEnableFlag(false);
 			}

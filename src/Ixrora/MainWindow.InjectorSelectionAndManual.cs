@@ -345,8 +345,6 @@ namespace Ixrora
 
             List<string> items = new List<string>();
 
-            items = new List<string>();
-
             string folder = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28699);
             try
             {
@@ -548,9 +546,8 @@ namespace Ixrora
             }
 
             bool allowed = true;
-            ParamDataInj.InjectorData injectorData = ParamDataInj.current_InjectorData;
             // DelayEnd == 1 injectors are allowed only when enable_LDE is set.
-            if (injectorData.DelayEnd == 1 && !enable_LDE)
+            if (ParamDataInj.current_InjectorData.DelayEnd == 1 && !enable_LDE)
             {
                 allowed = false;
             }

@@ -214,8 +214,7 @@ namespace Ixrora
             messageStop.id_message = ResourceAccess.GetInt(240);
             new MessageQueues().Enqueue(messageStop, 1);
 
-            string code = "";
-            SetProgressStatus(false, code, 0);
+            SetProgressStatus(false, "", 0);
             SetGroupsEnabled(true, true);
             ButtonSetPressure.IsEnabled = false;
 
@@ -271,15 +270,13 @@ namespace Ixrora
             {
                 if (selectedIndex == 6)
                 {
-                    FlowDocument flowDocument2 = this.BuildReportDocument();
-                    fdsv.Document = flowDocument2;
+                    fdsv.Document = this.BuildReportDocument();
                     fdsv.IsEnabled = true;
                     fdsv.Find(); 
                 }
                 else if (selectedIndex == ResourceAccess.GetInt(42))
                 {
-                    FlowDocument flowDocument1 = this.BuildPumpReportDocument();
-                    fdsv_pump.Document = flowDocument1;
+                    fdsv_pump.Document = this.BuildPumpReportDocument();
                     fdsv_pump.IsEnabled = true;
                     fdsv_pump.Find(); 
                 }

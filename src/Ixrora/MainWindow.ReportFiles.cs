@@ -308,8 +308,7 @@ namespace Ixrora
         private void WriteReportFile(string path, FlowDocument flowDocument)
         {
             FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
-            MemoryStream memoryStream = new MemoryStream();
-            memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
+            MemoryStream memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
             byte[] bytes = new byte[memoryStream.Length];
             memoryStream.Read(bytes, 0, (int)memoryStream.Length);
             fileStream.Write(bytes, 0, bytes.Length);
@@ -325,10 +324,8 @@ namespace Ixrora
             try
             {
                 FlowDocument flowDocument = BuildPumpReportDocument();
-                FlowDocument columnWidth = flowDocument;
-                // columnWidth is the same object as flowDocument, so this sets the report's own
-                // ColumnWidth. 3 × 37.795 ≈ 113.4 units, which is 3 cm.
-                columnWidth.ColumnWidth = 3.0 * 37.795275590551185;
+                // The column width is 3 × 37.795 ≈ 113.4 units, which is 3 cm.
+                flowDocument.ColumnWidth = 3.0 * 37.795275590551185;
                 // With the flag set, the paginator stream is written as is, without the Spire.PDF
                 // conversion used in the else branch.
                 if (AppConfig.ReadAltFlag())
@@ -348,8 +345,7 @@ namespace Ixrora
                 else
                 {
                     PdfDocument pdfDocument = new PdfDocument();
-                    MemoryStream memoryStream = new MemoryStream();
-                    memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
+                    MemoryStream memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
                     // Rewinds the stream so LoadFromXPS reads from its start, wherever
                     // WritePaginator left the position.
                     memoryStream.Position = 0L;
@@ -374,8 +370,7 @@ namespace Ixrora
             try
             {
                 FlowDocument flowDocument = BuildReportDocument();
-                FlowDocument columnWidth = flowDocument;
-                columnWidth.ColumnWidth = 3.0 * 37.795275590551185;
+                flowDocument.ColumnWidth = 3.0 * 37.795275590551185;
                 if (AppConfig.ReadAltFlag())
                 {
                     string datanew = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
@@ -386,8 +381,7 @@ namespace Ixrora
                 else
                 {
                     PdfDocument pdfDocument = new PdfDocument();
-                    MemoryStream memoryStream = new MemoryStream();
-                    memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
+                    MemoryStream memoryStream = Serializer.WritePaginator(flowDocument, 1554, 2210);
                     memoryStream.Position = 0L;
                     pdfDocument.LoadFromXPS(memoryStream);
                     var data = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
