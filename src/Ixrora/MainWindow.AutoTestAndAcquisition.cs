@@ -443,7 +443,7 @@ namespace Ixrora
 			PrintDialog pd = new PrintDialog();
 
 
-            if ((bool)pd.ShowDialog().GetValueOrDefault())
+            if (pd.ShowDialog().GetValueOrDefault())
             {
                 try
                 {
@@ -473,7 +473,7 @@ namespace Ixrora
 
             PrintDialog pd = new PrintDialog();
 
-            if ((bool)pd.ShowDialog().GetValueOrDefault())
+            if (pd.ShowDialog().GetValueOrDefault())
             {
                 try
                 {
@@ -495,44 +495,44 @@ namespace Ixrora
 		private void OnAllTestCh1Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch1.IsChecked == true)
-                SetChannelSelection((byte)1);
+                SetChannelSelection(1);
             else
-                ClearChannelSelection((byte)1);
+                ClearChannelSelection(1);
         }
         private void OnAllTestCh2Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch2.IsChecked == true)
-                SetChannelSelection((byte)2);
+                SetChannelSelection(2);
             else
-                ClearChannelSelection((byte)2);
+                ClearChannelSelection(2);
         }
         private void OnAllTestCh3Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch3.IsChecked == true)
-                SetChannelSelection((byte)3);
+                SetChannelSelection(3);
             else
-                ClearChannelSelection((byte)3);
+                ClearChannelSelection(3);
         }
         private void OnAllTestCh4Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch4.IsChecked == true)
-                SetChannelSelection((byte)4);
+                SetChannelSelection(4);
             else
-                ClearChannelSelection((byte)4);
+                ClearChannelSelection(4);
         }
         private void OnAllTestCh5Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch5.IsChecked == true)
-                SetChannelSelection((byte)5);
+                SetChannelSelection(5);
             else
-                ClearChannelSelection((byte)5);
+                ClearChannelSelection(5);
         }
         private void OnAllTestCh6Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch6.IsChecked == true)
-                SetChannelSelection((byte)6);
+                SetChannelSelection(6);
             else
-                ClearChannelSelection((byte)6);
+                ClearChannelSelection(6);
         }
 
         void OnMainTabChanged(object sender, SelectionChangedEventArgs e)
@@ -546,7 +546,7 @@ namespace Ixrora
                 // Index 0 (the first tab) and -1 (no selection) need no report.
                 if (selectedTabIndex <= 0)
                     return;
-                switch ((string)((TabItem)MainTabControl.Items[selectedTabIndex]).Name)
+                switch (((TabItem)MainTabControl.Items[selectedTabIndex]).Name)
                 {
                     case "tab_reportInj":
 

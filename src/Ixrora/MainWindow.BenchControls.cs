@@ -280,7 +280,7 @@ namespace Ixrora
 					PumpCommandSender.SendUShortValue((ushort)this.NumUpDwRPO1.Value.Value);
 					return;
 				}
-				PumpCommandSender.SendUShortValue((ushort)0);
+				PumpCommandSender.SendUShortValue(0);
 				return;
 			}
 

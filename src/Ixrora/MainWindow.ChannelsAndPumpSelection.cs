@@ -527,7 +527,7 @@ namespace Ixrora
                 else
                 {
                     this.ch1man.IsEnabled = false;
-                    this.ch1man.IsChecked = new bool?(false);
+                    this.ch1man.IsChecked = false;
                 }
             }
             else if (channel == 2)
@@ -539,7 +539,7 @@ namespace Ixrora
                 else
                 {
                     this.ch2man.IsEnabled = false;
-                    this.ch2man.IsChecked = new bool?(false);
+                    this.ch2man.IsChecked = false;
                 }
             }
             else if (channel == 3)
@@ -551,7 +551,7 @@ namespace Ixrora
                 else
                 {
                     this.ch3man.IsEnabled = false;
-                    this.ch3man.IsChecked = new bool?(false);
+                    this.ch3man.IsChecked = false;
                 }
             }
             else if (channel == 4)
@@ -563,7 +563,7 @@ namespace Ixrora
                 else
                 {
                     this.ch4man.IsEnabled = false;
-                    this.ch4man.IsChecked = new bool?(false);
+                    this.ch4man.IsChecked = false;
                 }
             }
             else if (channel == 5)
@@ -575,7 +575,7 @@ namespace Ixrora
                 else
                 {
                     this.ch5man.IsEnabled = false;
-                    this.ch5man.IsChecked = new bool?(false);
+                    this.ch5man.IsChecked = false;
                 }
             }
             else if (channel == 6)
@@ -587,7 +587,7 @@ namespace Ixrora
                 else
                 {
                     this.ch6man.IsEnabled = false;
-                    this.ch6man.IsChecked = new bool?(false);
+                    this.ch6man.IsChecked = false;
                 }
             }
         }
