@@ -438,7 +438,7 @@ namespace Ixrora
 
 		#endregion
 
-        void PrintCurrentDocument(object sender, RoutedEventArgs e)
+        void PrintInjectorDocument(object sender, RoutedEventArgs e)
         {
 			PrintDialog pd = new PrintDialog();
 

@@ -652,7 +652,7 @@ namespace Ixrora
                 case 248: tab_reportInj = (TabItem)target; break;
                 case 249:
                     Btn_printRepInj = (RadControls.RadButton)target;
-                    Btn_printRepInj.Click += PrintCurrentDocument;
+                    Btn_printRepInj.Click += PrintInjectorDocument;
                     break;
                 case 250: textboxINFOinj = (TextBox)target; break;
                 // fdsv and fdsv_pump are the viewers whose documents are printed by the injector
