@@ -123,27 +123,27 @@ namespace Ixrora
                     // language apart from the sender, and a new language needs its own case wired
                     // to the same handler.
                     RadioItalian = (RadControls.RadRadioButton)target;
-                    RadioItalian.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioItalian).Click += OnLanguageChecked;
                     break;
                 case 14:
                     RadioEnglish = (RadControls.RadRadioButton)target;
-                    RadioEnglish.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioEnglish).Click += OnLanguageChecked;
                     break;
                 case 15:
                     RadioGerman = (RadControls.RadRadioButton)target;
-                    RadioGerman.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioGerman).Click += OnLanguageChecked;
                     break;
                 case 16:
                     RadioPortuguese = (RadControls.RadRadioButton)target;
-                    RadioPortuguese.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioPortuguese).Click += OnLanguageChecked;
                     break;
                 case 17:
                     RadioSpanish = (RadControls.RadRadioButton)target;
-                    RadioSpanish.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioSpanish).Click += OnLanguageChecked;
                     break;
                 case 18:
                     RadioFrench = (RadControls.RadRadioButton)target;
-                    RadioFrench.Click += OnLanguageChecked;
+                    ((ButtonBase)RadioFrench).Click += OnLanguageChecked;
                     break;
                 case 19: MenuInfo = (RadControls.RadMenuItem)target; break;
                 case 20:
@@ -224,7 +224,7 @@ namespace Ixrora
                 case 74: led_cred = (RadControls.RadHorizontalLinearGauge)target; break;
                 case 75:
                     MainTabControl = (MetroAnimatedSingleRowTabControl)target;
-                    MainTabControl.SelectionChanged += OnMainTabChanged;
+                    ((Selector)MainTabControl).SelectionChanged += OnMainTabChanged;
                     break;
                 case 76: tab_select = (TabItem)target; break;
                 case 77: tabcontrolselect = (TabControl)target; break;
@@ -244,11 +244,11 @@ namespace Ixrora
                     break;
                 case 83:
                     buttonSelectPump = (RadControls.RadButton)target;
-                    buttonSelectPump.Click += OnSelectPumpClick;
+                    ((ButtonBase)buttonSelectPump).Click += OnSelectPumpClick;
                     break;
                 case 84:
                     buttonRemovePump = (RadControls.RadButton)target;
-                    buttonRemovePump.Click += OnClearPumpSelectionClicked;
+                    ((ButtonBase)buttonRemovePump).Click += OnClearPumpSelectionClicked;
                     break;
                 case 85: RichTextBoxInfoPump = (RichTextBox)target; break;
                 case 86: fd_pump_info = (FlowDocument)target; break;
@@ -261,7 +261,7 @@ namespace Ixrora
                 case 90: tb_serialPump = (TextBox)target; break;
                 case 91:
                     btn_LastPump = (RadControls.RadRibbonButton)target;
-                    btn_LastPump.Click += LoadLastPumpClick;
+                    ((ButtonBase)btn_LastPump).Click += LoadLastPumpClick;
                     break;
                 case 92: tab_select_inj = (TabItem)target; break;
                 case 93: groupInjSelect = (RadControls.GroupBox)target; break;
@@ -271,11 +271,11 @@ namespace Ixrora
                     break;
                 case 95:
                     buttonSelectInj = (RadControls.RadButton)target;
-                    buttonSelectInj.Click += OnSelectInjectorClick;
+                    ((ButtonBase)buttonSelectInj).Click += OnSelectInjectorClick;
                     break;
                 case 96:
                     buttonRemoveInj = (RadControls.RadButton)target;
-                    buttonRemoveInj.Click += OnDeselectInjectorClick;
+                    ((ButtonBase)buttonRemoveInj).Click += OnDeselectInjectorClick;
                     break;
                 case 97: ListBoxInj = (ListBox)target; break;
                 case 98:
@@ -285,19 +285,19 @@ namespace Ixrora
                 case 99: labelsnCH1 = (Label)target; break;
                 case 100:
                     btn_orcode1 = (RadControls.RadButton)target;
-                    btn_orcode1.Click += OnOrCode1Click;
+                    ((ButtonBase)btn_orcode1).Click += OnOrCode1Click;
                     break;
                 case 101: labelsnCH2 = (Label)target; break;
                 case 102:
                     btn_orcode2 = (RadControls.RadButton)target;
-                    btn_orcode2.Click += OnOrCode2Click;
+                    ((ButtonBase)btn_orcode2).Click += OnOrCode2Click;
                     break;
                 case 103: labelsnCH3 = (Label)target; break;
                 case 104:
                     // The auto-refresh check box switches current refresh through Checked and
                     // Unchecked. Assigning IsChecked in code starts or stops the refresh as well.
                     btn_orcode3 = (RadControls.RadButton)target;
-                    btn_orcode3.Click += OnOrCode3Click;
+                    ((ButtonBase)btn_orcode3).Click += OnOrCode3Click;
                     // GotFocus bubbles. PlotAcquiredData runs whenever the tab item or any
                     // focusable element inside it takes keyboard focus, not only when the tab is
                     // selected, so it can run many times in a row.
@@ -307,17 +307,17 @@ namespace Ixrora
                 // IsChecked change runs EnablePressRefresh or DisablePressRefresh.
                 case 106:
                     btn_orcode4 = (RadControls.RadButton)target;
-                    btn_orcode4.Click += OnOrCode4Click;
+                    ((ButtonBase)btn_orcode4).Click += OnOrCode4Click;
                     break;
                 case 107: labelsnCH5 = (Label)target; break;
                 case 108:
                     btn_orcode5 = (RadControls.RadButton)target;
-                    btn_orcode5.Click += OnOrCode5Click;
+                    ((ButtonBase)btn_orcode5).Click += OnOrCode5Click;
                     break;
                 case 109: labelsnCH6 = (Label)target; break;
                 case 110:
                     btn_orcode6 = (RadControls.RadButton)target;
-                    btn_orcode6.Click += OnOrCode6Click;
+                    ((ButtonBase)btn_orcode6).Click += OnOrCode6Click;
                     break;
                 case 111: tb_serialinj1 = (TextBox)target; break;
                 case 112: tb_orcode_inj1 = (Label)target; break;
@@ -402,7 +402,7 @@ namespace Ixrora
                     // flowdocnews is a FlowDocument and not a control, and it is named so code can
                     // fill it directly.
                     ButtonStartAutoPump = (RadControls.RadRibbonButton)target;
-                    ButtonStartAutoPump.Click += StartAutoTest;
+                    ((ButtonBase)ButtonStartAutoPump).Click += StartAutoTest;
                     break;
                 case 147:
                     // LoadCompleted fires after every finished navigation, including back and
@@ -410,7 +410,7 @@ namespace Ixrora
                     // tree, for example when its tab is shown again, so OnWebBrowserLoaded
                     // may run more than once.
                     ButtonStopAutoPump = (RadControls.RadRibbonButton)target;
-                    ButtonStopAutoPump.Click += ClearSelectionAndNotify;
+                    ((ButtonBase)ButtonStopAutoPump).Click += ClearSelectionAndNotify;
                     break;
                 case 148: TestBlocktesttimePump = (TextBlock)target; break;
                 case 149: ChartFlowAutoPump = (RadControls.RadCartesianChart)target; break;
@@ -430,11 +430,11 @@ namespace Ixrora
                 case 161: ColumnInjResult = (GridViewColumn)target; break;
                 case 162:
                     ButtonStartAuto = (RadControls.RadRibbonButton)target;
-                    ButtonStartAuto.Click += OnStartAutoInjClick;
+                    ((ButtonBase)ButtonStartAuto).Click += OnStartAutoInjClick;
                     break;
                 case 163:
                     ButtonStopAuto = (RadControls.RadRibbonButton)target;
-                    ButtonStopAuto.Click += OnStopAutoInjClick;
+                    ((ButtonBase)ButtonStopAuto).Click += OnStopAutoInjClick;
                     break;
                 case 164: TestBlocknametest = (TextBlock)target; break;
                 case 165: TestBlocktesttime = (TextBlock)target; break;
@@ -481,7 +481,7 @@ namespace Ixrora
                     break;
                 case 180:
                     ButtonSetPressure = (RadControls.RadButton)target;
-                    ButtonSetPressure.Click += OnApplyPressureClick;
+                    ((ButtonBase)ButtonSetPressure).Click += OnApplyPressureClick;
                     break;
                 case 181: LabelRPM = (Label)target; break;
                 // No handler is attached to textRPM. Its value takes effect only when ButtonSetRPM
@@ -489,7 +489,7 @@ namespace Ixrora
                 case 182: textRPM = (RadControls.RadNumericUpDown)target; break;
                 case 183:
                     ButtonSetRPM = (RadControls.RadButton)target;
-                    ButtonSetRPM.Click += SendRpmSetpoint;
+                    ((ButtonBase)ButtonSetRPM).Click += SendRpmSetpoint;
                     break;
                 case 184: ChartPressMan = (RadControls.RadCartesianChart)target; break;
                 case 185: SeriePressMan = (RadControls.ChartView.AreaSeries)target; break;
@@ -504,17 +504,17 @@ namespace Ixrora
                 case 192: NumUpDwRPO1 = (RadControls.RadNumericUpDown)target; break;
                 case 193:
                     BtnSetRPO1 = (RadControls.RadButton)target;
-                    BtnSetRPO1.Click += ApplyRpo1Limit;
+                    ((ButtonBase)BtnSetRPO1).Click += ApplyRpo1Limit;
                     break;
                 case 194: NumUpDwRPO2 = (RadControls.RadNumericUpDown)target; break;
                 case 195:
                     BtnSetRPO2 = (RadControls.RadButton)target;
-                    BtnSetRPO2.Click += ApplyRpo2Value;
+                    ((ButtonBase)BtnSetRPO2).Click += ApplyRpo2Value;
                     break;
                 case 196: NumUpDwDRVP = (RadControls.RadNumericUpDown)target; break;
                 case 197:
                     BtnSetDRVP = (RadControls.RadButton)target;
-                    BtnSetDRVP.Click += ApplyDrvpSetpoint;
+                    ((ButtonBase)BtnSetDRVP).Click += ApplyDrvpSetpoint;
                     break;
                 case 198: labelbarLPP = (Label)target; break;
                 // NumUpDwAngle is applied by BtnSetAngle further down, not by the button that
@@ -522,11 +522,11 @@ namespace Ixrora
                 case 199: NumUpDwAngle = (RadControls.RadNumericUpDown)target; break;
                 case 200:
                     ButtonStartManPump = (RadControls.RadRibbonButton)target;
-                    ButtonStartManPump.Click += StartPumpClick;
+                    ((ButtonBase)ButtonStartManPump).Click += StartPumpClick;
                     break;
                 case 201:
                     ButtonStopManPump = (RadControls.RadRibbonButton)target;
-                    ButtonStopManPump.Click += StopManualPumpClick;
+                    ((ButtonBase)ButtonStopManPump).Click += StopManualPumpClick;
                     break;
                 case 202:
                     chk_skip_samson = (CheckBox)target;
@@ -535,18 +535,18 @@ namespace Ixrora
                     break;
                 case 203:
                     BtnSetAngle = (RadControls.RadButton)target;
-                    BtnSetAngle.Click += ApplyAngleClick;
+                    ((ButtonBase)BtnSetAngle).Click += ApplyAngleClick;
                     break;
                 case 204: cbox_pumping = (RadControls.RadComboBox)target; break;
                 case 205: tab_manual_inj = (TabItem)target; break;
                 case 206: grid_manual_inj = (Grid)target; break;
                 case 207:
                     BtnStartManualInj = (RadControls.RadRibbonButton)target;
-                    BtnStartManualInj.Click += StartManualInjectorClick;
+                    ((ButtonBase)BtnStartManualInj).Click += StartManualInjectorClick;
                     break;
                 case 208:
                     BtnStopManualInj = (RadControls.RadRibbonButton)target;
-                    BtnStopManualInj.Click += StopManualInjectorClick;
+                    ((ButtonBase)BtnStopManualInj).Click += StopManualInjectorClick;
                     break;
                 case 209:
                     textInjRate = (TextBox)target;
@@ -554,7 +554,7 @@ namespace Ixrora
                     break;
                 case 210:
                     ButtonInjRate = (RadControls.RadButton)target;
-                    ButtonInjRate.Click += OnInjRateClick;
+                    ((ButtonBase)ButtonInjRate).Click += OnInjRateClick;
                     break;
                 case 211: CboxProfile = (RadControls.RadComboBox)target; break;
                 case 212: LebelInjrate = (Label)target; break;
@@ -565,7 +565,7 @@ namespace Ixrora
                     break;
                 case 215:
                     ButtonPulsetime = (RadControls.RadButton)target;
-                    ButtonPulsetime.Click += OnPulsetimeClick;
+                    ((ButtonBase)ButtonPulsetime).Click += OnPulsetimeClick;
                     break;
                 case 216: ChartFlowMan = (RadControls.RadCartesianChart)target; break;
                 case 217: chart_man_inj = (RadControls.ChartView.LinearAxis)target; break;
@@ -582,17 +582,17 @@ namespace Ixrora
                     // The forward and back radios each have their own handler. Unlike the channel
                     // radios, selecting one acts at once.
                     chDir = (RadControls.RadRadioButton)target;
-                    chDir.Click += OnForwardToggled;
+                    ((ButtonBase)chDir).Click += OnForwardToggled;
                     break;
                 case 226:
                     chBack = (RadControls.RadRadioButton)target;
-                    chBack.Click += OnBackToggled;
+                    ((ButtonBase)chBack).Click += OnBackToggled;
                     break;
                 // The voltage box has no handler either, so only BtnSetVolt applies the value.
                 case 227: NumUpDwVolt = (RadControls.RadNumericUpDown)target; break;
                 case 228:
                     BtnSetVolt = (RadControls.RadButton)target;
-                    BtnSetVolt.Click += SetVoltageFromInput;
+                    ((ButtonBase)BtnSetVolt).Click += SetVoltageFromInput;
                     break;
                 case 229:
                     // The coil delay and pulse boxes get only the digit filter. No button is wired
@@ -616,7 +616,7 @@ namespace Ixrora
                 case 235: chart_vect_curr = (PlotView)target; break;
                 case 236:
                     btn_refresh_current = (RadControls.RadButton)target;
-                    btn_refresh_current.Click += OnCurveRefresh;
+                    ((ButtonBase)btn_refresh_current).Click += OnCurveRefresh;
                     break;
                 case 237: radio_curr = (RadioButton)target; break;
                 case 238: radio_pow = (RadioButton)target; break;
@@ -627,7 +627,7 @@ namespace Ixrora
                     break;
                 case 240:
                     btn_refresh_exp_inverter = (RadControls.RadButton)target;
-                    btn_refresh_exp_inverter.Click += ExportValuesClick;
+                    ((ButtonBase)btn_refresh_exp_inverter).Click += ExportValuesClick;
                     break;
                 case 241:
                     TabAcqPress = (TabItem)target;
@@ -635,7 +635,7 @@ namespace Ixrora
                     break;
                 case 242:
                     btn_refresh_press = (RadControls.RadButton)target;
-                    btn_refresh_press.Click += OnPlotRequested;
+                    ((ButtonBase)btn_refresh_press).Click += OnPlotRequested;
                     break;
                 case 243:
                     chk_auto_press = (CheckBox)target;
@@ -644,7 +644,7 @@ namespace Ixrora
                     break;
                 case 244:
                     btn_refresh_exp_press = (RadControls.RadButton)target;
-                    btn_refresh_exp_press.Click += ExportGraphClick;
+                    ((ButtonBase)btn_refresh_exp_press).Click += ExportGraphClick;
                     break;
                 case 245: num_press_range = (RadControls.RadNumericUpDown)target; break;
                 case 246: num_x_min = (RadControls.RadNumericUpDown)target; break;
@@ -652,7 +652,7 @@ namespace Ixrora
                 case 248: tab_reportInj = (TabItem)target; break;
                 case 249:
                     Btn_printRepInj = (RadControls.RadButton)target;
-                    Btn_printRepInj.Click += PrintInjectorDocument;
+                    ((ButtonBase)Btn_printRepInj).Click += PrintInjectorDocument;
                     break;
                 case 250: textboxINFOinj = (TextBox)target; break;
                 // fdsv and fdsv_pump are the viewers whose documents are printed by the injector
@@ -661,7 +661,7 @@ namespace Ixrora
                 case 252: tab_reportPump = (TabItem)target; break;
                 case 253:
                     Btn_printRepPump = (RadControls.RadButton)target;
-                    Btn_printRepPump.Click += PrintPumpDocument;
+                    ((ButtonBase)Btn_printRepPump).Click += PrintPumpDocument;
                     break;
                 case 254: textboxINFOpump = (TextBox)target; break;
                 case 255: fdsv_pump = (FlowDocumentScrollViewer)target; break;
@@ -685,100 +685,100 @@ namespace Ixrora
                 case 273: GridOutput = (RadControls.GroupBox)target; break;
                 case 274:
                     ledEV_DIR = (StateIndicator)target;
-                    ledEV_DIR.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_DIR).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 275:
                     ledEV_BACK = (StateIndicator)target;
-                    ledEV_BACK.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_BACK).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 276:
                     ledEV_COOLING = (StateIndicator)target;
-                    ledEV_COOLING.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_COOLING).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 277:
                     ledEV_CH1 = (StateIndicator)target;
-                    ledEV_CH1.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH1).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 278:
                     ledEV_CH2 = (StateIndicator)target;
-                    ledEV_CH2.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH2).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 279:
                     ledEV_CH3 = (StateIndicator)target;
-                    ledEV_CH3.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH3).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 280:
                     ledEV_CH4 = (StateIndicator)target;
-                    ledEV_CH4.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH4).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 281:
                     ledEV_CH5 = (StateIndicator)target;
-                    ledEV_CH5.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH5).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 282:
                     ledEV_CH6 = (StateIndicator)target;
-                    ledEV_CH6.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_CH6).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 283:
                     ledEV_PUMP = (StateIndicator)target;
-                    ledEV_PUMP.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_PUMP).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 284:
                     ledEV_VACUUM = (StateIndicator)target;
-                    ledEV_VACUUM.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_VACUUM).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 285:
                     ledEV_PRESSURE = (StateIndicator)target;
-                    ledEV_PRESSURE.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_PRESSURE).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 286:
                     ledEV_RES_TANK = (StateIndicator)target;
-                    ledEV_RES_TANK.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_RES_TANK).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 287:
                     ledEV_MEAS_PUMP = (StateIndicator)target;
-                    ledEV_MEAS_PUMP.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_MEAS_PUMP).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 288:
                     ledEV_AIR = (StateIndicator)target;
-                    ledEV_AIR.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_AIR).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 289:
                     ledEV_KIT = (StateIndicator)target;
-                    ledEV_KIT.MouseLeftButtonDown += OnStateIndicatorMouseDown;
+                    ((UIElement)ledEV_KIT).MouseLeftButtonDown += OnStateIndicatorMouseDown;
                     break;
                 case 290: labelEV15 = (Label)target; break;
                 case 291:
                     chkRele1 = (RadControls.RadRadioButton)target;
-                    chkRele1.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele1).Click += ApplyRadioSelection;
                     break;
                 case 292:
                     chkRele2 = (RadControls.RadRadioButton)target;
-                    chkRele2.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele2).Click += ApplyRadioSelection;
                     break;
                 case 293:
                     chkRele3 = (RadControls.RadRadioButton)target;
-                    chkRele3.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele3).Click += ApplyRadioSelection;
                     break;
                 case 294:
                     chkRele4 = (RadControls.RadRadioButton)target;
-                    chkRele4.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele4).Click += ApplyRadioSelection;
                     break;
                 case 295:
                     chkRele5 = (RadControls.RadRadioButton)target;
-                    chkRele5.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele5).Click += ApplyRadioSelection;
                     break;
                 case 296:
                     chkRele6 = (RadControls.RadRadioButton)target;
-                    chkRele6.Click += ApplyRadioSelection;
+                    ((ButtonBase)chkRele6).Click += ApplyRadioSelection;
                     break;
                 case 297:
                     ButtonUpdatePress = (RadControls.RadButton)target;
-                    ButtonUpdatePress.Click += OnPressDiagnosticClick;
+                    ((ButtonBase)ButtonUpdatePress).Click += OnPressDiagnosticClick;
                     break;
                 case 298:
                     ButtonStopPress = (RadControls.RadButton)target;
-                    ButtonStopPress.Click += OnSetModeClick;
+                    ((ButtonBase)ButtonStopPress).Click += OnSetModeClick;
                     break;
                 case 299: PressDiagnVal = (RadControls.RadNumericUpDown)target; break;
                 // numUDman_Idrv3 here and num_max_Idrv3 below are the MahApps NumericUpDown, not
@@ -787,7 +787,7 @@ namespace Ixrora
                 case 300: numUDman_Idrv3 = (NumericUpDown)target; break;
                 case 301:
                     BtnSetDRV3 = (RadControls.RadButton)target;
-                    BtnSetDRV3.Click += ApplyDriveValue;
+                    ((ButtonBase)BtnSetDRV3).Click += ApplyDriveValue;
                     break;
                 case 302:
                     Check_LPControl = (CheckBox)target;
@@ -816,7 +816,7 @@ namespace Ixrora
                 case 322: tblock_rr_status = (TextBlock)target; break;
                 case 323:
                     ButtonEnOut = (RadControls.RadButton)target;
-                    ButtonEnOut.Click += ToggleEnOutput;
+                    ((ButtonBase)ButtonEnOut).Click += ToggleEnOutput;
                     break;
                 case 324: TabReport = (TabItem)target; break;
                 case 325: fd_report = (FlowDocumentScrollViewer)target; break;
@@ -829,11 +829,11 @@ namespace Ixrora
                 case 330: TabWeb = (TabItem)target; break;
                 case 331:
                     buttonwebleft = (RadControls.RadRibbonButton)target;
-                    buttonwebleft.Click += GoBackButton_Click;
+                    ((ButtonBase)buttonwebleft).Click += GoBackButton_Click;
                     break;
                 case 332:
                     buttonwebright = (RadControls.RadRibbonButton)target;
-                    buttonwebright.Click += GoForwardButton_Click;
+                    ((ButtonBase)buttonwebright).Click += GoForwardButton_Click;
                     break;
                 case 333:
                     localweb = (WebBrowser)target;
@@ -867,7 +867,7 @@ namespace Ixrora
                 // loaded.
                 case 346:
                     cbox_inverter = (RadControls.RadComboBox)target;
-                    cbox_inverter.SelectionChanged += OnInverterSelectionChanged;
+                    ((Selector)cbox_inverter).SelectionChanged += OnInverterSelectionChanged;
                     break;
                 case 347: label_thrt = (Label)target; break;
                 case 348: label_offrt = (Label)target; break;
@@ -970,7 +970,7 @@ namespace Ixrora
                     // As with cbox_inverter, assigning a selection in code runs
                     // OnMachineSelectionChanged.
                     cbox_machine = (RadControls.RadComboBox)target;
-                    cbox_machine.SelectionChanged += OnMachineSelectionChanged;
+                    ((Selector)cbox_machine).SelectionChanged += OnMachineSelectionChanged;
                     break;
                 case 410: label_coolLow = (Label)target; break;
                 case 411: label_coolHigh = (Label)target; break;
@@ -996,11 +996,11 @@ namespace Ixrora
                     // Calibration values entered on this tab are only read by OnSaveClick, and
                     // OnRefreshClick reloads them. Editing a field alone changes nothing stored.
                     ButtonSaveCalib = (RadControls.RadRibbonButton)target;
-                    ButtonSaveCalib.Click += OnSaveClick;
+                    ((ButtonBase)ButtonSaveCalib).Click += OnSaveClick;
                     break;
                 case 419:
                     BtnRestoreCalib = (RadControls.RadRibbonButton)target;
-                    BtnRestoreCalib.Click += OnRefreshClick;
+                    ((ButtonBase)BtnRestoreCalib).Click += OnRefreshClick;
                     break;
                 case 420: TabCalibCyl = (TabItem)target; break;
                 case 421: label_kcyl = (Label)target; break;
@@ -1055,36 +1055,36 @@ namespace Ixrora
                 // separate toggle handlers, not one shared one.
                 case 450:
                     btn_thermo = (RadControls.RadRibbonButton)target;
-                    btn_thermo.Click += ThermoButton_Click;
+                    ((ButtonBase)btn_thermo).Click += ThermoButton_Click;
                     break;
                 case 451:
                     btn_MainStop = (RadControls.RadRibbonButton)target;
-                    btn_MainStop.Click += MainStopClick;
+                    ((ButtonBase)btn_MainStop).Click += MainStopClick;
                     break;
                 case 452:
                     btn_Fan = (RadControls.RadRibbonButton)target;
-                    btn_Fan.Click += FanButton_Click;
+                    ((ButtonBase)btn_Fan).Click += FanButton_Click;
                     break;
                 case 453:
                     btn_Vacuum = (RadControls.RadRibbonButton)target;
-                    btn_Vacuum.Click += UpdateVacuumButton;
+                    ((ButtonBase)btn_Vacuum).Click += UpdateVacuumButton;
                     break;
                 case 454: gr_air_tec101 = (RadControls.GroupBox)target; break;
                 case 455:
                     Btn_air1 = (RadControls.RadButton)target;
-                    Btn_air1.Click += ToggleAir1;
+                    ((ButtonBase)Btn_air1).Click += ToggleAir1;
                     break;
                 case 456:
                     Btn_air2 = (RadControls.RadButton)target;
-                    Btn_air2.Click += ToggleAir2;
+                    ((ButtonBase)Btn_air2).Click += ToggleAir2;
                     break;
                 case 457:
                     Btn_air3 = (RadControls.RadButton)target;
-                    Btn_air3.Click += ToggleAir3;
+                    ((ButtonBase)Btn_air3).Click += ToggleAir3;
                     break;
                 case 458:
                     Btn_air4 = (RadControls.RadButton)target;
-                    Btn_air4.Click += ToggleAir4;
+                    ((ButtonBase)Btn_air4).Click += ToggleAir4;
                     break;
                 // Any id outside the handled range lands here. It reassigns isClosing to whether
                 // ResourceAccess.GetInt(4) is nonzero on every such call, so if several unmatched
