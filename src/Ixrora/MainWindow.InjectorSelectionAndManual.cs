@@ -10,7 +10,7 @@ namespace Ixrora
 {
     public partial class MainWindow : Window
     {
-        private void RunAutoTest(object sender, RoutedEventArgs e)
+        private void StartManualInjectorClick(object sender, RoutedEventArgs e)
         {
             string stage = dataStore.GetActiveStage();
 
@@ -61,7 +61,7 @@ namespace Ixrora
                 // The profile goes out with pulsetime 1; the mode buttons send
                 // ResourceAccess.GetInt(3) or GetInt(11) instead.
                 SendProfileSettings(1);
-                SetSelectionControlsEnabled(true, true);
+                DisableSelectionControls(true, true);
                 if (chDir.IsChecked.GetValueOrDefault())
                 {
                     SendChannelState(true);
@@ -165,7 +165,7 @@ namespace Ixrora
 
         private void SendPumpSettings(byte activeChannel, bool direct, bool newPulseFile)
         {
-            ushort pressureset2 = 0;
+            ushort pressureSetpoint = 0;
 
             // Every other channel from 1 to ResourceAccess.GetInt(24) is switched off before the
             // active one is switched on, so at most one channel stays on. activeChannel itself is
@@ -209,7 +209,7 @@ namespace Ixrora
 
             // With an empty field the setpoint sent is 0.
             if (textPressureMan.Text != "" && textPressureMan.Text != null)
-                pressureset2 = Convert.ToUInt16(textPressureMan.Text);
+                pressureSetpoint = Convert.ToUInt16(textPressureMan.Text);
 
             // Speed is sent only when the numeric box holds a value; otherwise the bench keeps its
             // previous speed.
@@ -218,12 +218,12 @@ namespace Ixrora
 
             // PumpId holds whatever SendScaledReading returns for this setpoint.
             // OnApplyPressureClick overwrites it the same way.
-            PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressureset2);
+            PumpCommandSender.PumpId = PumpCommandSender.SendScaledReading(pressureSetpoint);
             dataStore.SetCountdown();
             PumpCommandSender.SendByte(Convert.ToByte(ParamDataPump.current_PumpData.PumpDirection));
         }
 
-        private void ResetPumpState(object sender, RoutedEventArgs e)
+        private void StopManualInjectorClick(object sender, RoutedEventArgs e)
         {
             ThMessage message = new ThMessage();
             message.id_message = ResourceAccess.GetInt(240);
@@ -240,12 +240,12 @@ namespace Ixrora
             LoggingSetup.LogInfo(StringResources.LookupString(28788));
         }
 
-        private void OnModeThreeClick(object sender, RoutedEventArgs e)
+        private void OnPulsetimeClick(object sender, RoutedEventArgs e)
         {
             SendProfileSettings((byte)ResourceAccess.GetInt(3));
         }
 
-        private void OnModeElevenClick(object sender, RoutedEventArgs e)
+        private void OnInjRateClick(object sender, RoutedEventArgs e)
         {
             SendProfileSettings((byte)ResourceAccess.GetInt(11));
         }
@@ -292,13 +292,13 @@ namespace Ixrora
         /// <summary>
         /// Sends the direction as a bool: true for direct, false for reverse.
         /// </summary>
-        private void SendChannelState(bool st)
+        private void SendChannelState(bool direct)
         {
-            ThMessage Message = new ThMessage();
-            Message.id_message = ResourceAccess.GetInt(242);
-            MessageQueues c = new MessageQueues();
-            Message.message = st;
-            c.Enqueue(Message, 1);
+            ThMessage message = new ThMessage();
+            message.id_message = ResourceAccess.GetInt(242);
+            MessageQueues queues = new MessageQueues();
+            message.message = direct;
+            queues.Enqueue(message, 1);
         }
 
         private void LoadProfileList()
@@ -344,8 +344,6 @@ namespace Ixrora
             cbox_brandpump.ItemsSource = null;
 
             List<string> items = new List<string>();
-
-            items = new List<string>();
 
             string folder = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28699);
             try
@@ -414,8 +412,8 @@ namespace Ixrora
                 progressBar.Value = progress;
             }
 
-            // The exact call (false, "", 0), as made by ResetPumpState, also clears the correction
-            // image and the test name/time.
+            // The exact call (false, "", 0), as made by StopManualInjectorClick, also clears the
+            // correction image and the test name/time.
             if (!enable && statustext == "" && progress == 0)
             {
                 img_correction.Source = null;
@@ -480,7 +478,7 @@ namespace Ixrora
         /// <summary>
         /// Disables what ValidateOutputState enables.
         /// </summary>
-        private void SetOutputEnabled()
+        private void DisableOutput()
         {
             GridOutput.IsEnabled = false;
             ButtonInjRate.IsEnabled = false;
@@ -547,14 +545,13 @@ namespace Ixrora
                 return;
             }
 
-            bool flag = true;
-            ParamDataInj.InjectorData injectorData = ParamDataInj.current_InjectorData;
+            bool allowed = true;
             // DelayEnd == 1 injectors are allowed only when enable_LDE is set.
-            if (injectorData.DelayEnd == 1 && !enable_LDE)
+            if (ParamDataInj.current_InjectorData.DelayEnd == 1 && !enable_LDE)
             {
-                flag = false;
+                allowed = false;
             }
-            if (flag)
+            if (allowed)
             {
                 buttonSelectInj.IsEnabled = false;
                 SetChannelControlsState(true);
@@ -572,8 +569,8 @@ namespace Ixrora
                 // OnDeselectInjectorClick re-enables them under the same condition.
                 if (InverterController.featureFlags.actAllow && Calibration.curr_calibration.num_channels > ResourceAccess.GetInt(12))
                 {
-                    string empty = cbox_brandinj.SelectedItem.ToString();
-                    if (empty.Contains(StringResources.LookupString(28826)) || empty.Contains(StringResources.LookupString(28816)))
+                    string brand = cbox_brandinj.SelectedItem.ToString();
+                    if (brand.Contains(StringResources.LookupString(28826)) || brand.Contains(StringResources.LookupString(28816)))
                     {
                         ChkChannel5.IsEnabled = false;
                         ChkChannel6.IsEnabled = false;

@@ -35,8 +35,7 @@ namespace Ixrora
         {
 			string stage = dataStore.GetActiveStage();
 			InverterController.InverterReadings readings = acquisition.GetReadings();
-			bool check_stage = stage == "READY";
-			if (check_stage && IsTestRunnable())
+			if (stage == CivDataGrid.StatusReady && IsTestRunnable())
 			{
 				//check for valid license
 				bool licensed = true;
@@ -97,7 +96,7 @@ namespace Ixrora
 				new MessageQueues().Enqueue(msg, 1);
 
 				InitPressurePlotList();
-				SetSelectionControlsEnabled(true, true);
+				DisableSelectionControls(true, true);
 				// -1 before the run starts, so no test counts as current yet.
 				currentTestIndex = -1;
             }
@@ -112,14 +111,13 @@ namespace Ixrora
         /// Both flags only ever disable controls; passing false leaves that group as it is.
         /// SetGroupsEnabled is the counterpart that re-enables them.
         /// </summary>
-        private void SetSelectionControlsEnabled(bool a, bool b)
+        private void DisableSelectionControls(bool pumpGroup, bool injectorGroup)
         {
-            if (a)
+            if (pumpGroup)
             {
-				Telerik.Windows.Controls.GroupBox gb = this.groupPumpSelect;
-				gb.IsEnabled = false;
+				this.groupPumpSelect.IsEnabled = false;
             }
-            if (b)
+            if (injectorGroup)
             {
                 this.groupInjSelect.IsEnabled = false;
 				ChkCalibration1.IsEnabled = false;
@@ -131,11 +129,11 @@ namespace Ixrora
             }
         }
 
-        private void SetGroupsEnabled(bool a, bool b)
+        private void SetGroupsEnabled(bool pumpGroup, bool injectorGroup)
         {
-            if (a)
+            if (pumpGroup)
                 this.groupPumpSelect.IsEnabled = true;
-            if (b)
+            if (injectorGroup)
                 this.groupInjSelect.IsEnabled = true;
         }
 
@@ -295,7 +293,7 @@ namespace Ixrora
         /// A failed calibration load disables the working tabs. The config file, database writes
         /// and the background worker still run either way.
         /// </summary>
-        private void OnWindowLoaded2(object sender, EventArgs e)
+        private void OnWindowContentRendered(object sender, EventArgs e)
         {
 			CheckLicense();
 			ConfigureForMachine();
@@ -330,10 +328,10 @@ namespace Ixrora
 			// Device setup and the startup mail run on a worker thread so the window is not
 			// blocked while the board connects.
 			backgroundWorker = new System.ComponentModel.BackgroundWorker();
-			backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(WriteSessionLog);
+			backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(InitializeDevicesAndSendMail);
 			backgroundWorker.RunWorkerAsync();
 		}
-		private void WriteSessionLog(object sender, DoWorkEventArgs e)
+		private void InitializeDevicesAndSendMail(object sender, DoWorkEventArgs e)
 		{
 			InitializeDevices();
 			DateTime lastDate = Serializer.GetLastReportDate();
@@ -440,12 +438,12 @@ namespace Ixrora
 
 		#endregion
 
-        void PrintCurrentDocument(object sender, RoutedEventArgs e)
+        void PrintInjectorDocument(object sender, RoutedEventArgs e)
         {
 			PrintDialog pd = new PrintDialog();
 
 
-            if ((bool)pd.ShowDialog().GetValueOrDefault())
+            if (pd.ShowDialog().GetValueOrDefault())
             {
                 try
                 {
@@ -475,11 +473,11 @@ namespace Ixrora
 
             PrintDialog pd = new PrintDialog();
 
-            if ((bool)pd.ShowDialog().GetValueOrDefault())
+            if (pd.ShowDialog().GetValueOrDefault())
             {
                 try
                 {
-                    FlowDocument doc = BuildReportDocument2();
+                    FlowDocument doc = BuildPumpReportDocument();
 					doc.ColumnWidth = SystemParameters.MaximizedPrimaryScreenWidth / 14.6;
 
 					pd.PrintDocument(((IDocumentPaginatorSource)doc).DocumentPaginator, "Risultati della prova compatta " + DateTime.Now.ToString());
@@ -497,44 +495,44 @@ namespace Ixrora
 		private void OnAllTestCh1Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch1.IsChecked == true)
-                SetChannelSelection((byte)1);
+                SetChannelSelection(1);
             else
-                ClearChannelSelection((byte)1);
+                ClearChannelSelection(1);
         }
         private void OnAllTestCh2Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch2.IsChecked == true)
-                SetChannelSelection((byte)2);
+                SetChannelSelection(2);
             else
-                ClearChannelSelection((byte)2);
+                ClearChannelSelection(2);
         }
         private void OnAllTestCh3Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch3.IsChecked == true)
-                SetChannelSelection((byte)3);
+                SetChannelSelection(3);
             else
-                ClearChannelSelection((byte)3);
+                ClearChannelSelection(3);
         }
         private void OnAllTestCh4Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch4.IsChecked == true)
-                SetChannelSelection((byte)4);
+                SetChannelSelection(4);
             else
-                ClearChannelSelection((byte)4);
+                ClearChannelSelection(4);
         }
         private void OnAllTestCh5Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch5.IsChecked == true)
-                SetChannelSelection((byte)5);
+                SetChannelSelection(5);
             else
-                ClearChannelSelection((byte)5);
+                ClearChannelSelection(5);
         }
         private void OnAllTestCh6Toggled(object sender, RoutedEventArgs e)
         {
             if (chkbox_alltestch6.IsChecked == true)
-                SetChannelSelection((byte)6);
+                SetChannelSelection(6);
             else
-                ClearChannelSelection((byte)6);
+                ClearChannelSelection(6);
         }
 
         void OnMainTabChanged(object sender, SelectionChangedEventArgs e)
@@ -548,21 +546,19 @@ namespace Ixrora
                 // Index 0 (the first tab) and -1 (no selection) need no report.
                 if (selectedTabIndex <= 0)
                     return;
-                switch ((string)((TabItem)MainTabControl.Items[selectedTabIndex]).Name)
+                switch (((TabItem)MainTabControl.Items[selectedTabIndex]).Name)
                 {
                     case "tab_reportInj":
 
 
 						// The report is rebuilt on every visit, so it reflects the latest results.
-						FlowDocument doc = BuildReportDocument(); 
-						fdsv.Document = doc;
+						fdsv.Document = BuildReportDocument();
 						fdsv.IsEnabled = true;
 						fdsv.Find();
                         break;
 					case "tab_reportPump":
 
-						FlowDocument docF = BuildReportDocument2();
-						fdsv_pump.Document = docF;
+						fdsv_pump.Document = BuildPumpReportDocument();
 						fdsv_pump.IsEnabled = true;
 						fdsv_pump.Find();
 						break;

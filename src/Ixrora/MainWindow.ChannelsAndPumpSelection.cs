@@ -139,7 +139,7 @@ namespace Ixrora
         /// <summary>
         /// It Wakes up/Starts the Pump
         /// </summary>
-        private void OnPumpListSelectionChanged(object sender, RoutedEventArgs e)
+        private void OnSelectPumpClick(object sender, RoutedEventArgs e)
         {
             // A null selection, for example after the list is cleared, leaves the screen
             // unchanged.
@@ -190,13 +190,13 @@ namespace Ixrora
         void LoadPumpParameterFiles()
         {          
             // An empty result means no last pump is stored, and nothing is loaded.
-            string str = new DatabaseRepository(connstr).GetLastPump();
+            string lastPump = new DatabaseRepository(connstr).GetLastPump();
         
-            if (str != "")
+            if (lastPump != "")
             {
                 // The pump name itself is the search pattern, matched in all subfolders of
                 // Parameters/Pump under the application folder.
-                string[] fileEntries = System.IO.Directory.GetFiles(string.Concat(AppDomain.CurrentDomain.BaseDirectory, "Parameters/Pump/"), str, SearchOption.AllDirectories);  
+                string[] fileEntries = System.IO.Directory.GetFiles(string.Concat(AppDomain.CurrentDomain.BaseDirectory, "Parameters/Pump/"), lastPump, SearchOption.AllDirectories);  
 
                 // With several matches, the last file listed wins. With none, pathParametersPump
                 // keeps whatever it held before.
@@ -206,15 +206,15 @@ namespace Ixrora
                 }
                 // This removes the file name and leaves its folder, e.g. ".../Pump/X/P10" with
                 // name "P10" becomes ".../Pump/X/".
-                if (pathParametersPump.EndsWith(str))
-                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - str.Length);
+                if (pathParametersPump.EndsWith(lastPump))
+                    pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - lastPump.Length);
 
-                defaultTextBuffer = str;
+                defaultTextBuffer = lastPump;
                 buttonSelectPump.IsEnabled = false;
                 TextTPPump.Text = defaultTextBuffer;
 
-                // This mirrors the list selection handler but does not save the last pump, since
-                // the pump was just read from there.
+                // This mirrors OnSelectPumpClick but does not save the last pump, since the pump
+                // was just read from there.
                 PumpAcquisition(defaultTextBuffer);
                 tab_autotest.IsEnabled = true;
                 tab_manual.IsEnabled = true;
@@ -249,9 +249,9 @@ namespace Ixrora
         {
             // While the data store reports "ProceedFR" or "CancelFR", the pump cannot be cleared.
             // The operator is warned and nothing on screen changes.
-            string msg_forced_reset = dataStore.GetActiveStage();
+            string stage = dataStore.GetActiveStage();
    
-            if (msg_forced_reset == "ProceedFR" || msg_forced_reset == "CancelFR")
+            if (stage == "ProceedFR" || stage == "CancelFR")
             {
                 MessageBox.Show((string)System.Windows.Application.Current.Resources["STR_NotReset"], (string)System.Windows.Application.Current.Resources["STR_WindowTitle_Warning"], MessageBoxButton.OK, MessageBoxImage.Warning);
 
@@ -527,7 +527,7 @@ namespace Ixrora
                 else
                 {
                     this.ch1man.IsEnabled = false;
-                    this.ch1man.IsChecked = new bool?(false);
+                    this.ch1man.IsChecked = false;
                 }
             }
             else if (channel == 2)
@@ -539,7 +539,7 @@ namespace Ixrora
                 else
                 {
                     this.ch2man.IsEnabled = false;
-                    this.ch2man.IsChecked = new bool?(false);
+                    this.ch2man.IsChecked = false;
                 }
             }
             else if (channel == 3)
@@ -551,7 +551,7 @@ namespace Ixrora
                 else
                 {
                     this.ch3man.IsEnabled = false;
-                    this.ch3man.IsChecked = new bool?(false);
+                    this.ch3man.IsChecked = false;
                 }
             }
             else if (channel == 4)
@@ -563,7 +563,7 @@ namespace Ixrora
                 else
                 {
                     this.ch4man.IsEnabled = false;
-                    this.ch4man.IsChecked = new bool?(false);
+                    this.ch4man.IsChecked = false;
                 }
             }
             else if (channel == 5)
@@ -575,7 +575,7 @@ namespace Ixrora
                 else
                 {
                     this.ch5man.IsEnabled = false;
-                    this.ch5man.IsChecked = new bool?(false);
+                    this.ch5man.IsChecked = false;
                 }
             }
             else if (channel == 6)
@@ -587,7 +587,7 @@ namespace Ixrora
                 else
                 {
                     this.ch6man.IsEnabled = false;
-                    this.ch6man.IsChecked = new bool?(false);
+                    this.ch6man.IsChecked = false;
                 }
             }
         }

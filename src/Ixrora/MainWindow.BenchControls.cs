@@ -61,14 +61,14 @@ namespace Ixrora
 
 		private void ToggleEnOutput(object sender, RoutedEventArgs e)
 		{
-			// doorOpen tracks the output-enable button. SetOutputEnabled is only called on the
+			// doorOpen tracks the output-enable button. DisableOutput is only called on the
 			// switch-off path.
 			if (doorOpen)
 			{
 				doorOpen = false;
 				ButtonEnOut.Background = System.Windows.Media.Brushes.Azure;
 				this.ButtonEnOut.Content = (string)System.Windows.Application.Current.Resources["RP_Btn_RPOn"];
-				SetOutputEnabled();
+				DisableOutput();
 				return;
 			}
 
@@ -141,7 +141,7 @@ namespace Ixrora
 			objComWebBrowser.GetType().InvokeMember("Silent", BindingFlags.SetProperty, null, objComWebBrowser, new object[] { Hide });
 		}
 
-		private void ScriptErrorsButton_Click(object sender, RoutedEventArgs e)
+		private void OnWebBrowserLoaded(object sender, RoutedEventArgs e)
 		{
 			HideScriptErrors(localweb, true);
 		}
@@ -196,7 +196,7 @@ namespace Ixrora
 			}
 		}
 
-		private void SendStatusRequest(object sender, RoutedEventArgs e)
+		private void MainStopClick(object sender, RoutedEventArgs e)
 		{
 			ThMessage message = default(ThMessage);
 			message.id_message = ResourceAccess.GetInt(240);
@@ -226,8 +226,7 @@ namespace Ixrora
 			btn_thermo.Background = System.Windows.Media.Brushes.Azure;
 			PumpCommandSender.SendTimingByte(0);
 
-			ParamDataInj.InjectorData injData = ParamDataInj.current_InjectorData;
-			if (injData.DelayEnd == 1)
+			if (ParamDataInj.current_InjectorData.DelayEnd == 1)
 			{
 				PumpCommandSender.SendEnableFlag(false);
 			}
@@ -281,7 +280,7 @@ namespace Ixrora
 					PumpCommandSender.SendUShortValue((ushort)this.NumUpDwRPO1.Value.Value);
 					return;
 				}
-				PumpCommandSender.SendUShortValue((ushort)0);
+				PumpCommandSender.SendUShortValue(0);
 				return;
 			}
 

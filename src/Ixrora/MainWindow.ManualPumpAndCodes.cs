@@ -85,7 +85,7 @@ namespace Ixrora
                 // readings from an earlier run are not mixed in.
                 acquisition.ClearPressureSamples();
                 thermoQueue.Enqueue(messageThermo, 1);
-                SetSelectionControlsEnabled(true, true);
+                DisableSelectionControls(true, true);
                 InverterController.Update();
                 return;
             }
@@ -132,7 +132,7 @@ namespace Ixrora
             ThMessage msTorque = new ThMessage();
             msTorque.id_message = ResourceAccess.GetInt(246);
 
-            MessageQueues messig = new MessageQueues();
+            MessageQueues torqueQueue = new MessageQueues();
 
             // The array holds RPO1, RPO2 and DRVP in that order. Any box left null sends 0.
             ushort[] m = new ushort[3];
@@ -189,8 +189,8 @@ namespace Ixrora
             // Samples are cleared before queuing here too, for the same reason as on the other
             // path.
             acquisition.ClearPressureSamples();
-            messig.Enqueue(msTorque, 1);
-            SetSelectionControlsEnabled(true, true);
+            torqueQueue.Enqueue(msTorque, 1);
+            DisableSelectionControls(true, true);
             ButtonSetPressure.IsEnabled = true;
             InverterController.Update();
 
@@ -208,14 +208,13 @@ namespace Ixrora
         /// injector machines the manual button is also disabled and lastFrameTicks goes back to
         /// startTicks.
         /// </summary>
-        private void StartManualPumpClick(object sender, RoutedEventArgs e)
+        private void StopManualPumpClick(object sender, RoutedEventArgs e)
         {
             ThMessage messageStop = new ThMessage();
             messageStop.id_message = ResourceAccess.GetInt(240);
             new MessageQueues().Enqueue(messageStop, 1);
 
-            string code = "";
-            SetProgressStatus(false, code, 0);
+            SetProgressStatus(false, "", 0);
             SetGroupsEnabled(true, true);
             ButtonSetPressure.IsEnabled = false;
 
@@ -271,15 +270,13 @@ namespace Ixrora
             {
                 if (selectedIndex == 6)
                 {
-                    FlowDocument flowDocument2 = this.BuildReportDocument();
-                    fdsv.Document = flowDocument2;
+                    fdsv.Document = this.BuildReportDocument();
                     fdsv.IsEnabled = true;
                     fdsv.Find(); 
                 }
                 else if (selectedIndex == ResourceAccess.GetInt(42))
                 {
-                    FlowDocument flowDocument1 = this.BuildReportDocument2();
-                    fdsv_pump.Document = flowDocument1;
+                    fdsv_pump.Document = this.BuildPumpReportDocument();
                     fdsv_pump.IsEnabled = true;
                     fdsv_pump.Find(); 
                 }
@@ -298,37 +295,37 @@ namespace Ixrora
         /// channelMask must be set before the prompt, because the close handler reads it later to
         /// pick the channel.
         /// </summary>
-        private void SelectSetting1Click(object sender, RoutedEventArgs e)
+        private void OnOrCode1Click(object sender, RoutedEventArgs e)
         {
             channelMask = 1;
             PromptForCode();
         }
 
-        private void SelectSetting2Click(object sender, RoutedEventArgs e)
+        private void OnOrCode2Click(object sender, RoutedEventArgs e)
         {
             channelMask = 2;
             PromptForCode();
         }
 
-        private void SelectSetting3Click(object sender, RoutedEventArgs e)
+        private void OnOrCode3Click(object sender, RoutedEventArgs e)
         {
             channelMask = 3;
             PromptForCode();
         }
 
-        private void SelectSetting4Click(object sender, RoutedEventArgs e)
+        private void OnOrCode4Click(object sender, RoutedEventArgs e)
         {
             channelMask = 4;
             PromptForCode();
         }
 
-        private void SelectSetting5Click(object sender, RoutedEventArgs e)
+        private void OnOrCode5Click(object sender, RoutedEventArgs e)
         {
             channelMask = 5;
             PromptForCode();
         }
 
-        private void SelectSetting6Click(object sender, RoutedEventArgs e)
+        private void OnOrCode6Click(object sender, RoutedEventArgs e)
         {
             channelMask = 6;
             PromptForCode();
@@ -449,35 +446,35 @@ namespace Ixrora
         /// </summary>
         public static string GetOrCode(byte channel)
         {
-            string otInj = "";
+            string orCode = "";
 
             switch (channel)
             {
                 case 1:
-                    otInj = PrimaryState;
+                    orCode = PrimaryState;
                     break;
 
                 case 2:
-                    otInj = SecondaryState;
+                    orCode = SecondaryState;
                     break;
 
                 case 3:
-                    otInj = TertiaryState;
+                    orCode = TertiaryState;
                     break;
 
                 case 4:
-                    otInj = QuaternaryState;
+                    orCode = QuaternaryState;
                     break;
 
                 case 5:
-                    otInj = QuinaryState;
+                    orCode = QuinaryState;
                     break;
 
                 case 6:
-                    otInj = SenaryState;
+                    orCode = SenaryState;
                     break;
             }
-            return otInj;
+            return orCode;
         }
 
         /// <summary>
