@@ -642,7 +642,7 @@ namespace Ixrora
 		}
 
 		/// <summary>
-		/// The coding families the licence or the credits allow, set in MainWindow.2.xaml.cs.
+		/// The coding families the licence or the credits allow, set in MainWindow.Startup.cs.
 		/// </summary>
 		public struct CodingEnabled
 		{
