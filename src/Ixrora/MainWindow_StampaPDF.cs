@@ -41,9 +41,9 @@ namespace Ixrora
                 chart_auto_inj.LabelInterval = 2;
             }
 
-            // Queued on the dispatcher at a configured priority, so boh runs after this refresh
-            // returns, not inline.
-            listViewAuto.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boh));
+            // Queued on the dispatcher at a configured priority, so AfterInjectionListRefresh runs
+            // after this refresh returns, not inline.
+            listViewAuto.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(AfterInjectionListRefresh));
 
             TestBlocknametest.Text = dataStore.GetTestName();
             TestBlocktesttime.Text = StringResources.LookupString(30320) + dataStore.AverageFlowSamples().ToString();
@@ -169,21 +169,21 @@ namespace Ixrora
                 }
             }
 
-            // Queued rather than called, so boi runs after this refresh returns.
-            listViewAutoPump.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boi));
+            // Queued rather than called, so AfterPumpListRefresh runs after this refresh returns.
+            listViewAutoPump.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(AfterPumpListRefresh));
 
             TestBlocktesttimePump.Text = StringResources.LookupString(30229) + dataStore.AverageFlowSamples().ToString();
 
             SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.AverageVolumeSamples());
         }
 
-        // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. This
-        // source holds no body for them, so they do nothing.
-        private void boh()
+        // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. They
+        // have no body, so they do nothing.
+        private void AfterInjectionListRefresh()
         {
         }
 
-        private void boi()
+        private void AfterPumpListRefresh()
         {
         }
 
