@@ -43,7 +43,7 @@ namespace Ixrora
 				// The licence is only re-validated once lic_expired is set. Otherwise the run is
 				// treated as licensed.
 				if (lic_expired)
-					licensed = IsInjectorLicensed(defaultTextBuffer);
+					licensed = IsInjectorLicensed(selectedPumpFile);
 				if (!licensed)
 				{
 					MessageBox.Show((string)Application.Current.Resources["MES_02_0007"], (string)Application.Current.Resources["MES_02_0008"], MessageBoxButton.OK, MessageBoxImage.Stop);

@@ -16,7 +16,7 @@ namespace Ixrora
 
             // This check runs before the stage check, so its alert takes priority over the stage
             // alerts below.
-            if (defaultTextBuffer == StringResources.LookupString(29662))
+            if (selectedPumpFile == StringResources.LookupString(29662))
             {
                 Telerik.Windows.Controls.RadWindow.Alert(Application.Current.Resources[StringResources.LookupString(29649)] as string);
                 return;
@@ -428,9 +428,9 @@ namespace Ixrora
         {
             if (textPressureMan.Text != "")
             {
-                // If initialTextBuffer equals this lookup, only the pump limit is checked;
+                // If selectedInjectorFile equals this lookup, only the pump limit is checked;
                 // otherwise only the injector limit is checked.
-                if (initialTextBuffer != StringResources.LookupString(28912))
+                if (selectedInjectorFile != StringResources.LookupString(28912))
                 {
                     if (IsPressureValid(false, true))
                     {
@@ -507,13 +507,13 @@ namespace Ixrora
                 return;
 
             bool open = true;
-            initialTextBuffer = ListBoxInj.SelectedItem.ToString();
+            selectedInjectorFile = ListBoxInj.SelectedItem.ToString();
 
             // The licence list is consulted only once the licence has expired; before that every
             // injector may be opened.
             if (lic_expired)
             {
-                open = IsInjectorLicensed(initialTextBuffer);
+                open = IsInjectorLicensed(selectedInjectorFile);
             }
             if (!open)
             {
@@ -523,10 +523,10 @@ namespace Ixrora
 
             // Injector data is loaded before the checks below. If any check rejects the injector,
             // the loaded data stays current but the tabs and selection button are not changed.
-            LoadInjectorData(initialTextBuffer);
+            LoadInjectorData(selectedInjectorFile);
 
             // The list entry's name must contain the InjectorCode of the loaded data.
-            if (!initialTextBuffer.Contains(ParamDataInj.current_InjectorData.InjectorCode))
+            if (!selectedInjectorFile.Contains(ParamDataInj.current_InjectorData.InjectorCode))
             {
                 MessageBox.Show(Application.Current.Resources[StringResources.LookupString(29040)] as string, Application.Current.Resources[StringResources.LookupString(28835)] as string, System.Windows.MessageBoxButton.OK, (MessageBoxImage)ResourceAccess.GetInt(29));
                 return;
@@ -558,7 +558,7 @@ namespace Ixrora
             {
                 buttonSelectInj.IsEnabled = false;
                 SetChannelControlsState(true);
-                TextTPInj.Text = initialTextBuffer;
+                TextTPInj.Text = selectedInjectorFile;
                 SelectCurrentProfile();
                 tab_autotest.IsEnabled = true;
                 tab_manual.IsEnabled = true;
@@ -609,11 +609,11 @@ namespace Ixrora
             }
 
             SetChannelControlsState(false);
-            // initialTextBuffer goes back to this lookup. OnApplyPressureClick compares it against
+            // selectedInjectorFile goes back to this lookup. OnApplyPressureClick compares it against
             // its own lookup to pick the pump-only check.
-            initialTextBuffer = StringResources.LookupString(28968);
+            selectedInjectorFile = StringResources.LookupString(28968);
             buttonSelectInj.IsEnabled = true;
-            TextTPInj.Text = initialTextBuffer;
+            TextTPInj.Text = selectedInjectorFile;
             tab_auto_inj.IsEnabled = false;
             grid_auto_inj.IsEnabled = false;
             tab_manual_inj.IsEnabled = false;

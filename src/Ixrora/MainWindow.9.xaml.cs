@@ -147,10 +147,10 @@ namespace Ixrora
             {
                 // The selected item's text is the pump identifier. It is used for the label and
                 // for acquisition, and it is stored as the last pump.
-                defaultTextBuffer = ListBoxPump.SelectedItem.ToString();
+                selectedPumpFile = ListBoxPump.SelectedItem.ToString();
                 buttonSelectPump.IsEnabled = false;
-                TextTPPump.Text = defaultTextBuffer;
-                PumpAcquisition(defaultTextBuffer);
+                TextTPPump.Text = selectedPumpFile;
+                PumpAcquisition(selectedPumpFile);
                 tab_autotest.IsEnabled = true;
                 tab_manual.IsEnabled = true;
                 tab_auto_pump.IsEnabled = true;
@@ -175,7 +175,7 @@ namespace Ixrora
                     }
                     // This sits in the same try as the picture. If the picture throws, this save
                     // is skipped and the previously stored last pump remains.
-                    new DatabaseRepository(connstr).SaveLastPump(defaultTextBuffer);
+                    new DatabaseRepository(connstr).SaveLastPump(selectedPumpFile);
                 }
                 catch (Exception)
                 {
@@ -209,13 +209,13 @@ namespace Ixrora
                 if (pathParametersPump.EndsWith(str))
                     pathParametersPump = pathParametersPump.Substring(0, pathParametersPump.Length - str.Length);
 
-                defaultTextBuffer = str;
+                selectedPumpFile = str;
                 buttonSelectPump.IsEnabled = false;
-                TextTPPump.Text = defaultTextBuffer;
+                TextTPPump.Text = selectedPumpFile;
 
                 // This mirrors the list selection handler but does not save the last pump, since
                 // the pump was just read from there.
-                PumpAcquisition(defaultTextBuffer);
+                PumpAcquisition(selectedPumpFile);
                 tab_autotest.IsEnabled = true;
                 tab_manual.IsEnabled = true;
                 tab_auto_pump.IsEnabled = true;
@@ -258,9 +258,9 @@ namespace Ixrora
                 return;
             }
 
-            defaultTextBuffer = "";
+            selectedPumpFile = "";
             buttonSelectPump.IsEnabled = true;
-            TextTPPump.Text = defaultTextBuffer;
+            TextTPPump.Text = selectedPumpFile;
 
             // tab_autotest and tab_manual stay enabled. Only the pump-specific tabs and controls
             // are turned off.

@@ -44,11 +44,11 @@ public partial class MainWindow : Window, IComponentConnector
 		if (calibration.machine.Contains(StringResources.LookupString(28505)))
 		{
 			licenseChecked = ResourceAccess.GetInt(4) != 0;
-			defaultTextBuffer = StringResources.LookupString(28496);
+			selectedPumpFile = StringResources.LookupString(28496);
 			pathParametersPump = string.Concat(AppDomain.CurrentDomain.BaseDirectory, StringResources.LookupString(28483));
-			// Called only after defaultTextBuffer is assigned on the line above, since it receives
+			// Called only after selectedPumpFile is assigned on the line above, since it receives
 			// that value.
-			PumpAcquisition(defaultTextBuffer);
+			PumpAcquisition(selectedPumpFile);
 			ButtonSetPressure.IsEnabled = ResourceAccess.GetInt(4) != 0;
 			btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			btn_Fan.Visibility = (Visibility)ResourceAccess.GetInt(1);

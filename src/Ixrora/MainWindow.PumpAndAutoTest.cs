@@ -335,7 +335,7 @@ namespace Ixrora
 				RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(31323)]);
 				return;
 			}
-			if (this.defaultTextBuffer == StringResources.LookupString(32201))
+			if (this.selectedPumpFile == StringResources.LookupString(32201))
 			{
 				RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(32204)]);
 				return;

@@ -51,8 +51,8 @@ namespace Ixrora
 
         public MainWindow()
         {
-            initialTextBuffer = StringResources.LookupString(25663);
-            defaultTextBuffer = StringResources.LookupString(25663);
+            selectedInjectorFile = StringResources.LookupString(25663);
+            selectedPumpFile = StringResources.LookupString(25663);
 
             pressureSamples = new List<float>();
             currentSamples = new List<float>();

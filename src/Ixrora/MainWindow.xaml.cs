@@ -46,8 +46,8 @@ namespace Ixrora
         /// match the state before the first update.
         /// </summary>
         byte statusCode = 5;
-        string initialTextBuffer;
-        string defaultTextBuffer;
+        string selectedInjectorFile;
+        string selectedPumpFile;
         /// <summary>
         /// Static: a single value shared by every MainWindow instance for the life of the
         /// AppDomain, not reset when one window closes and another opens.

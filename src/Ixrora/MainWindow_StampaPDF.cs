@@ -325,7 +325,7 @@ namespace Ixrora
             injtest_nameidinj.FontSize = 12;
             injtest_nameidinj.TextAlignment = System.Windows.TextAlignment.Center;
             injtest_nameidinj.Inlines.Add(
-                new System.Windows.Documents.Run(StringResources.LookupString(30354) + this.initialTextBuffer));
+                new System.Windows.Documents.Run(StringResources.LookupString(30354) + this.selectedInjectorFile));
             doc.Blocks.Add(injtest_nameidinj);
             pumptest_nameidpump = new System.Windows.Documents.Paragraph();
             pumptest_nameidpump.FontSize = 12;

@@ -100,7 +100,7 @@ namespace Ixrora
             p1 = new Paragraph();
             p1.FontSize = scale * 48;
             p1.TextAlignment = TextAlignment.Center;
-            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + defaultTextBuffer));
+            p1.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + selectedPumpFile));
             doc.Blocks.Add(p1);
             p1 = new Paragraph();
             p1.FontSize = scale * 48;
