@@ -19,8 +19,8 @@ public partial class MainWindow : Window, IComponentConnector
 		// Reset on every call so a model that does not touch these flags keeps the defaults
 		// instead of values left over from an earlier call. Both flags are read again further down
 		// to choose between the pump and injector tabs.
-		licenseChecked = ResourceAccess.GetInt(1) != 0;
-		calibrationLoaded = ResourceAccess.GetInt(1) != 0;
+		pumpPanelsHidden = ResourceAccess.GetInt(1) != 0;
+		injectorPanelsHidden = ResourceAccess.GetInt(1) != 0;
 		grouprpm.Visibility = (Visibility)ResourceAccess.GetInt(4);
 		btn_Fan.Visibility = (Visibility)ResourceAccess.GetInt(4);
 		btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(4);
@@ -43,7 +43,7 @@ public partial class MainWindow : Window, IComponentConnector
 		// when one key contains another.
 		if (calibration.machine.Contains(StringResources.LookupString(28505)))
 		{
-			licenseChecked = ResourceAccess.GetInt(4) != 0;
+			pumpPanelsHidden = ResourceAccess.GetInt(4) != 0;
 			selectedPumpFile = StringResources.LookupString(28496);
 			pathParametersPump = string.Concat(AppDomain.CurrentDomain.BaseDirectory, StringResources.LookupString(28483));
 			// Called only after selectedPumpFile is assigned on the line above, since it receives
@@ -75,20 +75,20 @@ public partial class MainWindow : Window, IComponentConnector
 		}
 		else if (calibration.machine.Contains(StringResources.LookupString(28550)))
 		{
-			licenseChecked = ResourceAccess.GetInt(4) != 0;
+			pumpPanelsHidden = ResourceAccess.GetInt(4) != 0;
 			label_tank.Visibility = (Visibility)ResourceAccess.GetInt(4);
 			tblock_oiltemp.Visibility = (Visibility)ResourceAccess.GetInt(4);
 			img_temp_tank.Visibility = (Visibility)ResourceAccess.GetInt(4);
 		}
 		else if (calibration.machine.Contains(StringResources.LookupString(27774)))
 		{
-			calibrationLoaded = ResourceAccess.GetInt(4) != 0;
+			injectorPanelsHidden = ResourceAccess.GetInt(4) != 0;
 			grouprpm.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(1);
 		}
 		else if (calibration.machine.Contains(StringResources.LookupString(27766)))
 		{
-			calibrationLoaded = ResourceAccess.GetInt(4) != 0;
+			injectorPanelsHidden = ResourceAccess.GetInt(4) != 0;
 			stateI1.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			stateI2.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(1);
@@ -123,7 +123,7 @@ public partial class MainWindow : Window, IComponentConnector
 		}
 		else if (calibration.machine.Contains(StringResources.LookupString(27901)))
 		{
-			calibrationLoaded = ResourceAccess.GetInt(4) != 0;
+			injectorPanelsHidden = ResourceAccess.GetInt(4) != 0;
 			stateI1.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			stateI2.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			btn_thermo.Visibility = (Visibility)ResourceAccess.GetInt(1);
@@ -413,9 +413,9 @@ public partial class MainWindow : Window, IComponentConnector
 			ch6man.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			chkbox_alltestch6.Visibility = (Visibility)ResourceAccess.GetInt(1);
 		}
-		// Runs after the model branches, which may have changed licenseChecked from its default at
+		// Runs after the model branches, which may have changed pumpPanelsHidden from its default at
 		// the top.
-		if (licenseChecked)
+		if (pumpPanelsHidden)
 		{
 			printReportPump.IsEnabled = ResourceAccess.GetInt(1) != 0;
 			groupPumpflow.Visibility = (Visibility)ResourceAccess.GetInt(4);
@@ -459,9 +459,9 @@ public partial class MainWindow : Window, IComponentConnector
 				ButtonSetRPM.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			}
 		}
-		// Runs after the model branches, which may have changed calibrationLoaded from its default
+		// Runs after the model branches, which may have changed injectorPanelsHidden from its default
 		// at the top.
-		if (calibrationLoaded)
+		if (injectorPanelsHidden)
 		{
 			groupInjflow.Visibility = (Visibility)ResourceAccess.GetInt(4);
 			tab_select_inj.Visibility = (Visibility)ResourceAccess.GetInt(4);
@@ -481,7 +481,7 @@ public partial class MainWindow : Window, IComponentConnector
 			tab_auto_inj.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			tab_reportInj.Visibility = (Visibility)ResourceAccess.GetInt(1);
 		}
-		// Comes after the licenseChecked block, which also sets these two controls, so this flag
+		// Comes after the pumpPanelsHidden block, which also sets these two controls, so this flag
 		// has the final say when it is set.
 		if (extraFlagOne)
 		{

@@ -131,8 +131,8 @@ namespace Ixrora
         /// These private static flags persist across window instances; a second window sees
         /// whatever the first one left set.
         /// </summary>
-        private static bool licenseChecked;
-        private static bool calibrationLoaded;
+        private static bool pumpPanelsHidden;
+        private static bool injectorPanelsHidden;
         private static bool extraFlagOne;
         private static bool extraFlagTwo;
         private static bool extraFlagThree;

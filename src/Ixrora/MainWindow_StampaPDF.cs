@@ -305,8 +305,8 @@ namespace Ixrora
             doc.Blocks.Add(makemodel);
 
             Paragraph pumptest_nameidpump = new System.Windows.Documents.Paragraph();
-            // The pump line is printed only while licenseChecked is false.
-            if (licenseChecked == false)
+            // The pump line is printed only while pumpPanelsHidden is false.
+            if (pumpPanelsHidden == false)
             {
                 System.Windows.Documents.Paragraph pumpnum =
                 new System.Windows.Documents.Paragraph();
