@@ -483,7 +483,7 @@ public partial class MainWindow : Window, IComponentConnector
 		}
 		// Comes after the pumpPanelsHidden block, which also sets these two controls, so this flag
 		// has the final say when it is set.
-		if (extraFlagOne)
+		if (showPumpTemperature)
 		{
 			label_outpump.Visibility = (Visibility)ResourceAccess.GetInt(1);
 			tblock_PumpTemp.Visibility = (Visibility)ResourceAccess.GetInt(1);

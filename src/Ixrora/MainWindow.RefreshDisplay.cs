@@ -604,11 +604,11 @@ namespace Ixrora
                 {
                     img_temp_tank.Source = null;
                 }
-                if (extraFlagOne)
+                if (showPumpTemperature)
                 {
                     tblock_PumpTemp.Text = dev.temperature3.ToString();
                 }
-                if (extraFlagTwo)
+                if (showInputPressure)
                 {
                     // The value is rounded to two decimals before display, for example 3.14159 to
                     // 3.14. The decimal separator is then swapped for another character from the
@@ -616,7 +616,7 @@ namespace Ixrora
                     dev.supplyPressure = (float)Math.Round(dev.supplyPressure, 2);
                     tblock_input_press.Text = dev.supplyPressure.ToString().Replace((char)ResourceAccess.GetInt(84), (char)ResourceAccess.GetInt(94));
                 }
-                if (extraFlagThree)
+                if (showInternalPressure)
                 {
                     dev.pumpTempAverage = (float)Math.Round(dev.pumpTempAverage, 2);
                     tblock_internal_press.Text = dev.pumpTempAverage.ToString().Replace((char)ResourceAccess.GetInt(84), (char)ResourceAccess.GetInt(94));

@@ -610,9 +610,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsCylinderTemp = true;
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
             else if (calibration.machine.Contains(StringResources.LookupString(25280)))
             {
@@ -625,9 +625,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsCylinderTemp = false;
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
                 if (calibration.machine.Contains(StringResources.LookupString(25296)))
                 {
                     InverterController.featureFlags.SupportsEnergyMeter = true;
@@ -645,9 +645,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
                 InverterController.featureFlags.SupportsAuxRelay = false;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
 
             // This check stands apart from the chain above. It runs after any branch and overrides
@@ -688,9 +688,9 @@ namespace Ixrora
                     InverterController.featureFlags.SupportsOverload = false;
                 }
 
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
 
             // The vibration flag is only raised here.

@@ -133,9 +133,9 @@ namespace Ixrora
         /// </summary>
         private static bool pumpPanelsHidden;
         private static bool injectorPanelsHidden;
-        private static bool extraFlagOne;
-        private static bool extraFlagTwo;
-        private static bool extraFlagThree;
+        private static bool showPumpTemperature;
+        private static bool showInputPressure;
+        private static bool showInternalPressure;
         private static string activeLanguage;
         public static DataLicense cur_license;
         public static DataOption cur_lic_option;
