@@ -409,32 +409,32 @@ namespace Ixrora
                 {
                     case 1:
                         tb_orcode_inj1.Content = authorization;
-                        PrimaryState = authorization;
+                        OrCodeInj1 = authorization;
                         break;
 
                     case 2:
                         tb_orcode_inj2.Content = authorization;
-                        SecondaryState = authorization;
+                        OrCodeInj2 = authorization;
                         break;
 
                     case 3:
                         tb_orcode_inj3.Content = authorization;
-                        TertiaryState = authorization;
+                        OrCodeInj3 = authorization;
                         break;
 
                     case 4:
                         tb_orcode_inj4.Content = authorization;
-                        QuaternaryState = authorization;
+                        OrCodeInj4 = authorization;
                         break;
 
                     case 5:
                         tb_orcode_inj5.Content = authorization;
-                        QuinaryState = authorization;
+                        OrCodeInj5 = authorization;
                         break;
 
                     case 6:
                         tb_orcode_inj6.Content = authorization;
-                        SenaryState = authorization;
+                        OrCodeInj6 = authorization;
                         break;
                 }
             }
@@ -454,27 +454,27 @@ namespace Ixrora
             switch (channel)
             {
                 case 1:
-                    otInj = PrimaryState;
+                    otInj = OrCodeInj1;
                     break;
 
                 case 2:
-                    otInj = SecondaryState;
+                    otInj = OrCodeInj2;
                     break;
 
                 case 3:
-                    otInj = TertiaryState;
+                    otInj = OrCodeInj3;
                     break;
 
                 case 4:
-                    otInj = QuaternaryState;
+                    otInj = OrCodeInj4;
                     break;
 
                 case 5:
-                    otInj = QuinaryState;
+                    otInj = OrCodeInj5;
                     break;
 
                 case 6:
-                    otInj = SenaryState;
+                    otInj = OrCodeInj6;
                     break;
             }
             return otInj;

@@ -13,40 +13,40 @@ namespace Ixrora
     /// </summary>
     public partial class MainWindow : Window
     {
-        private static string PrimaryState
+        private static string OrCodeInj1
         {
-            get => lastReportPath;
-            set => lastReportPath = value;
+            get => orCodeInj1;
+            set => orCodeInj1 = value;
         }
 
-        private static string SecondaryState
+        private static string OrCodeInj2
         {
-            get => logFilePath;
-            set => logFilePath = value;
+            get => orCodeInj2;
+            set => orCodeInj2 = value;
         }
 
-        private static string TertiaryState
+        private static string OrCodeInj3
         {
-            get => backupPath;
-            set => backupPath = value;
+            get => orCodeInj3;
+            set => orCodeInj3 = value;
         }
 
-        private static string QuaternaryState
+        private static string OrCodeInj4
         {
-            get => exportPath;
-            set => exportPath = value;
+            get => orCodeInj4;
+            set => orCodeInj4 = value;
         }
 
-        private static string QuinaryState
+        private static string OrCodeInj5
         {
-            get => quinaryState;
-            set => quinaryState = value;
+            get => orCodeInj5;
+            set => orCodeInj5 = value;
         }
 
-        private static string SenaryState
+        private static string OrCodeInj6
         {
-            get => senaryState;
-            set => senaryState = value;
+            get => orCodeInj6;
+            set => orCodeInj6 = value;
         }
 
         public MainWindow()

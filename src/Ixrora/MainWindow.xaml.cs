@@ -83,12 +83,12 @@ namespace Ixrora
         /// </summary>
         public static string connstr;
 
-        private static string lastReportPath;
-        private static string logFilePath;
-        private static string backupPath;
-        private static string exportPath;
-        private static string quinaryState;
-        private static string senaryState;
+        private static string orCodeInj1;
+        private static string orCodeInj2;
+        private static string orCodeInj3;
+        private static string orCodeInj4;
+        private static string orCodeInj5;
+        private static string orCodeInj6;
 
         /// <summary>
         /// flowSamples stores double, while pressureSamples and currentSamples store float, which
