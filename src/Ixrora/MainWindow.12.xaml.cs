@@ -96,7 +96,7 @@ namespace Ixrora
 				};
 				new MessageQueues().Enqueue(msg, 1);
 
-				InitPressurePlotList();
+				InitAutoPumpFlowPlotList();
 				SetSelectionControlsEnabled(true, true);
 				// -1 before the run starts, so no test counts as current yet.
 				currentTestIndex = -1;

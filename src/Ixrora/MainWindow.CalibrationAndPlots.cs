@@ -260,22 +260,22 @@ namespace Ixrora
         private void InitPlotLists()
         {
                 flowPlotGraphs = new List<PlotGraph>();
-                pressurePlotGraphs = new List<PlotGraph>();
+                pumpFlowPlotGraphs = new List<PlotGraph>();
                 rpmPlotGraphs = new List<PlotGraph>();
-                injectorCount = ResourceAccess.GetInt(1);
+                plotSampleCount = ResourceAccess.GetInt(1);
         }
         private void InitInjectionPlotList()
         {
                 injectionPlotGraphs = new List<PlotGraph>();
 
-                injectorCount = ResourceAccess.GetInt(1);
+                plotSampleCount = ResourceAccess.GetInt(1);
         }
 
-        private void InitPressurePlotList()
+        private void InitAutoPumpFlowPlotList()
         {
-            plotGraphs = new List<PlotGraph>();
+            autoPumpFlowPlotGraphs = new List<PlotGraph>();
 
-            injectorCount = ResourceAccess.GetInt(1);
+            plotSampleCount = ResourceAccess.GetInt(1);
         }
         /// <summary>
         /// Does nothing until InitInjectionPlotList has created the list.
@@ -286,119 +286,119 @@ namespace Ixrora
                 {
                     return;
                 }
-                // The X value is today's midnight plus injectorCount seconds, so it counts samples
+                // The X value is today's midnight plus plotSampleCount seconds, so it counts samples
                 // rather than wall-clock time. For example, a counter of 125 gives 00:02:05 today.
                 DateTime dnow = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-                dnow = dnow.AddSeconds(injectorCount);
+                dnow = dnow.AddSeconds(plotSampleCount);
                 PlotGraph flow_inj_v = new PlotGraph(dnow, V_inj);
                 // Trimming happens only once the list has entries and the shared counter has
                 // passed the threshold. This keeps the window rolling at a bounded length.
                 if (injectionPlotGraphs.Count > ResourceAccess.GetInt(1))
                 {
-                    if (injectorCount > ResourceAccess.GetInt(33))
+                    if (plotSampleCount > ResourceAccess.GetInt(33))
                     {
                         injectionPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                     }
                 }
                 injectionPlotGraphs.Add(flow_inj_v);
 
-                injectorCount += ResourceAccess.GetInt(4);
+                plotSampleCount += ResourceAccess.GetInt(4);
             
         }
 
         /// <summary>
-        /// Same rolling scheme as AppendInjectionPoint, applied to plotGraphs. It does nothing
-        /// until InitPressurePlotList has run.
+        /// Same rolling scheme as AppendInjectionPoint, applied to autoPumpFlowPlotGraphs. It does
+        /// nothing until InitAutoPumpFlowPlotList has run.
         /// </summary>
-        private void AppendPressurePoint(float P_f)
+        private void AppendAutoPumpFlowPoint(float pumpFlow)
         {
-            if (plotGraphs == null)
+            if (autoPumpFlowPlotGraphs == null)
             {
                 return;
             }
             DateTime dnow = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            dnow = dnow.AddSeconds(injectorCount);
-            PlotGraph flow_inj_v = new PlotGraph(dnow, P_f);
-            if (plotGraphs.Count > ResourceAccess.GetInt(1))
+            dnow = dnow.AddSeconds(plotSampleCount);
+            PlotGraph pump_flow_v = new PlotGraph(dnow, pumpFlow);
+            if (autoPumpFlowPlotGraphs.Count > ResourceAccess.GetInt(1))
             {
-                if (injectorCount > ResourceAccess.GetInt(33))
+                if (plotSampleCount > ResourceAccess.GetInt(33))
                 {
-                    plotGraphs.RemoveAt(ResourceAccess.GetInt(1));
+                    autoPumpFlowPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
             }
-            plotGraphs.Add(flow_inj_v);
+            autoPumpFlowPlotGraphs.Add(pump_flow_v);
 
-            injectorCount += ResourceAccess.GetInt(4);
+            plotSampleCount += ResourceAccess.GetInt(4);
 
         }
         /// <summary>
-        /// The point goes to the flow or the pressure series according to Kind, together with a
-        /// pump point at the same timestamp. Any other Kind adds nothing and leaves the counter
-        /// unchanged.
+        /// The point goes to the injector flow or the pump flow series according to Kind, together
+        /// with a pump point at the same timestamp. Any other Kind adds nothing and leaves the
+        /// counter unchanged.
         /// </summary>
-        private void AppendFlowPoints(float flow_m,float press_m, float pump_rpo,String Kind)
+        private void AppendFlowPoints(float flow_m,float pump_flow_m, float pump_rpo,String Kind)
         {
             if (flowPlotGraphs != null && (Kind == StringResources.LookupString(27419) || Kind == StringResources.LookupString(27414)))
             {
                 DateTime dnow = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-                dnow = dnow.AddSeconds(injectorCount);
+                dnow = dnow.AddSeconds(plotSampleCount);
                 PlotGraph flow_man_v = new PlotGraph(dnow, flow_m);
                 // Flow and rpm are trimmed once the shared counter passes the threshold (flow only
                 // when it has entries, as in the other append methods) and appended together.
-                if (flowPlotGraphs.Count > ResourceAccess.GetInt(1) && injectorCount > ResourceAccess.GetInt(33))
+                if (flowPlotGraphs.Count > ResourceAccess.GetInt(1) && plotSampleCount > ResourceAccess.GetInt(33))
                 {
                     flowPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
                 flowPlotGraphs.Add(flow_man_v);
-                PlotGraph _curr = new PlotGraph(dnow, pump_rpo);
-                if (injectorCount > ResourceAccess.GetInt(33))
+                PlotGraph rpm_v = new PlotGraph(dnow, pump_rpo);
+                if (plotSampleCount > ResourceAccess.GetInt(33))
                 {
                     rpmPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
-                rpmPlotGraphs.Add(_curr);
+                rpmPlotGraphs.Add(rpm_v);
                 // The counter advances once per pair, not once per list.
-                injectorCount += ResourceAccess.GetInt(4);
-                // The early return means a single call never feeds both the flow and the pressure
-                // series.
+                plotSampleCount += ResourceAccess.GetInt(4);
+                // The early return means a single call never feeds both the injector
+                // and the pump flow series.
                 return;
             }
-            //  press  
-            if (pressurePlotGraphs != null && Kind == StringResources.LookupString(27395))
+            //  pump flow
+            if (pumpFlowPlotGraphs != null && Kind == StringResources.LookupString(27395))
             {
                 DateTime dnow2 = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-                dnow2 = dnow2.AddSeconds(injectorCount);
-                PlotGraph press_pump_m = new PlotGraph(dnow2, press_m);
+                dnow2 = dnow2.AddSeconds(plotSampleCount);
+                PlotGraph pump_flow_v = new PlotGraph(dnow2, pump_flow_m);
 
-                // rpmPlotGraphs is shared by both kinds, so pump points from flow and pressure
+                // rpmPlotGraphs is shared by both kinds, so pump points from injector and pump flow
                 // calls interleave in one series.
-                if (pressurePlotGraphs.Count > ResourceAccess.GetInt(1) && injectorCount > ResourceAccess.GetInt(33))
+                if (pumpFlowPlotGraphs.Count > ResourceAccess.GetInt(1) && plotSampleCount > ResourceAccess.GetInt(33))
                 {
-                    pressurePlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
+                    pumpFlowPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
-                pressurePlotGraphs.Add(press_pump_m);
-                PlotGraph _curr = new PlotGraph(dnow2, pump_rpo);
-                if (injectorCount > ResourceAccess.GetInt(33))
+                pumpFlowPlotGraphs.Add(pump_flow_v);
+                PlotGraph rpm_v = new PlotGraph(dnow2, pump_rpo);
+                if (plotSampleCount > ResourceAccess.GetInt(33))
                 {
                     rpmPlotGraphs.RemoveAt(ResourceAccess.GetInt(1));
                 }
-                rpmPlotGraphs.Add(_curr);
-                injectorCount += ResourceAccess.GetInt(4);
+                rpmPlotGraphs.Add(rpm_v);
+                plotSampleCount += ResourceAccess.GetInt(4);
             }
         }
         /// <summary>
         /// Starts from a fixed value, so the result is never below it, and an empty or null list
         /// returns it unchanged.
         /// </summary>
-        private double  GetMaxPlotValue()
+        private double  GetMaxPumpFlowPlotValue()
         {
             double return_v = ResourceAccess.GetDouble(1);
-            if (pressurePlotGraphs != null)
+            if (pumpFlowPlotGraphs != null)
             {
                 // Enumerating a List that is modified during the loop throws. The exception is
                 // swallowed and the largest value found so far is returned.
                 try
                 {
-                    foreach (PlotGraph item in pressurePlotGraphs)
+                    foreach (PlotGraph item in pumpFlowPlotGraphs)
                     {
                         if (item.YValue > return_v)
                         {
@@ -428,7 +428,7 @@ namespace Ixrora
             // set the label interval from the current indicator value.
             if (Kind == StringResources.LookupString(27647))
             {
-                double maxP = GetMaxPlotValue();
+                double maxP = GetMaxPumpFlowPlotValue();
                 // When the maximum equals the start value, nothing was above the start value. The
                 // axis keeps its previous step in that case.
                 if (maxP != ResourceAccess.GetDouble(1))
@@ -464,7 +464,7 @@ namespace Ixrora
                 }
 
                 ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowManPump)).ItemsSource = null;
-                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowManPump)).ItemsSource = pressurePlotGraphs;
+                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowManPump)).ItemsSource = pumpFlowPlotGraphs;
             }
             else
             {

@@ -794,11 +794,11 @@ namespace Ixrora
                     else if (running_process_type == "pump_auto")
                     {
                         if (Calibration.curr_calibration.use_coriolis)
-                            AppendPressurePoint(dataStore.averageFlow);
+                            AppendAutoPumpFlowPoint(dataStore.averageFlow);
                         else
-                            AppendPressurePoint(dev.flowAverage / ResourceAccess.GetFloat(11));
+                            AppendAutoPumpFlowPoint(dev.flowAverage / ResourceAccess.GetFloat(11));
                         SerieFlowAutoPump.ItemsSource = null;
-                        SerieFlowAutoPump.ItemsSource = plotGraphs;
+                        SerieFlowAutoPump.ItemsSource = autoPumpFlowPlotGraphs;
                         RefreshPumpView();
                     }
                 }

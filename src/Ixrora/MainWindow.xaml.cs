@@ -97,19 +97,19 @@ namespace Ixrora
         System.Collections.Generic.List<double> flowSamples = new System.Collections.Generic.List<double>();
 
         System.Collections.Generic.List<PlotGraph> flowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
-        System.Collections.Generic.List<PlotGraph> pressurePlotGraphs = new System.Collections.Generic.List<PlotGraph>();
+        System.Collections.Generic.List<PlotGraph> pumpFlowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         System.Collections.Generic.List<PlotGraph> rpmPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         System.Collections.Generic.List<PlotGraph> injectionPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         /// <summary>
-        /// plotGraphs is a list of its own; adding a graph to one of the four per-quantity lists
-        /// above does not add it here.
+        /// autoPumpFlowPlotGraphs is a list of its own; adding a graph to one of the four
+        /// per-quantity lists above does not add it here.
         /// </summary>
-        System.Collections.Generic.List<PlotGraph> plotGraphs = new System.Collections.Generic.List<PlotGraph>();
+        System.Collections.Generic.List<PlotGraph> autoPumpFlowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         /// <summary>
-        /// injectorCount and currentTestIndex start at 0; an index of 0 before any test is
+        /// plotSampleCount and currentTestIndex start at 0; an index of 0 before any test is
         /// indistinguishable from the first test.
         /// </summary>
-        int injectorCount;
+        int plotSampleCount;
         System.Collections.Generic.List<ResultTestInj> injResults = new System.Collections.Generic.List<ResultTestInj>();
         int currentTestIndex;
         System.Collections.Generic.List<ResultTestPump> pumpResults = new System.Collections.Generic.List<ResultTestPump>();

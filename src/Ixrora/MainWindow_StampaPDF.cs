@@ -82,19 +82,19 @@ namespace Ixrora
             }
         }
 
-        private double GetMaxPlotValue2()
+        private double GetMaxAutoPumpFlowPlotValue()
         {
             // The starting value is both the lower bound of the result and, when returned
             // unchanged, the sign that no point exceeded it.
             double maxValue = ResourceAccess.GetDouble(1);
 
-            if (plotGraphs != null)
+            if (autoPumpFlowPlotGraphs != null)
             {
-                // If plotGraphs changes during enumeration, the exception is swallowed and the
-                // largest value seen so far is returned.
+                // If autoPumpFlowPlotGraphs changes during enumeration, the exception is swallowed
+                // and the largest value seen so far is returned.
                 try
                 {
-                    foreach (PlotGraph point in plotGraphs)
+                    foreach (PlotGraph point in autoPumpFlowPlotGraphs)
                     {
                         if (point.YValue > maxValue)
                         {
@@ -129,7 +129,7 @@ namespace Ixrora
                 listViewAutoPump.Items.Refresh();
             }
 
-            double maxValue = GetMaxPlotValue2();
+            double maxValue = GetMaxAutoPumpFlowPlotValue();
             // GetDouble(1) doubles as the floor and the "no points above floor" marker. On
             // equality the chart keeps its previous scale. A maximum at or above GetDouble(11)
             // matches no branch and likewise leaves the scale unchanged.
