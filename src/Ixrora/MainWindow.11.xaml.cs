@@ -205,7 +205,7 @@ namespace Ixrora
         /// <summary>
         /// The message with the looked-up id is queued first, and only then is the UI reset. The
         /// progress bar is cleared, the groups are re-enabled and setting pressure is locked. On
-        /// injector machines the manual button is also disabled and lastFrameTicks goes back to
+        /// injector machines the manual button is also disabled and manualPumpStopTicks goes back to
         /// startTicks.
         /// </summary>
         private void StartManualPumpClick(object sender, RoutedEventArgs e)
@@ -222,7 +222,7 @@ namespace Ixrora
             if (Calibration.curr_calibration.machine == "Injector")
             {
                 ButtonStartManPump.IsEnabled = false;
-                lastFrameTicks = startTicks;
+                manualPumpStopTicks = startTicks;
             }
         }
 

@@ -34,26 +34,26 @@ namespace Ixrora
         private void RefreshDisplay(object sender, EventArgs e)
         {
             // Each tick adds exactly one, so the equality tests below fire exactly once each. For
-            // example, with lastFrameTicks 40 the manual pump button is re-enabled on tick 50.
+            // example, with manualPumpStopTicks 40 the manual pump button is re-enabled on tick 50.
             startTicks = startTicks + 1;
             if (credit_device) ProcessRechargeStep();
             // This runs once, on the third tick, after two refreshes have already filled the
             // display.
             if (startTicks == 3) ValidateLimits();
-            if (lastFrameTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
+            if (manualPumpStopTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
             InverterController.InverterReadings dev = acquisition.GetReadings();
             InverterController.InverterStatusFlags card = acquisition.GetStatusFlags();
             InverterController.RelayFlags drivers = acquisition.GetRelayFlags();
-            // This is a countdown in ticks while acquiring. For example, with statusCode 5 the
-            // profile settings are sent on the fifth tick after it was set. If statusCode is
-            // already 0, nothing happens here and isAcquiring stays true.
-            if (isAcquiring && statusCode > 0)
+            // This is a countdown in ticks while a profile send is pending. For example, with
+            // profileSendCountdown 5 the profile settings are sent on the fifth tick after it was set. If
+            // profileSendCountdown is already 0, nothing happens here and profileSendPending stays true.
+            if (profileSendPending && profileSendCountdown > 0)
             {
                 // The cast is needed because byte arithmetic yields int.
-                statusCode = (byte)(statusCode - 1);
-                if (statusCode == 0)
+                profileSendCountdown = (byte)(profileSendCountdown - 1);
+                if (profileSendCountdown == 0)
                 {
-                    isAcquiring = false;
+                    profileSendPending = false;
                     SendProfileSettings(0);
                 }
             }
@@ -126,14 +126,14 @@ namespace Ixrora
                 }
                 if (InverterController.featureFlags.use_short_pressure)
                 {
-                    // lowPressureAlarm acts as a latch. The message is queued only on the first
+                    // shortPressureLatched acts as a latch. The message is queued only on the first
                     // tick the flag is seen, and the latch is not cleared in this method. The
                     // light itself follows the flag every tick.
                     if (card.highPressureAlarm)
                     {
-                        if (!lowPressureAlarm)
+                        if (!shortPressureLatched)
                         {
-                            lowPressureAlarm = true;
+                            shortPressureLatched = true;
                             ThMessage mess = new ThMessage();
                             mess.id_message = ResourceAccess.GetInt(236);
                             new MessageQueues().Enqueue(mess, 1);
@@ -485,20 +485,20 @@ namespace Ixrora
                         ledmodcyl.Background = System.Windows.Media.Brushes.LightSlateGray;
                     }
                 }
-                // coolingActive is true only on the tick where the credit state differs from the
-                // one seen last. The red and yellow states therefore set their light and text
+                // creditStatusChanged is true only on the tick where the credit state differs from
+                // the one seen last. The red and yellow states therefore set their light and text
                 // once, on that change, and leave textInfo free for other messages afterwards.
                 // State 1 is different: it refreshes every tick and shows any pending reply.
                 if (credit_device && controllerLink != null)
                 {
-                    if (sensorMode != controllerLink.Status)
+                    if (lastCreditStatus != controllerLink.Status)
                     {
-                        coolingActive = true;
-                        sensorMode = controllerLink.Status;
+                        creditStatusChanged = true;
+                        lastCreditStatus = controllerLink.Status;
                     }
                     else
                     {
-                        coolingActive = false;
+                        creditStatusChanged = false;
                     }
                     if (controllerLink.Status == 1)
                     {
@@ -516,7 +516,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 2)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Red;
                             textInfo.Text = (string)Application.Current.Resources["credit_error"];
@@ -524,7 +524,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 3)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Yellow;
                             textInfo.Text = (string)Application.Current.Resources["credit_wait"];
@@ -532,7 +532,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 4)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Yellow;
                             textInfo.Text = (string)Application.Current.Resources["credit_wait_debit"];

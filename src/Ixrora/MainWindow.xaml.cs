@@ -40,12 +40,12 @@ namespace Ixrora
         private InverterController acquisition;
         private CivDataGrid dataStore;
         private Calibration calibration;
-        bool isAcquiring = false;
+        bool profileSendPending = false;
         /// <summary>
-        /// statusCode starts at 5 rather than the byte default of 0, so a check for 0 does not
-        /// match the state before the first update.
+        /// profileSendCountdown starts at 5 rather than the byte default of 0, so a check for 0 does
+        /// not match the state before the first update.
         /// </summary>
-        byte statusCode = 5;
+        byte profileSendCountdown = 5;
         string selectedInjectorFile;
         string selectedPumpFile;
         /// <summary>
@@ -211,9 +211,9 @@ namespace Ixrora
         /// </summary>
         public static bool RCC_coding_disabled;
         public static bool coding_disabled;
-        private bool coolingActive;
-        private byte sensorMode;
-        private bool lowPressureAlarm;
+        private bool creditStatusChanged;
+        private byte lastCreditStatus;
+        private bool shortPressureLatched;
 
         public static bool enable_LDE = false;
         /// <summary>
@@ -237,7 +237,7 @@ namespace Ixrora
         private int retryCount;
         private bool doorOpen;
         private bool fanActive;
-        private long lastFrameTicks;
+        private long manualPumpStopTicks;
         private byte channelMask;
         private bool valveOpen;
         private bool pumpRunning;
