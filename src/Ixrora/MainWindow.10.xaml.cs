@@ -61,11 +61,11 @@ namespace Ixrora
 
 		private void ToggleEnOutput(object sender, RoutedEventArgs e)
 		{
-			// doorOpen tracks the output-enable button. SetOutputEnabled is only called on the
+			// outputEnabled tracks the output-enable button. SetOutputEnabled is only called on the
 			// switch-off path.
-			if (doorOpen)
+			if (outputEnabled)
 			{
-				doorOpen = false;
+				outputEnabled = false;
 				ButtonEnOut.Background = System.Windows.Media.Brushes.Azure;
 				this.ButtonEnOut.Content = (string)System.Windows.Application.Current.Resources["RP_Btn_RPOn"];
 				SetOutputEnabled();
@@ -75,7 +75,7 @@ namespace Ixrora
 			// The state and button change only when ValidateOutputState returns true.
 			if (ValidateOutputState())
 			{
-				doorOpen = true;
+				outputEnabled = true;
 				ButtonEnOut.Background = System.Windows.Media.Brushes.YellowGreen;
 				this.ButtonEnOut.Content = (string)System.Windows.Application.Current.Resources["RP_Btn_RPOff"];
 			}

@@ -295,42 +295,42 @@ namespace Ixrora
         }
 
         /// <summary>
-        /// channelMask must be set before the prompt, because the close handler reads it later to
+        /// promptChannel must be set before the prompt, because the close handler reads it later to
         /// pick the channel.
         /// </summary>
         private void SelectSetting1Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 1;
+            promptChannel = 1;
             PromptForCode();
         }
 
         private void SelectSetting2Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 2;
+            promptChannel = 2;
             PromptForCode();
         }
 
         private void SelectSetting3Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 3;
+            promptChannel = 3;
             PromptForCode();
         }
 
         private void SelectSetting4Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 4;
+            promptChannel = 4;
             PromptForCode();
         }
 
         private void SelectSetting5Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 5;
+            promptChannel = 5;
             PromptForCode();
         }
 
         private void SelectSetting6Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 6;
+            promptChannel = 6;
             PromptForCode();
         }
 
@@ -355,11 +355,11 @@ namespace Ixrora
         }
     
         /// <summary>
-        /// This reads channelMask, which was set before the prompt opened. A valid code is stored
+        /// This reads promptChannel, which was set before the prompt opened. A valid code is stored
         /// in upper case and syncs the target flags of that channel. A rejected code unchecks the
         /// channel box and stores "", replacing any earlier code. isTrg is not touched in that
         /// case. If PromptResult is null, ToUpper throws and the empty catch leaves everything
-        /// unchanged. A mask outside 1 to 6 stores nothing.
+        /// unchanged. A channel outside 1 to 6 stores nothing.
         /// </summary>
         private void OnCodePromptClosed(object sender, WindowClosedEventArgs e)
         {
@@ -371,7 +371,7 @@ namespace Ixrora
                 {
                     authorization = authorization.ToUpper();
                     // Only rows of the prompted channel are updated.
-                    SyncTargetFlagsFromCheckboxes(channelMask);
+                    SyncTargetFlagsFromCheckboxes(promptChannel);
                 }
 
 
@@ -379,7 +379,7 @@ namespace Ixrora
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources["IncorrectAuthorization"]);
 
-                    switch (channelMask)
+                    switch (promptChannel)
                     {
                         case 1:
                             ChkCalibration1.IsChecked = false;
@@ -405,7 +405,7 @@ namespace Ixrora
 
 
                 //Write Authorization Code in Channel
-                switch (channelMask)
+                switch (promptChannel)
                 {
                     case 1:
                         tb_orcode_inj1.Content = authorization;
@@ -740,7 +740,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18041)]);
-                channelMask = 1;
+                promptChannel = 1;
                 if (!PromptForCode())
                     ChkCalibration1.IsChecked = false;
             }
@@ -760,7 +760,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18023)]);
-                channelMask = 2;
+                promptChannel = 2;
                 PromptForCode();
             }
             return;
@@ -777,7 +777,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17989)]);
-                channelMask = 3;
+                promptChannel = 3;
                 PromptForCode();
             }
             return;
@@ -794,7 +794,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17955)]);
-                channelMask = 4;
+                promptChannel = 4;
                 PromptForCode();
             }
             return;
@@ -811,7 +811,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17921)]);
-                channelMask = 5;
+                promptChannel = 5;
                 PromptForCode();
             }
             return;
@@ -828,7 +828,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18159)]);
-                channelMask = 6;
+                promptChannel = 6;
                 PromptForCode();
             }
             return;

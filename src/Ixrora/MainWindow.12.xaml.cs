@@ -201,17 +201,17 @@ namespace Ixrora
         /// </summary>
         private void ToggleAir1(object sender, RoutedEventArgs e)
         {
-            if(!valveOpen)
+            if(!air1On)
 
             {
-                valveOpen = true;
+                air1On = true;
                 Btn_air1.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(1, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(1, false);
-                valveOpen = false;
+                air1On = false;
                 Btn_air1.Background = System.Windows.Media.Brushes.YellowGreen;
             }
             
@@ -219,47 +219,47 @@ namespace Ixrora
 
         private void ToggleAir2(object sender, RoutedEventArgs e)
         {
-            if (!pumpRunning)
+            if (!air2On)
             {
-                pumpRunning = true;
+                air2On = true;
                 Btn_air2.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(2, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(2, false);
-                pumpRunning = false;
+                air2On = false;
                 Btn_air2.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }
 
         private void ToggleAir3(object sender, RoutedEventArgs e)
         {
-            if (!vacuumOn)
+            if (!air3On)
             {
-                vacuumOn = true;
+                air3On = true;
                 Btn_air3.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(3, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(3, false);
-                vacuumOn = false;
+                air3On = false;
                 Btn_air3.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }
         private void ToggleAir4(object sender, RoutedEventArgs e)
         {
-            if (!fanOn)
+            if (!air4On)
             {
-                fanOn = true;
+                air4On = true;
                 Btn_air4.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(4, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(4, false);
-                fanOn = false;
+                air4On = false;
                 Btn_air4.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }

@@ -235,14 +235,14 @@ namespace Ixrora
         private System.Random random;
         private byte errorCode;
         private int retryCount;
-        private bool doorOpen;
+        private bool outputEnabled;
         private bool fanActive;
         private long manualPumpStopTicks;
-        private byte channelMask;
-        private bool valveOpen;
-        private bool pumpRunning;
-        private bool vacuumOn;
-        private bool fanOn;
+        private byte promptChannel;
+        private bool air1On;
+        private bool air2On;
+        private bool air3On;
+        private bool air4On;
         public static bool abort_bf_ko = false;
 
         /// <summary>
