@@ -321,12 +321,12 @@ namespace Ixrora
         private void InitializeServices()
         {
             flowSamples = new List<double>();
-            sampleIndexes = new List<int>();
-            // Sample indexes 1 and 2 are the entries passed to InitializeEntries.
-            sampleIndexes.Add(1);
-            sampleIndexes.Add(2);
+            queueChannels = new List<int>();
+            // Queue channels 1 and 2 are the entries passed to InitializeEntries.
+            queueChannels.Add(1);
+            queueChannels.Add(2);
             var queues = new MessageQueues();
-            queues.InitializeEntries(sampleIndexes);
+            queues.InitializeEntries(queueChannels);
             refreshTimer = new DispatcherTimer();
             refreshTimer.Tick += RefreshDisplay;
             // The timer is created here, so its ticks run on this thread's dispatcher. While this

@@ -79,7 +79,7 @@ namespace Ixrora
             LoadProfileList();
 
             saveReport = new SaveReport(SaveReportType);
-            emergencyStopped = AppConfig.ReadOptionFlag();
+            reportCopyEnabled = AppConfig.ReadOptionFlag();
             exportCopyPath = AppConfig.ReadNamedString();
         }
 

@@ -29,7 +29,7 @@ namespace Ixrora
         /// The lists initialised at their declaration are created before the constructor body runs,
         /// so they start empty rather than null and stay non-null until something reassigns them.
         /// </summary>
-        List<int> sampleIndexes = new List<int>();
+        List<int> queueChannels = new List<int>();
         /// <summary>
         /// A DispatcherTimer raises Tick on the dispatcher thread, so its handler can update the
         /// controls declared below without marshalling.
@@ -175,7 +175,7 @@ namespace Ixrora
         /// </summary>
         public static SaveReport saveReport;
 
-        private static bool emergencyStopped;
+        private static bool reportCopyEnabled;
         private static string exportCopyPath;
         private static bool connectionLost;
         /// <summary>

@@ -341,9 +341,9 @@ namespace Ixrora
                     // opening the file throws and only a log entry remains.
                     string pathpdf_old = AppDomain.CurrentDomain.BaseDirectory + @"Tests\" + datanew;
                     this.WriteReportFile(pathpdf_old, flowDocument);
-                    // The copy is made only when emergencyStopped is set. exportCopyPath is joined
+                    // The copy is made only when reportCopyEnabled is set. exportCopyPath is joined
                     // by plain concatenation, so it must end with a path separator.
-                    if (emergencyStopped) File.Copy(pathpdf_old, exportCopyPath + datanew);
+                    if (reportCopyEnabled) File.Copy(pathpdf_old, exportCopyPath + datanew);
                 }
                 else
                 {
@@ -357,7 +357,7 @@ namespace Ixrora
                     var data = "Test_pump_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"Tests\" + data;
                     xpsDocument.SaveToFile(pathpdf, FileFormat.PDF);
-                    if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
+                    if (reportCopyEnabled) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
             catch (Exception ex)
@@ -381,7 +381,7 @@ namespace Ixrora
                     string datanew = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf_old = AppDomain.CurrentDomain.BaseDirectory + @"TestsInjector\" + datanew;
                     this.WriteReportFile(pathpdf_old, flowDocument);
-                    if (emergencyStopped) File.Copy(pathpdf_old, exportCopyPath + datanew);
+                    if (reportCopyEnabled) File.Copy(pathpdf_old, exportCopyPath + datanew);
                 }
                 else
                 {
@@ -393,7 +393,7 @@ namespace Ixrora
                     var data = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"TestsInjector\" + data;
                     xpsDocument.SaveToFile(pathpdf, FileFormat.PDF);
-                    if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
+                    if (reportCopyEnabled) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
             catch (Exception ex)
