@@ -22,10 +22,10 @@ namespace Ixrora
 			{
 				thermoreg = false;
 				btn_thermo.Background = System.Windows.Media.Brushes.Azure;
-				// Switching off sends flag frame two before three; switching on sends them in the
-				// reverse order.
-				SendFlagFrameTwo(false);
-				SendFlagFrameThree(false);
+				// Switching off sends the valve 9 frame before the valve 1 frame; switching on
+				// sends them in the reverse order.
+				SendValve9InFrame(false);
+				SendValve1InFrame(false);
 				return;
 			}
 
@@ -35,8 +35,8 @@ namespace Ixrora
 			thermoreg = true;
 			btn_thermo.Background = System.Windows.Media.Brushes.YellowGreen;
 			PumpCommandSender.SendSetpointTemperature();
-			SendFlagFrameThree(true);
-			SendFlagFrameTwo(true);
+			SendValve1InFrame(true);
+			SendValve9InFrame(true);
 		}
 
 		private void RefreshThermoButton()
@@ -55,8 +55,8 @@ namespace Ixrora
 			btn_thermo.Content = StringResources.LookupString(31660);
 			btn_thermo.Background = System.Windows.Media.Brushes.YellowGreen;
 			PumpCommandSender.SendSetpointTemperature();
-			SendFlagFrameThree(true);
-			SendFlagFrameTwo(true);
+			SendValve1InFrame(true);
+			SendValve9InFrame(true);
 		}
 
 		private void ToggleEnOutput(object sender, RoutedEventArgs e)
@@ -185,12 +185,12 @@ namespace Ixrora
 			{
 				fanActive = false;
 				btn_Fan.Background = System.Windows.Media.Brushes.Azure;
-				SendFlagFrameOne(false);
+				SendFanFrame(false);
 			}
 			else
 			{
 				// The frame is sent before the flag and colour change.
-				SendFlagFrameOne(true);
+				SendFanFrame(true);
 				fanActive = true;
 				btn_Fan.Background = System.Windows.Media.Brushes.YellowGreen;
 			}
@@ -220,8 +220,8 @@ namespace Ixrora
 				PumpCommandSender.SendResetCommand();
 			}
 			// Startup always leaves thermoregulation off, with the button reset to match.
-			SendFlagFrameTwo(false);
-			SendFlagFrameThree(false);
+			SendValve9InFrame(false);
+			SendValve1InFrame(false);
 			thermoreg = false;
 			btn_thermo.Background = System.Windows.Media.Brushes.Azure;
 			PumpCommandSender.SendTimingByte(0);

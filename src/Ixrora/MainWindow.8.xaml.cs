@@ -56,7 +56,7 @@ namespace Ixrora
                 ButtonInjRate.IsEnabled = true;
                 ButtonPulsetime.IsEnabled = true;
                 ButtonSetPressure.IsEnabled = true;
-                SetManualChannelsEnabled();
+                DisableManualChannels();
                 acquisition.ClearPressureSamples();
                 // The profile goes out with pulsetime 1; the mode buttons send
                 // ResourceAccess.GetInt(3) or GetInt(11) instead.

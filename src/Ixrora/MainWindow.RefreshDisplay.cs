@@ -39,7 +39,7 @@ namespace Ixrora
             if (credit_device) ProcessRechargeStep();
             // This runs once, on the third tick, after two refreshes have already filled the
             // display.
-            if (startTicks == 3) ValidateLimits();
+            if (startTicks == 3) CheckRequiredVersions();
             if (manualPumpStopTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
             InverterController.InverterReadings dev = acquisition.GetReadings();
             InverterController.InverterStatusFlags card = acquisition.GetStatusFlags();

@@ -386,7 +386,7 @@ namespace Ixrora
         /// This uses the same two-byte layout as the indicator frames, with byte 1 set to 1 only
         /// when k is true.
         /// </summary>
-        void SendFlagFrameOne(bool k)
+        void SendFanFrame(bool k)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
@@ -401,7 +401,7 @@ namespace Ixrora
             acquisition.transmit_message_to_CAN(thd);
         }
 
-        void SendFlagFrameTwo(bool k)
+        void SendValve9InFrame(bool k)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
@@ -415,7 +415,7 @@ namespace Ixrora
             Frame thd = new Frame("shm_th_input", byte_array);
             acquisition.transmit_message_to_CAN(thd);
         }
-        void SendFlagFrameThree(bool k)
+        void SendValve1InFrame(bool k)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
@@ -531,7 +531,7 @@ namespace Ixrora
         /// Disables all six manual channel options. RefreshChannelEnables then re-enables the
         /// ticked ones.
         /// </summary>
-        private void SetManualChannelsEnabled()
+        private void DisableManualChannels()
         {
             ch3man.IsEnabled = false;
             ch4man.IsEnabled = false;
@@ -543,7 +543,7 @@ namespace Ixrora
         }
 
         /// <summary>
-        /// This only ever enables, never disables. Call SetManualChannelsEnabled first so channels
+        /// This only ever enables, never disables. Call DisableManualChannels first so channels
         /// unticked since the last refresh are turned off. An indeterminate checkbox counts as
         /// unticked.
         /// </summary>

@@ -502,7 +502,7 @@ namespace Ixrora
             }
         }
 
-        void ValidateLimits()
+        void CheckRequiredVersions()
         {
             string[] versions = Serializer.AppInfo.ayw();
             // The check is skipped when the required software version is empty or one of two
