@@ -492,9 +492,9 @@ namespace Ixrora
             // One stop message is queued to two queues. Each receiver needs its own copy to exit.
             ThMessage th = default(ThMessage);
             th.id_message = ResourceAccess.GetInt(183);
-            MessageQueues am = new MessageQueues();
-            am.Enqueue(th, ResourceAccess.GetInt(4));
-            am.Enqueue(th, ResourceAccess.GetInt(3));
+            MessageQueues queues = new MessageQueues();
+            queues.Enqueue(th, ResourceAccess.GetInt(4));
+            queues.Enqueue(th, ResourceAccess.GetInt(3));
             // The second window exists only after it has been opened, hence the null check.
             if (rabottiWindow != null)
             {

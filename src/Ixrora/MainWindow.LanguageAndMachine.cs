@@ -26,9 +26,9 @@ namespace Ixrora
 
             string language = "en-US";
             activeLanguage = language;
-            string uu = Thread.CurrentThread.CurrentCulture.ToString();
+            string culture = Thread.CurrentThread.CurrentCulture.ToString();
 
-            switch (uu)
+            switch (culture)
             {
                 case "it-IT":
                     langRd.Source = new Uri("..\\Resources\\lang/StringResource_it.xaml", UriKind.Relative);
@@ -108,48 +108,48 @@ namespace Ixrora
         private void OnLanguageChecked(object sender, RoutedEventArgs e)
         {
 
-            ResourceDictionary t_it = new ResourceDictionary();
+            ResourceDictionary langRd = new ResourceDictionary();
 
             if (RadioItalian.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_it.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_it.xaml", UriKind.Relative);
                 activeLanguage = "it-IT";
             }
             else if (RadioEnglish.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_en.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_en.xaml", UriKind.Relative);
                 activeLanguage = "en-US";
             }
             else if (RadioGerman.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_ted.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_ted.xaml", UriKind.Relative);
 
                 activeLanguage = "de-DE";
             }
             else if (RadioFrench.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_fra.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_fra.xaml", UriKind.Relative);
 
                 activeLanguage = "fr-FR";
             }
             else if (RadioPortuguese.IsChecked == true)
             {
 
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_por.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_por.xaml", UriKind.Relative);
 
                 activeLanguage = "pt-BR";
             }
             else if (RadioSpanish.IsChecked == true)
             {
 
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_spa.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_spa.xaml", UriKind.Relative);
                 activeLanguage = "es-Pa";
 
             }
 
 
             Application.Current.Resources.MergedDictionaries.Clear();
-            Application.Current.Resources.MergedDictionaries.Add(t_it);
+            Application.Current.Resources.MergedDictionaries.Add(langRd);
 
             // Content assigned from code is a copied string and is not refreshed when the
             // dictionary is swapped. These controls are therefore rewritten after every change.
@@ -263,11 +263,11 @@ namespace Ixrora
             // Searches the application directory recursively. Each match is listed by file name
             // only, so equal names in two folders appear twice. These entries follow the three
             // fixed ones, so they start at index 3.
-            var pilotinstallDrivePath = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*driveArrays*", SearchOption.AllDirectories);
-            for (int i = 0; i < pilotinstallDrivePath.Length; i++)
+            var driveArrayFiles = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*driveArrays*", SearchOption.AllDirectories);
+            for (int i = 0; i < driveArrayFiles.Length; i++)
             {
 
-                var f = pilotinstallDrivePath[i];
+                var f = driveArrayFiles[i];
                 cbox_drv.Items.Add(Path.GetFileName(f));
             }
 

@@ -100,22 +100,22 @@ namespace Ixrora
 			this.RichTextBoxInfoPump.Document = flowDocument;
 		}
 
-		private void PumpAcquisition(string brandName)
+		private void PumpAcquisition(string pumpFile)
 		{
-			string fileName = pathParametersPump + StringResources.LookupString(32121) + brandName;
+			string fileName = pathParametersPump + StringResources.LookupString(32121) + pumpFile;
 			ParamDataPump paramDataPump = new ParamDataPump();
 			bool flag = false;
 			// The first matching marker wins. A name with none of the markers leaves flag false
 			// and goes to the alert.
-			if (brandName.Contains(StringResources.LookupString(32123)))
+			if (pumpFile.Contains(StringResources.LookupString(32123)))
 			{
 				flag = paramDataPump.ReadFile(fileName, configNumber);
 			}
-			else if (brandName.Contains(StringResources.LookupString(32112)))
+			else if (pumpFile.Contains(StringResources.LookupString(32112)))
 			{
 				flag = paramDataPump.ReadFileXML(fileName);
 			}
-			else if (brandName.Contains(StringResources.LookupString(32117)))
+			else if (pumpFile.Contains(StringResources.LookupString(32117)))
 			{
 				flag = paramDataPump.ReadFileCrXML(fileName, configNumber);
 			}

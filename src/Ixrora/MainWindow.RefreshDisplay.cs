@@ -43,7 +43,7 @@ namespace Ixrora
             if (manualPumpStopTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
             InverterController.InverterReadings dev = acquisition.GetReadings();
             InverterController.InverterStatusFlags card = acquisition.GetStatusFlags();
-            InverterController.RelayFlags drivers = acquisition.GetRelayFlags();
+            InverterController.RelayFlags relays = acquisition.GetRelayFlags();
             // This is a countdown in ticks while a profile send is pending. For example, with
             // profileSendCountdown 5 the profile settings are sent on the fifth tick after it was set. If
             // profileSendCountdown is already 0, nothing happens here and profileSendPending stays true.
@@ -592,11 +592,11 @@ namespace Ixrora
                 tblock_oiltemp.Text = Math.Round(dev.temperature1, 1).ToString();
                 // The start relay takes precedence over the stop relay for the tank image. With
                 // neither relay active, the image is cleared.
-                if (drivers.StartRelay)
+                if (relays.StartRelay)
                 {
                     img_temp_tank.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("res/temp1.png", UriKind.Relative));
                 }
-                else if (drivers.StopRelay)
+                else if (relays.StopRelay)
                 {
                     img_temp_tank.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("res/temp2.png", UriKind.Relative));
                 }
@@ -823,7 +823,7 @@ namespace Ixrora
                         btn_Vacuum.Background = System.Windows.Media.Brushes.YellowGreen;
                     }
                 }
-                if (drivers.PumpRelay)
+                if (relays.PumpRelay)
                 {
                     ledEV_DIR.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -831,7 +831,7 @@ namespace Ixrora
                 {
                     ledEV_DIR.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ValveRelay)
+                if (relays.ValveRelay)
                 {
                     ledEV_BACK.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -839,7 +839,7 @@ namespace Ixrora
                 {
                     ledEV_BACK.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.AlarmRelay)
+                if (relays.AlarmRelay)
                 {
                     ledEV_PUMP.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -847,7 +847,7 @@ namespace Ixrora
                 {
                     ledEV_PUMP.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.StartRelay)
+                if (relays.StartRelay)
                 {
                     ledEV_COOLING.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -855,7 +855,7 @@ namespace Ixrora
                 {
                     ledEV_COOLING.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.StopRelay)
+                if (relays.StopRelay)
                 {
                     ledEV_RES_TANK.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -863,7 +863,7 @@ namespace Ixrora
                 {
                     ledEV_RES_TANK.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.DriveRelay)
+                if (relays.DriveRelay)
                 {
                     ledEV_CH1.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -871,7 +871,7 @@ namespace Ixrora
                 {
                     ledEV_CH1.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.BrakeRelay)
+                if (relays.BrakeRelay)
                 {
                     ledEV_CH2.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -879,7 +879,7 @@ namespace Ixrora
                 {
                     ledEV_CH2.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.HeaterRelay)
+                if (relays.HeaterRelay)
                 {
                     ledEV_CH3.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -887,7 +887,7 @@ namespace Ixrora
                 {
                     ledEV_CH3.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.FanRelay)
+                if (relays.FanRelay)
                 {
                     ledEV_CH4.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -895,7 +895,7 @@ namespace Ixrora
                 {
                     ledEV_CH4.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.LampRelay)
+                if (relays.LampRelay)
                 {
                     ledEV_CH5.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -903,7 +903,7 @@ namespace Ixrora
                 {
                     ledEV_CH5.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ChargeRelay)
+                if (relays.ChargeRelay)
                 {
                     ledEV_CH6.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -911,7 +911,7 @@ namespace Ixrora
                 {
                     ledEV_CH6.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.BypassRelay)
+                if (relays.BypassRelay)
                 {
                     ledEV_VACUUM.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -919,7 +919,7 @@ namespace Ixrora
                 {
                     ledEV_VACUUM.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.PurgeRelay)
+                if (relays.PurgeRelay)
                 {
                     ledEV_PRESSURE.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -927,7 +927,7 @@ namespace Ixrora
                 {
                     ledEV_PRESSURE.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.DrainRelay)
+                if (relays.DrainRelay)
                 {
                     ledEV_MEAS_PUMP.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -935,7 +935,7 @@ namespace Ixrora
                 {
                     ledEV_MEAS_PUMP.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.LockRelay)
+                if (relays.LockRelay)
                 {
                     ledEV_AIR.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -943,7 +943,7 @@ namespace Ixrora
                 {
                     ledEV_AIR.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ResetRelay)
+                if (relays.ResetRelay)
                 {
                     ledEV_KIT.Background = System.Windows.Media.Brushes.GreenYellow;
                 }

@@ -269,7 +269,7 @@ namespace Ixrora
 
             // Each click toggles a relay. If the relay is already on, the frame asks for off. The
             // state comes from the current display inputs.
-            InverterController.RelayFlags apb = acquisition.GetRelayFlags();
+            InverterController.RelayFlags relays = acquisition.GetRelayFlags();
             // This throws InvalidCastException if the handler is attached to anything other than a
             // StateIndicator.
             var source = ((Telerik.Windows.Controls.Gauge.StateIndicator)sender).Name;
@@ -278,62 +278,62 @@ namespace Ixrora
             {
                 case "valve1_in":
                     msg_i = 0x01;
-                    if (apb.PumpRelay)
+                    if (relays.PumpRelay)
                         switch_on = false;
                     break;
                 case "valve2_in":
                     msg_i = (byte)ResourceAccess.GetInt(3);
-                    if (apb.ValveRelay)
+                    if (relays.ValveRelay)
                         switch_on = false;
                     break;
                 case "valve3_in":
                     msg_i = (byte)ResourceAccess.GetInt(12);
-                    if (apb.StartRelay)
+                    if (relays.StartRelay)
                         switch_on = false;
                     break;
                 case "valve4_in":
                     msg_i = (byte)ResourceAccess.GetInt(24);
-                    if (apb.DriveRelay)
+                    if (relays.DriveRelay)
                         switch_on = false;
                     break;
                 case "valve5_in":
                     msg_i = (byte)ResourceAccess.GetInt(6);
-                    if (apb.HeaterRelay)
+                    if (relays.HeaterRelay)
                         switch_on = false;
                     break;
                 case "valve6_in":
                     msg_i = (byte)ResourceAccess.GetInt(43);
-                    if (apb.FanRelay)
+                    if (relays.FanRelay)
                         switch_on = false;
                     break;
                 case "valve7_in":
                     msg_i = (byte)ResourceAccess.GetInt(46);
-                    if (apb.LampRelay)
+                    if (relays.LampRelay)
                         switch_on = false;
                     break;
                 case "valve8_in":
                     msg_i = (byte)ResourceAccess.GetInt(47);
-                    if (apb.ChargeRelay)
+                    if (relays.ChargeRelay)
                         switch_on = false;
                     break;
                 case "valve9_in":
                     msg_i = (byte)ResourceAccess.GetInt(11);
-                    if (apb.AlarmRelay)
+                    if (relays.AlarmRelay)
                         switch_on = false;
                     break;
                 case "valve9_out":
                     msg_i = (byte)ResourceAccess.GetInt(10);
-                    if (apb.StopRelay)
+                    if (relays.StopRelay)
                         switch_on = false;
                     break;
                 case "valve11_out":
                     msg_i = (byte)ResourceAccess.GetInt(42);
-                    if (apb.BrakeRelay)
+                    if (relays.BrakeRelay)
                         switch_on = false;
                     break;
                 case "pump_ap":
                     msg_i = (byte)ResourceAccess.GetInt(29);
-                    if (apb.ResetRelay)
+                    if (relays.ResetRelay)
                         switch_on = false;
                     break;
                 // These names come from string resources, so they cannot be case labels. If no
@@ -344,25 +344,25 @@ namespace Ixrora
                     if (source == StringResources.LookupString(29482))
                     {
                         msg_i = (byte)ResourceAccess.GetInt(44);
-                        if (apb.BypassRelay)
+                        if (relays.BypassRelay)
                             switch_on = false;
                     }
                     else if (source == StringResources.LookupString(29479))
                     {
                         msg_i = (byte)ResourceAccess.GetInt(48);
-                        if (apb.PurgeRelay)
+                        if (relays.PurgeRelay)
                             switch_on = false;
                     }
                     else if (source == StringResources.LookupString(29445))
                     {
                         msg_i = (byte)ResourceAccess.GetInt(49);
-                        if (apb.DrainRelay)
+                        if (relays.DrainRelay)
                             switch_on = false;
                     }
                     else if (source == StringResources.LookupString(29350))
                     {
                         msg_i = (byte)ResourceAccess.GetInt(50);
-                        if (apb.LockRelay)
+                        if (relays.LockRelay)
                             switch_on = false;
                     }
                     break;
@@ -378,56 +378,56 @@ namespace Ixrora
             {
                 d2w[1] = 1;
             }
-            Frame thd = new Frame("shm_th_input", d2w);
-            acquisition.transmit_message_to_CAN(thd);
+            Frame frame = new Frame("shm_th_input", d2w);
+            acquisition.transmit_message_to_CAN(frame);
         }
 
         /// <summary>
         /// This uses the same two-byte layout as the indicator frames, with byte 1 set to 1 only
-        /// when k is true.
+        /// when on is true.
         /// </summary>
-        void SendFanFrame(bool k)
+        void SendFanFrame(bool on)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
             byte_array[0] = (byte)ResourceAccess.GetInt(50);
 
-            if (k == true)
+            if (on == true)
             {
                 byte_array[1] = 1;
             }
 
-            Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.transmit_message_to_CAN(thd);
+            Frame frame = new Frame("shm_th_input", byte_array);
+            acquisition.transmit_message_to_CAN(frame);
         }
 
-        void SendValve9InFrame(bool k)
+        void SendValve9InFrame(bool on)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
             byte_array[0] = (byte)ResourceAccess.GetInt(11);
 
-            if (k == true)
+            if (on == true)
             {
                 byte_array[1] = 1;
             }
 
-            Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.transmit_message_to_CAN(thd);
+            Frame frame = new Frame("shm_th_input", byte_array);
+            acquisition.transmit_message_to_CAN(frame);
         }
-        void SendValve1InFrame(bool k)
+        void SendValve1InFrame(bool on)
         {
             byte[] byte_array = new byte[ResourceAccess.GetInt(3)];
 
             byte_array[0] = 0x01;
 
-            if (k == true)
+            if (on == true)
             {
                 byte_array[1] = 1;
             }
 
-            Frame thd = new Frame("shm_th_input", byte_array);
-            acquisition.transmit_message_to_CAN(thd);
+            Frame frame = new Frame("shm_th_input", byte_array);
+            acquisition.transmit_message_to_CAN(frame);
         }
 
         private void OnSetModeClick(object sender, RoutedEventArgs e)
@@ -521,8 +521,8 @@ namespace Ixrora
             // Unlike the relay frames, this frame carries a single byte: the channel code alone.
             byte[] d2w = new byte[1];
             d2w[0] = inj_channel;
-            Frame thd = new Frame("shm_th_input", d2w);
-            acquisition.transmit_message_to_CAN(thd);
+            Frame frame = new Frame("shm_th_input", d2w);
+            acquisition.transmit_message_to_CAN(frame);
 
             return inj_channel;
         }

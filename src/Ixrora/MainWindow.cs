@@ -14,11 +14,11 @@ namespace Ixrora
 		/// unticked, an alert is shown and the test list is left as it is, but the manual-channel state is still
 		/// refreshed at the end.
 		/// </summary>
-		private void UpdateChannel5Controls(object a, RoutedEventArgs b)
+		private void UpdateChannel5Controls(object sender, RoutedEventArgs e)
 		{
 			// Coding flag passed on to PopulateChannelTests. It keeps this starting value unless
 			// CheckInjectorCoding passes below.
-			bool e = ResourceAccess.GetInt(1) != 0;
+			bool coding = ResourceAccess.GetInt(1) != 0;
 			byte codeValue = this.MapInjectorCodeValue((byte)ResourceAccess.GetInt(10));
 			// Two different alerts depending on which code value was returned, so a new code value
 			// needs its own branch here.
@@ -42,7 +42,7 @@ namespace Ixrora
 				if (this.CheckInjectorCoding(ResourceAccess.GetInt(4) != 0))
 				{
 					this.SelectAllTestChannels();
-					e = (ResourceAccess.GetInt(4) != 0);
+					coding = (ResourceAccess.GetInt(4) != 0);
 				}
 				// Calibration is offered only when code type, manufacturer and cod_c4 all match.
 				// Each test runs only if the one before held, so cod_c4 is read only for a
@@ -67,13 +67,13 @@ namespace Ixrora
 				}
 				// Runs after the serial and calibration controls are set, and passes the possibly
 				// updated coding flag so coding tests on this channel get it.
-				this.PopulateChannelTests((byte)ResourceAccess.GetInt(10), ResourceAccess.GetInt(4) != 0, e);
+				this.PopulateChannelTests((byte)ResourceAccess.GetInt(10), ResourceAccess.GetInt(4) != 0, coding);
 			}
 			else
 			{
 				this.tb_serialinj5.IsEnabled = (ResourceAccess.GetInt(1) != 0);
 				this.btn_orcode5.IsEnabled = (ResourceAccess.GetInt(1) != 0);
-				this.PopulateChannelTests((byte)ResourceAccess.GetInt(10), ResourceAccess.GetInt(1) != 0, e);
+				this.PopulateChannelTests((byte)ResourceAccess.GetInt(10), ResourceAccess.GetInt(1) != 0, coding);
 			}
 			// Runs on every path, including after an alert.
 			this.UpdateManualChannelState((byte)ResourceAccess.GetInt(10));
@@ -83,9 +83,9 @@ namespace Ixrora
 		/// Same as the channel 5 handler, with channel 6 controls and its own alert and comparison
 		/// keys. Changes to one should be made to both.
 		/// </summary>
-		private void UpdateChannel6Controls(object a, RoutedEventArgs b)
+		private void UpdateChannel6Controls(object sender, RoutedEventArgs e)
 		{
-			bool e = ResourceAccess.GetInt(1) != 0;
+			bool coding = ResourceAccess.GetInt(1) != 0;
 			byte codeValue = this.MapInjectorCodeValue((byte)ResourceAccess.GetInt(24));
 			if (codeValue != ResourceAccess.GetInt(4))
 			{
@@ -107,7 +107,7 @@ namespace Ixrora
 				if (this.CheckInjectorCoding(ResourceAccess.GetInt(4) != 0))
 				{
 					this.SelectAllTestChannels();
-					e = (ResourceAccess.GetInt(4) != 0);
+					coding = (ResourceAccess.GetInt(4) != 0);
 				}
 				bool flag = ParamDataInj.current_InjectorData.CodeType == StringResources.LookupString(32550);
 				if (flag)
@@ -127,13 +127,13 @@ namespace Ixrora
 				{
 					this.ChkCalibration6.IsEnabled = (ResourceAccess.GetInt(1) != 0);
 				}
-				this.PopulateChannelTests((byte)ResourceAccess.GetInt(24), ResourceAccess.GetInt(4) != 0, e);
+				this.PopulateChannelTests((byte)ResourceAccess.GetInt(24), ResourceAccess.GetInt(4) != 0, coding);
 			}
 			else
 			{
 				this.tb_serialinj6.IsEnabled = (ResourceAccess.GetInt(1) != 0);
 				this.btn_orcode6.IsEnabled = (ResourceAccess.GetInt(1) != 0);
-				this.PopulateChannelTests((byte)ResourceAccess.GetInt(24), ResourceAccess.GetInt(1) != 0, e);
+				this.PopulateChannelTests((byte)ResourceAccess.GetInt(24), ResourceAccess.GetInt(1) != 0, coding);
 			}
 			this.UpdateManualChannelState((byte)ResourceAccess.GetInt(24));
 		}
@@ -268,28 +268,28 @@ namespace Ixrora
 			string fileName = MainWindow.pathParametersInj + StringResources.LookupString(32696) + FileName;
 			ParamDataInj paramDataInj = new ParamDataInj();
 			// If no pattern matches, this starting value alone decides whether loading carries on.
-			bool flag9 = ResourceAccess.GetInt(1) != 0;
+			bool loaded = ResourceAccess.GetInt(1) != 0;
 			if (FileName.Contains(StringResources.LookupString(32698)))
 			{
-				flag9 = paramDataInj.ReadFile(fileName, MainWindow.configNumber);
+				loaded = paramDataInj.ReadFile(fileName, MainWindow.configNumber);
 			}
 			else if (FileName.Contains(StringResources.LookupString(32703)))
 			{
-				flag9 = paramDataInj.ReadFileXML(fileName, MainWindow.configNumber);
+				loaded = paramDataInj.ReadFileXML(fileName, MainWindow.configNumber);
 			}
 			else if (FileName.Contains(StringResources.LookupString(32692)))
 			{
-				flag9 = paramDataInj.ReadFileXML2(fileName, MainWindow.configNumber);
+				loaded = paramDataInj.ReadFileXML2(fileName, MainWindow.configNumber);
 			}
 			else if (FileName.Contains(StringResources.LookupString(32681)))
 			{
-				flag9 = paramDataInj.ReadFileXML(fileName);
+				loaded = paramDataInj.ReadFileXML(fileName);
 			}
 			else if (FileName.Contains(StringResources.LookupString(32685)))
 			{
-				flag9 = paramDataInj.ReadFileXML(fileName);
+				loaded = paramDataInj.ReadFileXML(fileName);
 			}
-			if (!flag9)
+			if (!loaded)
 			{
 				RadWindow.Alert(System.Windows.Application.Current.Resources[StringResources.LookupString(32657)] as string);
 				return;
@@ -321,15 +321,15 @@ namespace Ixrora
 		/// <summary>
 		/// A test counts as a coding test when its name contains either of the two patterns.
 		/// </summary>
-		private bool IsCodingTest(string FileName)
+		private bool IsCodingTest(string testName)
 		{
 			bool result = ResourceAccess.GetInt(1) != 0;
-			bool flag = FileName.Contains(StringResources.LookupString(32652));
+			bool flag = testName.Contains(StringResources.LookupString(32652));
 			if (flag)
 			{
 				result = (ResourceAccess.GetInt(4) != 0);
 			}
-			else if (FileName.Contains(StringResources.LookupString(32640)))
+			else if (testName.Contains(StringResources.LookupString(32640)))
 			{
 				result = (ResourceAccess.GetInt(4) != 0);
 			}
@@ -337,14 +337,14 @@ namespace Ixrora
 		}
 
 		/// <summary>
-		/// flag adds this channel's tests to the list, otherwise they are removed. flag2 is the
-		/// coding state given only to coding tests.
+		/// With add set this channel's tests are added to the list, otherwise they are removed.
+		/// coding is the coding state given only to coding tests.
 		/// </summary>
-		private void PopulateChannelTests(byte ch, bool flag, bool flag2)
+		private void PopulateChannelTests(byte ch, bool add, bool coding)
 		{
 			MainWindow.ChannelFilter filter = new MainWindow.ChannelFilter();
 			filter.Channel = ch;
-			bool flag3 = flag;
+			bool flag3 = add;
 			if (flag3)
 			{
 				foreach (ParamDataInj.InjectorData.TestData current in ParamDataInj.current_InjectorTestDataList)
@@ -368,7 +368,7 @@ namespace Ixrora
 						if (flag5)
 						{
 							// Non-coding tests keep isCoding at its initializer default.
-							item.isCoding = flag2;
+							item.isCoding = coding;
 						}
 						this.injResults.Add(item);
 					}
@@ -482,7 +482,7 @@ namespace Ixrora
 		/// Same range text as FormatFlowRange, but the test is looked up by name. The parameter
 		/// holds a test name, and the first test with that name wins.
 		/// </summary>
-		private string FormatFlowRangeByName(string FileName)
+		private string FormatFlowRangeByName(string testName)
 		{
 			string text = StringResources.LookupString(31838);
 			bool isDirect = ResourceAccess.GetInt(1) != 0;
@@ -490,7 +490,7 @@ namespace Ixrora
 			ParamDataInj.InjectorData.TestData current = default(ParamDataInj.InjectorData.TestData);
 			foreach (ParamDataInj.InjectorData.TestData item in ParamDataInj.current_InjectorTestDataList)
 			{
-				bool flag2 = item.Name == FileName;
+				bool flag2 = item.Name == testName;
 				if (flag2)
 				{
 					current = item;

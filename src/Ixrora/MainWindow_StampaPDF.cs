@@ -366,7 +366,7 @@ namespace Ixrora
         /// Appends one channel section: a page break, the channel's injector details and a results
         /// table of its selected rows.
         /// </summary>
-        private void AddChannelSection(System.Windows.Documents.FlowDocument doc, string testN, byte chan)
+        private void AddChannelSection(System.Windows.Documents.FlowDocument doc, string channelLabel, byte chan)
         {
             // Seven value columns include tank temperature. Machines whose name contains the
             // looked-up text have no tank column, so both header and rows drop it.
@@ -388,7 +388,7 @@ namespace Ixrora
                 testname_makemodel1.Background = new SolidColorBrush(Colors.LightGray);
                 doc.Blocks.Add(testname_makemodel1);
 
-                string injserial = "", injcode = "", perflag = "", response_time = "";
+                string injserial = "", injcode = "", newcode = "", response_time = "";
 
                 // chan is 1-based. Values outside 1..6 leave serial and code empty.
                 switch (chan - 1)
@@ -427,7 +427,7 @@ namespace Ixrora
                         // the same channel are ignored.
                         if ((injResults[i].channel == chan) && (injResults[i].newcode != ""))
                         {
-                            perflag = injResults[i].newcode;
+                            newcode = injResults[i].newcode;
                             break;
                         }
                     }
@@ -470,7 +470,7 @@ namespace Ixrora
                 codechascii.FontSize = 12;
                 codechascii.TextAlignment = System.Windows.TextAlignment.Center;
                 codechascii.Inlines.Add(
-                    new System.Windows.Documents.Run(Application.Current.Resources["codeascii"] + "\t: " + perflag));
+                    new System.Windows.Documents.Run(Application.Current.Resources["codeascii"] + "\t: " + newcode));
                 doc.Blocks.Add(codechascii);
 
                 if (response_time != "")
