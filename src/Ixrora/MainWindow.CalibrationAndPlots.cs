@@ -225,8 +225,8 @@ namespace Ixrora
                 num_max_Idrv3.Value = Math.Round(calibration.max_I_drv3, ResourceAccess.GetInt(4));
                 num_k_plot.Value = calibration.k_plot;
                 num_z_plot.Value = calibration.z_plot;
-                rb_back_kobold.IsChecked = (Boolean)calibration.backf_pump_kob;
-                rb_back_titan.IsChecked = (Boolean)calibration.backf_pump_tit;
+                rb_back_kobold.IsChecked = calibration.backf_pump_kob;
+                rb_back_titan.IsChecked = calibration.backf_pump_tit;
                 num_ch.Value = calibration.num_channels;
                 tbox_ztemp_ch1.Text = calibration.ztemp_ch1.ToString();
                 tbox_ztemp_ch2.Text = calibration.ztemp_ch2.ToString();
@@ -416,13 +416,9 @@ namespace Ixrora
         private void UpdateChartSeries(String Kind)
         {
 
-            Telerik.Windows.Controls.ChartView.AreaSeries SeriePLot = SeriePressMan;
-            System.Collections.IEnumerable source_live = null;
-            ((Telerik.Windows.Controls.ChartView.ChartSeries)(SeriePLot)).ItemsSource = source_live;
+            SeriePressMan.ItemsSource = null;
 
-            Telerik.Windows.Controls.ChartView.AreaSeries SeriePLot2 = SeriePressMan;
-            System.Collections.Generic.List<PlotGraph> source_live2 = rpmPlotGraphs;
-            ((Telerik.Windows.Controls.ChartView.ChartSeries)(SeriePLot2)).ItemsSource = source_live2;
+            SeriePressMan.ItemsSource = rpmPlotGraphs;
 
             // Only this kind rescales the pump axis. The other kinds rebind the flow series and
             // set the label interval from the current indicator value.
@@ -463,15 +459,15 @@ namespace Ixrora
                     }
                 }
 
-                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowManPump)).ItemsSource = null;
-                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowManPump)).ItemsSource = pumpFlowPlotGraphs;
+                SerieFlowManPump.ItemsSource = null;
+                SerieFlowManPump.ItemsSource = pumpFlowPlotGraphs;
             }
             else
             {
-                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowMan)).ItemsSource = null;
-                ((Telerik.Windows.Controls.ChartView.ChartSeries)(SerieFlowMan)).ItemsSource = flowPlotGraphs;
+                SerieFlowMan.ItemsSource = null;
+                SerieFlowMan.ItemsSource = flowPlotGraphs;
 
-                if (((Telerik.Windows.Controls.Gauge.GraphicIndicator)(flowInjIndicator)).Value < ResourceAccess.GetDouble(54))
+                if (flowInjIndicator.Value < ResourceAccess.GetDouble(54))
                 {
                     chart_man_inj.LabelInterval = ResourceAccess.GetInt(4);
                 }

@@ -85,19 +85,19 @@ namespace Ixrora
         {
             var r = "";
             if (RadioItalian.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_it")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("_it")).FirstOrDefault()[str];
             else if (RadioEnglish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_en")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("_en")).FirstOrDefault()[str];
             else if (RadioSpanish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("spa")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("spa")).FirstOrDefault()[str];
             else if (RadioGerman.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("ted")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("ted")).FirstOrDefault()[str];
             else if (RadioFrench.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("fra")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("fra")).FirstOrDefault()[str];
             else if (RadioPortuguese.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("por")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("por")).FirstOrDefault()[str];
             else if (RadioSpanish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("spa")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("spa")).FirstOrDefault()[str];
             return r;
         }
 

@@ -23,14 +23,12 @@ namespace Ixrora
 			paragraph.Inlines.Add(new Bold(new Run(ParamDataPump.current_PumpData.PumpCode)));
 			flowDocument.Blocks.Add(paragraph);
 			Paragraph paragraph2 = new Paragraph();
-			paragraph2 = new Paragraph();
-			ParamDataPump.PumpData current_PumpData = ParamDataPump.current_PumpData;
 			// The first piece is looked up in application resources; the others are literal
 			// strings. string.Concat turns a null entry into an empty string.
 			string headerText = string.Concat(new string[]
 			{
 				(string)Application.Current.Resources[StringResources.LookupString(31975)],
-				current_PumpData.MaxRequiredPressure.ToString(),
+				ParamDataPump.current_PumpData.MaxRequiredPressure.ToString(),
 				StringResources.LookupString(31953),
 				ParamDataPump.current_PumpData.PumpEquipment,
 				StringResources.LookupString(31950),
@@ -661,7 +659,6 @@ namespace Ixrora
 		{
 			this.ListBoxInj.ItemsSource = null;
 			List<string> list = new List<string>();
-			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
 			pathParametersInj = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31556) + this.cbox_brandinj.SelectedItem.ToString();
@@ -715,7 +712,6 @@ namespace Ixrora
 		{
 			this.ListBoxPump.ItemsSource = null;
 			List<string> list = new List<string>();
-			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
 			pathParametersPump = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31728) + this.cbox_brandpump.SelectedItem.ToString();

@@ -433,7 +433,7 @@ namespace Ixrora
         private void OnSetModeClick(object sender, RoutedEventArgs e)
         {
             // PumpId is reset to 0 before the flag is sent.
-            PumpCommandSender.PumpId = (ushort)0;
+            PumpCommandSender.PumpId = 0;
             PumpCommandSender.SendPumpFlag(false);
         }
 
