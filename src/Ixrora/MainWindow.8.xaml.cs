@@ -324,7 +324,7 @@ namespace Ixrora
             profilelist = new List<string>();
             try
             {
-                string[] files = Directory.GetFiles(activeProfile, StringResources.LookupString(28722));
+                string[] files = Directory.GetFiles(profileFolder, StringResources.LookupString(28722));
                 foreach (string path in files)
                 {
                     profilelist.Add(Path.GetFileName(path));

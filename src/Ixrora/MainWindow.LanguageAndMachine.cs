@@ -341,7 +341,7 @@ namespace Ixrora
             LoggingSetup.LogInfo("no: " + Serializer.AppInfo.bvd?.ToString());
             LoggingSetup.LogInfo("");
 
-            activeProfile = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28176);
+            profileFolder = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28176);
             // BaseDirectory ends with a separator and each path ends with a backslash, so file
             // names can be appended directly. For example, "C:\App\" gives
             // "C:\App\Data\Pilotings\".

@@ -52,7 +52,7 @@ namespace Ixrora
         /// Static: a single value shared by every MainWindow instance for the life of the
         /// AppDomain, not reset when one window closes and another opens.
         /// </summary>
-        private static string activeProfile;
+        private static string profileFolder;
         //costanti globali stringhe percorso
         private const String testPlanFolder = "TestPlan\\";
         /// <summary>
