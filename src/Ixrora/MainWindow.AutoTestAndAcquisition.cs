@@ -42,7 +42,7 @@ namespace Ixrora
 				// The licence is only re-validated once lic_expired is set. Otherwise the run is
 				// treated as licensed.
 				if (lic_expired)
-					licensed = IsInjectorLicensed(defaultTextBuffer);
+					licensed = IsInjectorLicensed(selectedPumpFile);
 				if (!licensed)
 				{
 					MessageBox.Show((string)Application.Current.Resources["MES_02_0007"], (string)Application.Current.Resources["MES_02_0008"], MessageBoxButton.OK, MessageBoxImage.Stop);
@@ -95,7 +95,7 @@ namespace Ixrora
 				};
 				new MessageQueues().Enqueue(msg, 1);
 
-				InitPressurePlotList();
+				InitAutoPumpFlowPlotList();
 				DisableSelectionControls(true, true);
 				// -1 before the run starts, so no test counts as current yet.
 				currentTestIndex = -1;
@@ -199,17 +199,17 @@ namespace Ixrora
         /// </summary>
         private void ToggleAir1(object sender, RoutedEventArgs e)
         {
-            if(!valveOpen)
+            if(!air1On)
 
             {
-                valveOpen = true;
+                air1On = true;
                 Btn_air1.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(1, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(1, false);
-                valveOpen = false;
+                air1On = false;
                 Btn_air1.Background = System.Windows.Media.Brushes.YellowGreen;
             }
             
@@ -217,47 +217,47 @@ namespace Ixrora
 
         private void ToggleAir2(object sender, RoutedEventArgs e)
         {
-            if (!pumpRunning)
+            if (!air2On)
             {
-                pumpRunning = true;
+                air2On = true;
                 Btn_air2.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(2, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(2, false);
-                pumpRunning = false;
+                air2On = false;
                 Btn_air2.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }
 
         private void ToggleAir3(object sender, RoutedEventArgs e)
         {
-            if (!vacuumOn)
+            if (!air3On)
             {
-                vacuumOn = true;
+                air3On = true;
                 Btn_air3.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(3, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(3, false);
-                vacuumOn = false;
+                air3On = false;
                 Btn_air3.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }
         private void ToggleAir4(object sender, RoutedEventArgs e)
         {
-            if (!fanOn)
+            if (!air4On)
             {
-                fanOn = true;
+                air4On = true;
                 Btn_air4.Background = System.Windows.Media.Brushes.Azure;
                 PumpCommandSender.SendByteWithFlag(4, true);
             }
             else
             {
                 PumpCommandSender.SendByteWithFlag(4, false);
-                fanOn = false;
+                air4On = false;
                 Btn_air4.Background = System.Windows.Media.Brushes.YellowGreen;
             }
         }

@@ -205,7 +205,7 @@ namespace Ixrora
         /// <summary>
         /// The message with the looked-up id is queued first, and only then is the UI reset. The
         /// progress bar is cleared, the groups are re-enabled and setting pressure is locked. On
-        /// injector machines the manual button is also disabled and lastFrameTicks goes back to
+        /// injector machines the manual button is also disabled and manualPumpStopTicks goes back to
         /// startTicks.
         /// </summary>
         private void StopManualPumpClick(object sender, RoutedEventArgs e)
@@ -221,7 +221,7 @@ namespace Ixrora
             if (Calibration.curr_calibration.machine == "Injector")
             {
                 ButtonStartManPump.IsEnabled = false;
-                lastFrameTicks = startTicks;
+                manualPumpStopTicks = startTicks;
             }
         }
 
@@ -292,42 +292,42 @@ namespace Ixrora
         }
 
         /// <summary>
-        /// channelMask must be set before the prompt, because the close handler reads it later to
+        /// promptChannel must be set before the prompt, because the close handler reads it later to
         /// pick the channel.
         /// </summary>
         private void OnOrCode1Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 1;
+            promptChannel = 1;
             PromptForCode();
         }
 
         private void OnOrCode2Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 2;
+            promptChannel = 2;
             PromptForCode();
         }
 
         private void OnOrCode3Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 3;
+            promptChannel = 3;
             PromptForCode();
         }
 
         private void OnOrCode4Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 4;
+            promptChannel = 4;
             PromptForCode();
         }
 
         private void OnOrCode5Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 5;
+            promptChannel = 5;
             PromptForCode();
         }
 
         private void OnOrCode6Click(object sender, RoutedEventArgs e)
         {
-            channelMask = 6;
+            promptChannel = 6;
             PromptForCode();
         }
 
@@ -352,11 +352,11 @@ namespace Ixrora
         }
     
         /// <summary>
-        /// This reads channelMask, which was set before the prompt opened. A valid code is stored
+        /// This reads promptChannel, which was set before the prompt opened. A valid code is stored
         /// in upper case and syncs the target flags of that channel. A rejected code unchecks the
         /// channel box and stores "", replacing any earlier code. isTrg is not touched in that
         /// case. If PromptResult is null, ToUpper throws and the empty catch leaves everything
-        /// unchanged. A mask outside 1 to 6 stores nothing.
+        /// unchanged. A channel outside 1 to 6 stores nothing.
         /// </summary>
         private void OnCodePromptClosed(object sender, WindowClosedEventArgs e)
         {
@@ -368,7 +368,7 @@ namespace Ixrora
                 {
                     authorization = authorization.ToUpper();
                     // Only rows of the prompted channel are updated.
-                    SyncTargetFlagsFromCheckboxes(channelMask);
+                    SyncTargetFlagsFromCheckboxes(promptChannel);
                 }
 
 
@@ -376,7 +376,7 @@ namespace Ixrora
                 {
                     Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources["IncorrectAuthorization"]);
 
-                    switch (channelMask)
+                    switch (promptChannel)
                     {
                         case 1:
                             ChkCalibration1.IsChecked = false;
@@ -402,36 +402,36 @@ namespace Ixrora
 
 
                 //Write Authorization Code in Channel
-                switch (channelMask)
+                switch (promptChannel)
                 {
                     case 1:
                         tb_orcode_inj1.Content = authorization;
-                        PrimaryState = authorization;
+                        OrCodeInj1 = authorization;
                         break;
 
                     case 2:
                         tb_orcode_inj2.Content = authorization;
-                        SecondaryState = authorization;
+                        OrCodeInj2 = authorization;
                         break;
 
                     case 3:
                         tb_orcode_inj3.Content = authorization;
-                        TertiaryState = authorization;
+                        OrCodeInj3 = authorization;
                         break;
 
                     case 4:
                         tb_orcode_inj4.Content = authorization;
-                        QuaternaryState = authorization;
+                        OrCodeInj4 = authorization;
                         break;
 
                     case 5:
                         tb_orcode_inj5.Content = authorization;
-                        QuinaryState = authorization;
+                        OrCodeInj5 = authorization;
                         break;
 
                     case 6:
                         tb_orcode_inj6.Content = authorization;
-                        SenaryState = authorization;
+                        OrCodeInj6 = authorization;
                         break;
                 }
             }
@@ -451,27 +451,27 @@ namespace Ixrora
             switch (channel)
             {
                 case 1:
-                    orCode = PrimaryState;
+                    orCode = OrCodeInj1;
                     break;
 
                 case 2:
-                    orCode = SecondaryState;
+                    orCode = OrCodeInj2;
                     break;
 
                 case 3:
-                    orCode = TertiaryState;
+                    orCode = OrCodeInj3;
                     break;
 
                 case 4:
-                    orCode = QuaternaryState;
+                    orCode = OrCodeInj4;
                     break;
 
                 case 5:
-                    orCode = QuinaryState;
+                    orCode = OrCodeInj5;
                     break;
 
                 case 6:
-                    orCode = SenaryState;
+                    orCode = OrCodeInj6;
                     break;
             }
             return orCode;
@@ -737,7 +737,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18041)]);
-                channelMask = 1;
+                promptChannel = 1;
                 if (!PromptForCode())
                     ChkCalibration1.IsChecked = false;
             }
@@ -757,7 +757,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18023)]);
-                channelMask = 2;
+                promptChannel = 2;
                 PromptForCode();
             }
             return;
@@ -774,7 +774,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17989)]);
-                channelMask = 3;
+                promptChannel = 3;
                 PromptForCode();
             }
             return;
@@ -791,7 +791,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17955)]);
-                channelMask = 4;
+                promptChannel = 4;
                 PromptForCode();
             }
             return;
@@ -808,7 +808,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(17921)]);
-                channelMask = 5;
+                promptChannel = 5;
                 PromptForCode();
             }
             return;
@@ -825,7 +825,7 @@ namespace Ixrora
             else
             {
                 Telerik.Windows.Controls.RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(18159)]);
-                channelMask = 6;
+                promptChannel = 6;
                 PromptForCode();
             }
             return;

@@ -100,7 +100,7 @@ namespace Ixrora
             paragraph = new Paragraph();
             paragraph.FontSize = scale * 48;
             paragraph.TextAlignment = TextAlignment.Center;
-            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + defaultTextBuffer));
+            paragraph.Inlines.Add(new Run("" + System.Windows.Application.Current.Resources["name_comment"] + " " + selectedPumpFile));
             doc.Blocks.Add(paragraph);
             paragraph = new Paragraph();
             paragraph.FontSize = scale * 48;
@@ -338,9 +338,9 @@ namespace Ixrora
                     // opening the file throws and only a log entry remains.
                     string pathpdf_old = AppDomain.CurrentDomain.BaseDirectory + @"Tests\" + datanew;
                     this.WriteReportFile(pathpdf_old, flowDocument);
-                    // The copy is made only when emergencyStopped is set. exportCopyPath is joined
+                    // The copy is made only when reportCopyEnabled is set. exportCopyPath is joined
                     // by plain concatenation, so it must end with a path separator.
-                    if (emergencyStopped) File.Copy(pathpdf_old, exportCopyPath + datanew);
+                    if (reportCopyEnabled) File.Copy(pathpdf_old, exportCopyPath + datanew);
                 }
                 else
                 {
@@ -353,7 +353,7 @@ namespace Ixrora
                     var data = "Test_pump_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"Tests\" + data;
                     pdfDocument.SaveToFile(pathpdf, FileFormat.PDF);
-                    if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
+                    if (reportCopyEnabled) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
             catch (Exception ex)
@@ -376,7 +376,7 @@ namespace Ixrora
                     string datanew = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf_old = AppDomain.CurrentDomain.BaseDirectory + @"TestsInjector\" + datanew;
                     this.WriteReportFile(pathpdf_old, flowDocument);
-                    if (emergencyStopped) File.Copy(pathpdf_old, exportCopyPath + datanew);
+                    if (reportCopyEnabled) File.Copy(pathpdf_old, exportCopyPath + datanew);
                 }
                 else
                 {
@@ -387,7 +387,7 @@ namespace Ixrora
                     var data = "Test_injector_" + DateTime.Now.ToString("d.M.yyyy_HH-mm") + ".pdf";
                     string pathpdf = AppDomain.CurrentDomain.BaseDirectory + @"TestsInjector\" + data;
                     pdfDocument.SaveToFile(pathpdf, FileFormat.PDF);
-                    if (emergencyStopped) File.Copy(pathpdf, exportCopyPath + data);
+                    if (reportCopyEnabled) File.Copy(pathpdf, exportCopyPath + data);
                 }
             }
             catch (Exception ex)

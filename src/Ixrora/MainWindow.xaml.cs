@@ -29,7 +29,7 @@ namespace Ixrora
         /// The lists initialised at their declaration are created before the constructor body runs,
         /// so they start empty rather than null and stay non-null until something reassigns them.
         /// </summary>
-        List<int> sampleIndexes = new List<int>();
+        List<int> queueChannels = new List<int>();
         /// <summary>
         /// A DispatcherTimer raises Tick on the dispatcher thread, so its handler can update the
         /// controls declared below without marshalling.
@@ -40,19 +40,19 @@ namespace Ixrora
         private InverterController acquisition;
         private CivDataGrid dataStore;
         private Calibration calibration;
-        bool isAcquiring = false;
+        bool profileSendPending = false;
         /// <summary>
-        /// statusCode starts at 5 rather than the byte default of 0, so a check for 0 does not
-        /// match the state before the first update.
+        /// profileSendCountdown starts at 5 rather than the byte default of 0, so a check for 0 does
+        /// not match the state before the first update.
         /// </summary>
-        byte statusCode = 5;
-        string initialTextBuffer;
-        string defaultTextBuffer;
+        byte profileSendCountdown = 5;
+        string selectedInjectorFile;
+        string selectedPumpFile;
         /// <summary>
         /// Static: a single value shared by every MainWindow instance for the life of the
         /// AppDomain, not reset when one window closes and another opens.
         /// </summary>
-        private static string activeProfile;
+        private static string profileFolder;
         //costanti globali stringhe percorso
         private const String testPlanFolder = "TestPlan\\";
         /// <summary>
@@ -83,12 +83,12 @@ namespace Ixrora
         /// </summary>
         public static string connstr;
 
-        private static string lastReportPath;
-        private static string logFilePath;
-        private static string backupPath;
-        private static string exportPath;
-        private static string quinaryState;
-        private static string senaryState;
+        private static string orCodeInj1;
+        private static string orCodeInj2;
+        private static string orCodeInj3;
+        private static string orCodeInj4;
+        private static string orCodeInj5;
+        private static string orCodeInj6;
 
         /// <summary>
         /// flowSamples stores double, while pressureSamples and currentSamples store float, which
@@ -97,19 +97,19 @@ namespace Ixrora
         System.Collections.Generic.List<double> flowSamples = new System.Collections.Generic.List<double>();
 
         System.Collections.Generic.List<PlotGraph> flowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
-        System.Collections.Generic.List<PlotGraph> pressurePlotGraphs = new System.Collections.Generic.List<PlotGraph>();
+        System.Collections.Generic.List<PlotGraph> pumpFlowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         System.Collections.Generic.List<PlotGraph> rpmPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         System.Collections.Generic.List<PlotGraph> injectionPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         /// <summary>
-        /// plotGraphs is a list of its own; adding a graph to one of the four per-quantity lists
-        /// above does not add it here.
+        /// autoPumpFlowPlotGraphs is a list of its own; adding a graph to one of the four
+        /// per-quantity lists above does not add it here.
         /// </summary>
-        System.Collections.Generic.List<PlotGraph> plotGraphs = new System.Collections.Generic.List<PlotGraph>();
+        System.Collections.Generic.List<PlotGraph> autoPumpFlowPlotGraphs = new System.Collections.Generic.List<PlotGraph>();
         /// <summary>
-        /// injectorCount and currentTestIndex start at 0; an index of 0 before any test is
+        /// plotSampleCount and currentTestIndex start at 0; an index of 0 before any test is
         /// indistinguishable from the first test.
         /// </summary>
-        int injectorCount;
+        int plotSampleCount;
         System.Collections.Generic.List<ResultTestInj> injResults = new System.Collections.Generic.List<ResultTestInj>();
         int currentTestIndex;
         System.Collections.Generic.List<ResultTestPump> pumpResults = new System.Collections.Generic.List<ResultTestPump>();
@@ -131,11 +131,11 @@ namespace Ixrora
         /// These private static flags persist across window instances; a second window sees
         /// whatever the first one left set.
         /// </summary>
-        private static bool licenseChecked;
-        private static bool calibrationLoaded;
-        private static bool extraFlagOne;
-        private static bool extraFlagTwo;
-        private static bool extraFlagThree;
+        private static bool pumpPanelsHidden;
+        private static bool injectorPanelsHidden;
+        private static bool showPumpTemperature;
+        private static bool showInputPressure;
+        private static bool showInternalPressure;
         private static string activeLanguage;
         public static DataLicense cur_license;
         public static DataOption cur_lic_option;
@@ -175,7 +175,7 @@ namespace Ixrora
         /// </summary>
         public static SaveReport saveReport;
 
-        private static bool emergencyStopped;
+        private static bool reportCopyEnabled;
         private static string exportCopyPath;
         private static bool connectionLost;
         /// <summary>
@@ -211,9 +211,9 @@ namespace Ixrora
         /// </summary>
         public static bool RCC_coding_disabled;
         public static bool coding_disabled;
-        private bool coolingActive;
-        private byte sensorMode;
-        private bool lowPressureAlarm;
+        private bool creditStatusChanged;
+        private byte lastCreditStatus;
+        private bool shortPressureLatched;
 
         public static bool enable_LDE = false;
         /// <summary>
@@ -235,14 +235,14 @@ namespace Ixrora
         private System.Random random;
         private byte errorCode;
         private int retryCount;
-        private bool doorOpen;
+        private bool outputEnabled;
         private bool fanActive;
-        private long lastFrameTicks;
-        private byte channelMask;
-        private bool valveOpen;
-        private bool pumpRunning;
-        private bool vacuumOn;
-        private bool fanOn;
+        private long manualPumpStopTicks;
+        private byte promptChannel;
+        private bool air1On;
+        private bool air2On;
+        private bool air3On;
+        private bool air4On;
         public static bool abort_bf_ko = false;
 
         /// <summary>

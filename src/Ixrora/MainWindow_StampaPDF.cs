@@ -41,9 +41,9 @@ namespace Ixrora
                 chart_auto_inj.LabelInterval = 2;
             }
 
-            // Queued on the dispatcher at a configured priority, so boh runs after this refresh
-            // returns, not inline.
-            listViewAuto.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boh));
+            // Queued on the dispatcher at a configured priority, so AfterInjectionListRefresh runs
+            // after this refresh returns, not inline.
+            listViewAuto.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(AfterInjectionListRefresh));
 
             TestBlocknametest.Text = dataStore.GetTestName();
             TestBlocktesttime.Text = StringResources.LookupString(30320) + dataStore.GetRemainingTime().ToString();
@@ -82,19 +82,19 @@ namespace Ixrora
             }
         }
 
-        private double GetMaxPlotValue2()
+        private double GetMaxAutoPumpFlowPlotValue()
         {
             // The starting value is both the lower bound of the result and, when returned
             // unchanged, the sign that no point exceeded it.
             double maxValue = ResourceAccess.GetDouble(1);
 
-            if (plotGraphs != null)
+            if (autoPumpFlowPlotGraphs != null)
             {
-                // If plotGraphs changes during enumeration, the exception is swallowed and the
-                // largest value seen so far is returned.
+                // If autoPumpFlowPlotGraphs changes during enumeration, the exception is swallowed
+                // and the largest value seen so far is returned.
                 try
                 {
-                    foreach (PlotGraph point in plotGraphs)
+                    foreach (PlotGraph point in autoPumpFlowPlotGraphs)
                     {
                         if (point.YValue > maxValue)
                         {
@@ -129,7 +129,7 @@ namespace Ixrora
                 listViewAutoPump.Items.Refresh();
             }
 
-            double maxValue = GetMaxPlotValue2();
+            double maxValue = GetMaxAutoPumpFlowPlotValue();
             // GetDouble(1) doubles as the floor and the "no points above floor" marker. On
             // equality the chart keeps its previous scale. A maximum at or above GetDouble(11)
             // matches no branch and likewise leaves the scale unchanged.
@@ -169,21 +169,21 @@ namespace Ixrora
                 }
             }
 
-            // Queued rather than called, so boi runs after this refresh returns.
-            listViewAutoPump.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(boi));
+            // Queued rather than called, so AfterPumpListRefresh runs after this refresh returns.
+            listViewAutoPump.Dispatcher.BeginInvoke((DispatcherPriority)ResourceAccess.GetInt(43), new Action(AfterPumpListRefresh));
 
             TestBlocktesttimePump.Text = StringResources.LookupString(30229) + dataStore.GetRemainingTime().ToString();
 
             SetProgressStatus(dataStore.IsTestFinished(), dataStore.GetResultText(), dataStore.GetRemainingProgress());
         }
 
-        // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. This
-        // source holds no body for them, so they do nothing.
-        private void boh()
+        // Queued by RefreshInjectionView and RefreshPumpView after their list is refreshed. They
+        // have no body, so they do nothing.
+        private void AfterInjectionListRefresh()
         {
         }
 
-        private void boi()
+        private void AfterPumpListRefresh()
         {
         }
 
@@ -305,8 +305,8 @@ namespace Ixrora
             doc.Blocks.Add(makemodel);
 
             Paragraph pumptest_nameidpump = new System.Windows.Documents.Paragraph();
-            // The pump line is printed only while licenseChecked is false.
-            if (licenseChecked == false)
+            // The pump line is printed only while pumpPanelsHidden is false.
+            if (pumpPanelsHidden == false)
             {
                 System.Windows.Documents.Paragraph pumpnum =
                 new System.Windows.Documents.Paragraph();
@@ -325,7 +325,7 @@ namespace Ixrora
             injtest_nameidinj.FontSize = 12;
             injtest_nameidinj.TextAlignment = System.Windows.TextAlignment.Center;
             injtest_nameidinj.Inlines.Add(
-                new System.Windows.Documents.Run(StringResources.LookupString(30354) + this.initialTextBuffer));
+                new System.Windows.Documents.Run(StringResources.LookupString(30354) + this.selectedInjectorFile));
             doc.Blocks.Add(injtest_nameidinj);
             pumptest_nameidpump = new System.Windows.Documents.Paragraph();
             pumptest_nameidpump.FontSize = 12;
@@ -366,7 +366,7 @@ namespace Ixrora
         /// Appends one channel section: a page break, the channel's injector details and a results
         /// table of its selected rows.
         /// </summary>
-        private void AddChannelSection(System.Windows.Documents.FlowDocument doc, string testN, byte chan)
+        private void AddChannelSection(System.Windows.Documents.FlowDocument doc, string channelLabel, byte chan)
         {
             // Seven value columns include tank temperature. Machines whose name contains the
             // looked-up text have no tank column, so both header and rows drop it.
@@ -388,7 +388,7 @@ namespace Ixrora
                 testname_makemodel1.Background = new SolidColorBrush(Colors.LightGray);
                 doc.Blocks.Add(testname_makemodel1);
 
-                string injserial = "", injcode = "", perflag = "", response_time = "";
+                string injserial = "", injcode = "", newcode = "", response_time = "";
 
                 // chan is 1-based. Values outside 1..6 leave serial and code empty.
                 switch (chan - 1)
@@ -427,7 +427,7 @@ namespace Ixrora
                         // the same channel are ignored.
                         if ((injResults[i].channel == chan) && (injResults[i].newcode != ""))
                         {
-                            perflag = injResults[i].newcode;
+                            newcode = injResults[i].newcode;
                             break;
                         }
                     }
@@ -470,7 +470,7 @@ namespace Ixrora
                 codechascii.FontSize = 12;
                 codechascii.TextAlignment = System.Windows.TextAlignment.Center;
                 codechascii.Inlines.Add(
-                    new System.Windows.Documents.Run(Application.Current.Resources["codeascii"] + "\t: " + perflag));
+                    new System.Windows.Documents.Run(Application.Current.Resources["codeascii"] + "\t: " + newcode));
                 doc.Blocks.Add(codechascii);
 
                 if (response_time != "")

@@ -26,9 +26,9 @@ namespace Ixrora
 
             string language = "en-US";
             activeLanguage = language;
-            string uu = Thread.CurrentThread.CurrentCulture.ToString();
+            string culture = Thread.CurrentThread.CurrentCulture.ToString();
 
-            switch (uu)
+            switch (culture)
             {
                 case "it-IT":
                     langRd.Source = new Uri("..\\Resources\\lang/StringResource_it.xaml", UriKind.Relative);
@@ -85,19 +85,19 @@ namespace Ixrora
         {
             var r = "";
             if (RadioItalian.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_it")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("_it")).FirstOrDefault()[str];
             else if (RadioEnglish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("_en")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("_en")).FirstOrDefault()[str];
             else if (RadioSpanish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("spa")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("spa")).FirstOrDefault()[str];
             else if (RadioGerman.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("ted")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("ted")).FirstOrDefault()[str];
             else if (RadioFrench.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("fra")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("fra")).FirstOrDefault()[str];
             else if (RadioPortuguese.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("por")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("por")).FirstOrDefault()[str];
             else if (RadioSpanish.IsChecked == true)
-                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => ((Uri)g.Source).ToString().Contains("spa")).FirstOrDefault()[str];
+                r = (string)Application.Current.Resources.MergedDictionaries.Where(g => g.Source.ToString().Contains("spa")).FirstOrDefault()[str];
             return r;
         }
 
@@ -108,48 +108,48 @@ namespace Ixrora
         private void OnLanguageChecked(object sender, RoutedEventArgs e)
         {
 
-            ResourceDictionary t_it = new ResourceDictionary();
+            ResourceDictionary langRd = new ResourceDictionary();
 
             if (RadioItalian.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_it.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_it.xaml", UriKind.Relative);
                 activeLanguage = "it-IT";
             }
             else if (RadioEnglish.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_en.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_en.xaml", UriKind.Relative);
                 activeLanguage = "en-US";
             }
             else if (RadioGerman.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_ted.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_ted.xaml", UriKind.Relative);
 
                 activeLanguage = "de-DE";
             }
             else if (RadioFrench.IsChecked == true)
             {
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_fra.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_fra.xaml", UriKind.Relative);
 
                 activeLanguage = "fr-FR";
             }
             else if (RadioPortuguese.IsChecked == true)
             {
 
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_por.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_por.xaml", UriKind.Relative);
 
                 activeLanguage = "pt-BR";
             }
             else if (RadioSpanish.IsChecked == true)
             {
 
-                t_it.Source = new Uri("/Resources\\lang\\StringResource_spa.xaml", UriKind.Relative);
+                langRd.Source = new Uri("/Resources\\lang\\StringResource_spa.xaml", UriKind.Relative);
                 activeLanguage = "es-Pa";
 
             }
 
 
             Application.Current.Resources.MergedDictionaries.Clear();
-            Application.Current.Resources.MergedDictionaries.Add(t_it);
+            Application.Current.Resources.MergedDictionaries.Add(langRd);
 
             // Content assigned from code is a copied string and is not refreshed when the
             // dictionary is swapped. These controls are therefore rewritten after every change.
@@ -263,11 +263,11 @@ namespace Ixrora
             // Searches the application directory recursively. Each match is listed by file name
             // only, so equal names in two folders appear twice. These entries follow the three
             // fixed ones, so they start at index 3.
-            var pilotinstallDrivePath = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*driveArrays*", SearchOption.AllDirectories);
-            for (int i = 0; i < pilotinstallDrivePath.Length; i++)
+            var driveArrayFiles = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*driveArrays*", SearchOption.AllDirectories);
+            for (int i = 0; i < driveArrayFiles.Length; i++)
             {
 
-                var f = pilotinstallDrivePath[i];
+                var f = driveArrayFiles[i];
                 cbox_drv.Items.Add(Path.GetFileName(f));
             }
 
@@ -321,12 +321,12 @@ namespace Ixrora
         private void InitializeServices()
         {
             flowSamples = new List<double>();
-            sampleIndexes = new List<int>();
-            // Sample indexes 1 and 2 are the entries passed to InitializeEntries.
-            sampleIndexes.Add(1);
-            sampleIndexes.Add(2);
+            queueChannels = new List<int>();
+            // Queue channels 1 and 2 are the entries passed to InitializeEntries.
+            queueChannels.Add(1);
+            queueChannels.Add(2);
             var queues = new MessageQueues();
-            queues.InitializeEntries(sampleIndexes);
+            queues.InitializeEntries(queueChannels);
             refreshTimer = new DispatcherTimer();
             refreshTimer.Tick += RefreshDisplay;
             // The timer is created here, so its ticks run on this thread's dispatcher. While this
@@ -341,7 +341,7 @@ namespace Ixrora
             LoggingSetup.LogInfo("no: " + Serializer.AppInfo.bvd?.ToString());
             LoggingSetup.LogInfo("");
 
-            activeProfile = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28176);
+            profileFolder = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28176);
             // BaseDirectory ends with a separator and each path ends with a backslash, so file
             // names can be appended directly. For example, "C:\App\" gives
             // "C:\App\Data\Pilotings\".

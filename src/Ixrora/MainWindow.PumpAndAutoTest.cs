@@ -23,14 +23,12 @@ namespace Ixrora
 			paragraph.Inlines.Add(new Bold(new Run(ParamDataPump.current_PumpData.PumpCode)));
 			flowDocument.Blocks.Add(paragraph);
 			Paragraph paragraph2 = new Paragraph();
-			paragraph2 = new Paragraph();
-			ParamDataPump.PumpData current_PumpData = ParamDataPump.current_PumpData;
 			// The first piece is looked up in application resources; the others are literal
 			// strings. string.Concat turns a null entry into an empty string.
 			string headerText = string.Concat(new string[]
 			{
 				(string)Application.Current.Resources[StringResources.LookupString(31975)],
-				current_PumpData.MaxRequiredPressure.ToString(),
+				ParamDataPump.current_PumpData.MaxRequiredPressure.ToString(),
 				StringResources.LookupString(31953),
 				ParamDataPump.current_PumpData.PumpEquipment,
 				StringResources.LookupString(31950),
@@ -100,22 +98,22 @@ namespace Ixrora
 			this.RichTextBoxInfoPump.Document = flowDocument;
 		}
 
-		private void PumpAcquisition(string brandName)
+		private void PumpAcquisition(string pumpFile)
 		{
-			string fileName = pathParametersPump + StringResources.LookupString(32121) + brandName;
+			string fileName = pathParametersPump + StringResources.LookupString(32121) + pumpFile;
 			ParamDataPump paramDataPump = new ParamDataPump();
 			bool flag = false;
 			// The first matching marker wins. A name with none of the markers leaves flag false
 			// and goes to the alert.
-			if (brandName.Contains(StringResources.LookupString(32123)))
+			if (pumpFile.Contains(StringResources.LookupString(32123)))
 			{
 				flag = paramDataPump.ReadFile(fileName, configNumber);
 			}
-			else if (brandName.Contains(StringResources.LookupString(32112)))
+			else if (pumpFile.Contains(StringResources.LookupString(32112)))
 			{
 				flag = paramDataPump.ReadFileXML(fileName);
 			}
-			else if (brandName.Contains(StringResources.LookupString(32117)))
+			else if (pumpFile.Contains(StringResources.LookupString(32117)))
 			{
 				flag = paramDataPump.ReadFileCrXML(fileName, configNumber);
 			}
@@ -335,7 +333,7 @@ namespace Ixrora
 				RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(31323)]);
 				return;
 			}
-			if (this.defaultTextBuffer == StringResources.LookupString(32201))
+			if (this.selectedPumpFile == StringResources.LookupString(32201))
 			{
 				RadWindow.Alert((string)Application.Current.Resources[StringResources.LookupString(32204)]);
 				return;
@@ -661,7 +659,6 @@ namespace Ixrora
 		{
 			this.ListBoxInj.ItemsSource = null;
 			List<string> list = new List<string>();
-			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
 			pathParametersInj = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31556) + this.cbox_brandinj.SelectedItem.ToString();
@@ -715,7 +712,6 @@ namespace Ixrora
 		{
 			this.ListBoxPump.ItemsSource = null;
 			List<string> list = new List<string>();
-			list = new List<string>();
 			// This runs before the try, so a null SelectedItem throws out of the handler instead
 			// of being logged.
 			pathParametersPump = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(31728) + this.cbox_brandpump.SelectedItem.ToString();

@@ -34,26 +34,26 @@ namespace Ixrora
         private void RefreshDisplay(object sender, EventArgs e)
         {
             // Each tick adds exactly one, so the equality tests below fire exactly once each. For
-            // example, with lastFrameTicks 40 the manual pump button is re-enabled on tick 50.
+            // example, with manualPumpStopTicks 40 the manual pump button is re-enabled on tick 50.
             startTicks = startTicks + 1;
             if (credit_device) ProcessRechargeStep();
             // This runs once, on the third tick, after two refreshes have already filled the
             // display.
-            if (startTicks == 3) ValidateLimits();
-            if (lastFrameTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
+            if (startTicks == 3) CheckRequiredVersions();
+            if (manualPumpStopTicks + 10 == startTicks) ButtonStartManPump.IsEnabled = true;
             InverterController.InverterReadings dev = acquisition.GetReadings();
             InverterController.InverterStatusFlags card = acquisition.GetStatusFlags();
-            InverterController.RelayFlags drivers = acquisition.GetRelayFlags();
-            // This is a countdown in ticks while acquiring. For example, with statusCode 5 the
-            // profile settings are sent on the fifth tick after it was set. If statusCode is
-            // already 0, nothing happens here and isAcquiring stays true.
-            if (isAcquiring && statusCode > 0)
+            InverterController.RelayFlags relays = acquisition.GetRelayFlags();
+            // This is a countdown in ticks while a profile send is pending. For example, with
+            // profileSendCountdown 5 the profile settings are sent on the fifth tick after it was set. If
+            // profileSendCountdown is already 0, nothing happens here and profileSendPending stays true.
+            if (profileSendPending && profileSendCountdown > 0)
             {
                 // The cast is needed because byte arithmetic yields int.
-                statusCode = (byte)(statusCode - 1);
-                if (statusCode == 0)
+                profileSendCountdown = (byte)(profileSendCountdown - 1);
+                if (profileSendCountdown == 0)
                 {
-                    isAcquiring = false;
+                    profileSendPending = false;
                     SendProfileSettings(0);
                 }
             }
@@ -126,14 +126,14 @@ namespace Ixrora
                 }
                 if (InverterController.featureFlags.use_short_pressure)
                 {
-                    // lowPressureAlarm acts as a latch. The message is queued only on the first
+                    // shortPressureLatched acts as a latch. The message is queued only on the first
                     // tick the flag is seen, and the latch is not cleared in this method. The
                     // light itself follows the flag every tick.
                     if (card.highPressureAlarm)
                     {
-                        if (!lowPressureAlarm)
+                        if (!shortPressureLatched)
                         {
-                            lowPressureAlarm = true;
+                            shortPressureLatched = true;
                             ThMessage mess = new ThMessage();
                             mess.id_message = ResourceAccess.GetInt(236);
                             new MessageQueues().Enqueue(mess, 1);
@@ -485,20 +485,20 @@ namespace Ixrora
                         ledmodcyl.Background = System.Windows.Media.Brushes.LightSlateGray;
                     }
                 }
-                // coolingActive is true only on the tick where the credit state differs from the
-                // one seen last. The red and yellow states therefore set their light and text
+                // creditStatusChanged is true only on the tick where the credit state differs from
+                // the one seen last. The red and yellow states therefore set their light and text
                 // once, on that change, and leave textInfo free for other messages afterwards.
                 // State 1 is different: it refreshes every tick and shows any pending reply.
                 if (credit_device && controllerLink != null)
                 {
-                    if (sensorMode != controllerLink.Status)
+                    if (lastCreditStatus != controllerLink.Status)
                     {
-                        coolingActive = true;
-                        sensorMode = controllerLink.Status;
+                        creditStatusChanged = true;
+                        lastCreditStatus = controllerLink.Status;
                     }
                     else
                     {
-                        coolingActive = false;
+                        creditStatusChanged = false;
                     }
                     if (controllerLink.Status == 1)
                     {
@@ -516,7 +516,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 2)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Red;
                             textInfo.Text = (string)Application.Current.Resources["credit_error"];
@@ -524,7 +524,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 3)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Yellow;
                             textInfo.Text = (string)Application.Current.Resources["credit_wait"];
@@ -532,7 +532,7 @@ namespace Ixrora
                     }
                     else if (controllerLink.Status == 4)
                     {
-                        if (coolingActive)
+                        if (creditStatusChanged)
                         {
                             led_cred.Background = System.Windows.Media.Brushes.Yellow;
                             textInfo.Text = (string)Application.Current.Resources["credit_wait_debit"];
@@ -592,11 +592,11 @@ namespace Ixrora
                 tblock_oiltemp.Text = Math.Round(dev.temperature1, 1).ToString();
                 // The start relay takes precedence over the stop relay for the tank image. With
                 // neither relay active, the image is cleared.
-                if (drivers.StartRelay)
+                if (relays.StartRelay)
                 {
                     img_temp_tank.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("res/temp1.png", UriKind.Relative));
                 }
-                else if (drivers.StopRelay)
+                else if (relays.StopRelay)
                 {
                     img_temp_tank.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("res/temp2.png", UriKind.Relative));
                 }
@@ -604,11 +604,11 @@ namespace Ixrora
                 {
                     img_temp_tank.Source = null;
                 }
-                if (extraFlagOne)
+                if (showPumpTemperature)
                 {
                     tblock_PumpTemp.Text = dev.temperature3.ToString();
                 }
-                if (extraFlagTwo)
+                if (showInputPressure)
                 {
                     // The value is rounded to two decimals before display, for example 3.14159 to
                     // 3.14. The decimal separator is then swapped for another character from the
@@ -616,7 +616,7 @@ namespace Ixrora
                     dev.supplyPressure = (float)Math.Round(dev.supplyPressure, 2);
                     tblock_input_press.Text = dev.supplyPressure.ToString().Replace((char)ResourceAccess.GetInt(84), (char)ResourceAccess.GetInt(94));
                 }
-                if (extraFlagThree)
+                if (showInternalPressure)
                 {
                     dev.pumpTempAverage = (float)Math.Round(dev.pumpTempAverage, 2);
                     tblock_internal_press.Text = dev.pumpTempAverage.ToString().Replace((char)ResourceAccess.GetInt(84), (char)ResourceAccess.GetInt(94));
@@ -794,11 +794,11 @@ namespace Ixrora
                     else if (running_process_type == "pump_auto")
                     {
                         if (Calibration.curr_calibration.use_coriolis)
-                            AppendPressurePoint(dataStore.averageFlow);
+                            AppendAutoPumpFlowPoint(dataStore.averageFlow);
                         else
-                            AppendPressurePoint(dev.flowAverage / ResourceAccess.GetFloat(11));
+                            AppendAutoPumpFlowPoint(dev.flowAverage / ResourceAccess.GetFloat(11));
                         SerieFlowAutoPump.ItemsSource = null;
-                        SerieFlowAutoPump.ItemsSource = plotGraphs;
+                        SerieFlowAutoPump.ItemsSource = autoPumpFlowPlotGraphs;
                         RefreshPumpView();
                     }
                 }
@@ -823,7 +823,7 @@ namespace Ixrora
                         btn_Vacuum.Background = System.Windows.Media.Brushes.YellowGreen;
                     }
                 }
-                if (drivers.PumpRelay)
+                if (relays.PumpRelay)
                 {
                     ledEV_DIR.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -831,7 +831,7 @@ namespace Ixrora
                 {
                     ledEV_DIR.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ValveRelay)
+                if (relays.ValveRelay)
                 {
                     ledEV_BACK.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -839,7 +839,7 @@ namespace Ixrora
                 {
                     ledEV_BACK.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.AlarmRelay)
+                if (relays.AlarmRelay)
                 {
                     ledEV_PUMP.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -847,7 +847,7 @@ namespace Ixrora
                 {
                     ledEV_PUMP.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.StartRelay)
+                if (relays.StartRelay)
                 {
                     ledEV_COOLING.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -855,7 +855,7 @@ namespace Ixrora
                 {
                     ledEV_COOLING.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.StopRelay)
+                if (relays.StopRelay)
                 {
                     ledEV_RES_TANK.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -863,7 +863,7 @@ namespace Ixrora
                 {
                     ledEV_RES_TANK.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.DriveRelay)
+                if (relays.DriveRelay)
                 {
                     ledEV_CH1.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -871,7 +871,7 @@ namespace Ixrora
                 {
                     ledEV_CH1.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.BrakeRelay)
+                if (relays.BrakeRelay)
                 {
                     ledEV_CH2.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -879,7 +879,7 @@ namespace Ixrora
                 {
                     ledEV_CH2.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.HeaterRelay)
+                if (relays.HeaterRelay)
                 {
                     ledEV_CH3.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -887,7 +887,7 @@ namespace Ixrora
                 {
                     ledEV_CH3.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.FanRelay)
+                if (relays.FanRelay)
                 {
                     ledEV_CH4.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -895,7 +895,7 @@ namespace Ixrora
                 {
                     ledEV_CH4.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.LampRelay)
+                if (relays.LampRelay)
                 {
                     ledEV_CH5.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -903,7 +903,7 @@ namespace Ixrora
                 {
                     ledEV_CH5.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ChargeRelay)
+                if (relays.ChargeRelay)
                 {
                     ledEV_CH6.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -911,7 +911,7 @@ namespace Ixrora
                 {
                     ledEV_CH6.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.BypassRelay)
+                if (relays.BypassRelay)
                 {
                     ledEV_VACUUM.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -919,7 +919,7 @@ namespace Ixrora
                 {
                     ledEV_VACUUM.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.PurgeRelay)
+                if (relays.PurgeRelay)
                 {
                     ledEV_PRESSURE.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -927,7 +927,7 @@ namespace Ixrora
                 {
                     ledEV_PRESSURE.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.DrainRelay)
+                if (relays.DrainRelay)
                 {
                     ledEV_MEAS_PUMP.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -935,7 +935,7 @@ namespace Ixrora
                 {
                     ledEV_MEAS_PUMP.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.LockRelay)
+                if (relays.LockRelay)
                 {
                     ledEV_AIR.Background = System.Windows.Media.Brushes.GreenYellow;
                 }
@@ -943,7 +943,7 @@ namespace Ixrora
                 {
                     ledEV_AIR.Background = System.Windows.Media.Brushes.Gray;
                 }
-                if (drivers.ResetRelay)
+                if (relays.ResetRelay)
                 {
                     ledEV_KIT.Background = System.Windows.Media.Brushes.GreenYellow;
                 }

@@ -13,46 +13,46 @@ namespace Ixrora
     /// </summary>
     public partial class MainWindow : Window
     {
-        private static string PrimaryState
+        private static string OrCodeInj1
         {
-            get => lastReportPath;
-            set => lastReportPath = value;
+            get => orCodeInj1;
+            set => orCodeInj1 = value;
         }
 
-        private static string SecondaryState
+        private static string OrCodeInj2
         {
-            get => logFilePath;
-            set => logFilePath = value;
+            get => orCodeInj2;
+            set => orCodeInj2 = value;
         }
 
-        private static string TertiaryState
+        private static string OrCodeInj3
         {
-            get => backupPath;
-            set => backupPath = value;
+            get => orCodeInj3;
+            set => orCodeInj3 = value;
         }
 
-        private static string QuaternaryState
+        private static string OrCodeInj4
         {
-            get => exportPath;
-            set => exportPath = value;
+            get => orCodeInj4;
+            set => orCodeInj4 = value;
         }
 
-        private static string QuinaryState
+        private static string OrCodeInj5
         {
-            get => quinaryState;
-            set => quinaryState = value;
+            get => orCodeInj5;
+            set => orCodeInj5 = value;
         }
 
-        private static string SenaryState
+        private static string OrCodeInj6
         {
-            get => senaryState;
-            set => senaryState = value;
+            get => orCodeInj6;
+            set => orCodeInj6 = value;
         }
 
         public MainWindow()
         {
-            initialTextBuffer = StringResources.LookupString(25663);
-            defaultTextBuffer = StringResources.LookupString(25663);
+            selectedInjectorFile = StringResources.LookupString(25663);
+            selectedPumpFile = StringResources.LookupString(25663);
 
             pressureSamples = new List<float>();
             currentSamples = new List<float>();
@@ -79,7 +79,7 @@ namespace Ixrora
             LoadProfileList();
 
             saveReport = new SaveReport(SaveReportType);
-            emergencyStopped = AppConfig.ReadOptionFlag();
+            reportCopyEnabled = AppConfig.ReadOptionFlag();
             exportCopyPath = AppConfig.ReadNamedString();
         }
 
@@ -502,7 +502,7 @@ namespace Ixrora
             }
         }
 
-        void ValidateLimits()
+        void CheckRequiredVersions()
         {
             string[] versions = Serializer.AppInfo.ayw();
             // The check is skipped when the required software version is empty or one of two
@@ -610,9 +610,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsCylinderTemp = true;
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
             else if (calibration.machine.Contains(StringResources.LookupString(25280)))
             {
@@ -625,9 +625,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsCylinderTemp = false;
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
                 if (calibration.machine.Contains(StringResources.LookupString(25296)))
                 {
                     InverterController.featureFlags.SupportsEnergyMeter = true;
@@ -645,9 +645,9 @@ namespace Ixrora
                 InverterController.featureFlags.SupportsPhaseCheck = true;
                 InverterController.featureFlags.SupportsFaultReset = true;
                 InverterController.featureFlags.SupportsAuxRelay = false;
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
 
             // This check stands apart from the chain above. It runs after any branch and overrides
@@ -688,9 +688,9 @@ namespace Ixrora
                     InverterController.featureFlags.SupportsOverload = false;
                 }
 
-                extraFlagOne = true;
-                extraFlagTwo = true;
-                extraFlagThree = true;
+                showPumpTemperature = true;
+                showInputPressure = true;
+                showInternalPressure = true;
             }
 
             // The vibration flag is only raised here.
