@@ -27,11 +27,6 @@ static partial class Serializer
         return JsonConvert.DeserializeObject<T>(text);
     }
 
-    public static T ayp<T>(string json)
-    {
-        return JsonConvert.DeserializeObject<T>(json);
-    }
-
     /// <summary>
     /// The number written in the file at path, or value when there is no such file.
     /// </summary>
@@ -40,19 +35,6 @@ static partial class Serializer
         if (!File.Exists(path))
             return value;
         return float.Parse(File.ReadAllText(path).Trim(), CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>
-    /// The smaller of the two values.
-    /// </summary>
-    public static float ayp(float value, float limit)
-    {
-        return Math.Min(value, limit);
-    }
-
-    public static string byo(object data)
-    {
-        return JsonConvert.SerializeObject(data);
     }
 
     /// <summary>
@@ -98,12 +80,12 @@ static partial class Serializer
 
     public static MemoryStream ToStream(object data)
     {
-        return new MemoryStream(Encoding.UTF8.GetBytes(byo(data)));
+        return new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data)));
     }
 
     public static T FromStream<T>(MemoryStream stream)
     {
-        return ayp<T>(Encoding.UTF8.GetString(stream.ToArray()));
+        return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(stream.ToArray()));
     }
 
     /// <summary>
@@ -112,9 +94,9 @@ static partial class Serializer
     public static void SerialJson(string path, object data, string mode)
     {
         if (mode == "a")
-            File.AppendAllText(path, byo(data));
+            File.AppendAllText(path, JsonConvert.SerializeObject(data));
         else
-            File.WriteAllText(path, byo(data));
+            File.WriteAllText(path, JsonConvert.SerializeObject(data));
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using Ixrora;
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Corrects test-bench calibration for three pressure stages. Every index, mask, shift, threshold
@@ -30,7 +31,7 @@ internal class TargetCorrector
 			string text = System.IO.File.ReadAllText(calibrationPath);
 			// If the read or the deserialization throws, the next assignment is skipped and result
 			// keeps its initial value.
-			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.DecryptText(text));
+			target = JsonConvert.DeserializeObject<trgdata>(CryptoHelper.DecryptText(text));
 			result = ResourceAccess.GetInt(4) != 0;
 		}
 		catch (Exception ex)
@@ -51,7 +52,7 @@ internal class TargetCorrector
 			}
 			// The cast truncates toward zero. For example, 500 - (int)12.7 = 488.
 			target.ReturnTime = returnTime - (int)parameters[ResourceAccess.GetInt(1)];
-			string content = Serializer.byo((object)target);
+			string content = JsonConvert.SerializeObject(target);
 			// GetDirectoryName returns no trailing separator, and the looked-up name is
 			// concatenated directly onto it.
 			string signaturePath = System.IO.Path.GetDirectoryName(calibrationPath) + StringResources.LookupString(10030);
@@ -80,7 +81,7 @@ internal class TargetCorrector
 		civfam family = default(civfam);
 		try
 		{
-			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
+			family = JsonConvert.DeserializeObject<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
 		}
 		catch (Exception ex)
 		{
@@ -356,7 +357,7 @@ internal class TargetCorrector
 		value.data2000 = corrected5;
 		try
 		{
-			string content = Serializer.byo((object)value);
+			string content = JsonConvert.SerializeObject(value);
 			string path = outputPath;
 			System.IO.File.WriteAllText(MainWindow.pathCal + StringResources.LookupString(10233), content);
 			content = CryptoHelper.EncryptText(content);
@@ -545,7 +546,7 @@ internal class TargetCorrector
 		// A load failure is logged and gives an empty list, with no correction values.
 		try
 		{
-			family = (civfam)Serializer.ayp<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
+			family = JsonConvert.DeserializeObject<civfam>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(familyPath)));
 		}
 		catch (Exception ex)
 		{
@@ -555,7 +556,7 @@ internal class TargetCorrector
 		trgdata target = default(trgdata);
 		try
 		{
-			target = (trgdata)Serializer.ayp<trgdata>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(targetPath)));
+			target = JsonConvert.DeserializeObject<trgdata>(CryptoHelper.DecryptText(System.IO.File.ReadAllText(targetPath)));
 		}
 		catch (Exception ex2)
 		{

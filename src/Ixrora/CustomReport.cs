@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Newtonsoft.Json;
 
 namespace Ixrora
 {
@@ -29,13 +30,13 @@ namespace Ixrora
         public CustomReport GetCustomReport()
         {
             if (File.Exists(FilePath))
-                currdata = Serializer.ayp<CustomData>(File.ReadAllText(FilePath));
+                currdata = JsonConvert.DeserializeObject<CustomData>(File.ReadAllText(FilePath));
             return this;
         }
 
         public void SaveCustomReport()
         {
-            File.WriteAllText(FilePath, Serializer.byo(currdata));
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(currdata));
         }
     }
 }

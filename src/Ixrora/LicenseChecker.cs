@@ -9,6 +9,7 @@ using System.Security.Cryptography;
 using System.Text;
 using CryptoLib;
 using Ixrora;
+using Newtonsoft.Json;
 
 internal class LicenseChecker
 {
@@ -116,7 +117,7 @@ internal class LicenseChecker
 			{
 				RSAxHashAlgorithm = hashAlgorithms[0]
 			}.Decrypt(Convert.FromBase64String(s), false, false);
-			dataLicense = (DataLicense)Serializer.ayp<DataLicense>(Encoding.UTF8.GetString(bytes));
+			dataLicense = (DataLicense)JsonConvert.DeserializeObject<DataLicense>(Encoding.UTF8.GetString(bytes));
 			MachineId = BuildMachineId();
 			LicenseCode = dataLicense.Code;
 		}
@@ -128,7 +129,7 @@ internal class LicenseChecker
 				{
 					RSAxHashAlgorithm = hashAlgorithms[0]
 				}.Decrypt(Convert.FromBase64String(s), false, false);
-				dataLicense = (DataLicense)Serializer.ayp<DataLicense>(Encoding.UTF8.GetString(bytes2));
+				dataLicense = (DataLicense)JsonConvert.DeserializeObject<DataLicense>(Encoding.UTF8.GetString(bytes2));
 				MachineId = BuildMachineId();
 				LicenseCode = dataLicense.Code;
 			}
@@ -151,7 +152,7 @@ internal class LicenseChecker
 			{
 				RSAxHashAlgorithm = hashAlgorithms[0]
 			}.Decrypt(Convert.FromBase64String(text2), false, false);
-			dataOption = (DataOption)Serializer.ayp<DataOption>(Encoding.UTF8.GetString(bytes));
+			dataOption = (DataOption)JsonConvert.DeserializeObject<DataOption>(Encoding.UTF8.GetString(bytes));
 		}
 		catch (Exception)
 		{
@@ -161,7 +162,7 @@ internal class LicenseChecker
 				{
 					RSAxHashAlgorithm = hashAlgorithms[0]
 				}.Decrypt(Convert.FromBase64String(text2), false, false);
-				dataOption = (DataOption)Serializer.ayp<DataOption>(Encoding.UTF8.GetString(bytes2));
+				dataOption = (DataOption)JsonConvert.DeserializeObject<DataOption>(Encoding.UTF8.GetString(bytes2));
 			}
 		}
 		return dataOption;
@@ -182,7 +183,7 @@ internal class LicenseChecker
 			{
 				RSAxHashAlgorithm = hashAlgorithms[0]
 			}.Decrypt(Convert.FromBase64String(text2), false, false);
-			result = (CreditItem)Serializer.ayp<CreditItem>(Encoding.UTF8.GetString(bytes));
+			result = (CreditItem)JsonConvert.DeserializeObject<CreditItem>(Encoding.UTF8.GetString(bytes));
 		}
 		catch (Exception)
 		{
@@ -205,7 +206,7 @@ internal class LicenseChecker
 			{
 				RSAxHashAlgorithm = hashAlgorithms[0]
 			}.Decrypt(Convert.FromBase64String(inputString), false, false);
-			result = (InjectorList)Serializer.ayp<InjectorList>(Encoding.UTF8.GetString(bytes));
+			result = (InjectorList)JsonConvert.DeserializeObject<InjectorList>(Encoding.UTF8.GetString(bytes));
 		}
 		catch (Exception)
 		{
@@ -213,7 +214,7 @@ internal class LicenseChecker
 			{
 				RSAxHashAlgorithm = hashAlgorithms[0]
 			}.Decrypt(Convert.FromBase64String(inputString), false, false);
-			result = (InjectorList)Serializer.ayp<InjectorList>(Encoding.UTF8.GetString(bytes2));
+			result = (InjectorList)JsonConvert.DeserializeObject<InjectorList>(Encoding.UTF8.GetString(bytes2));
 		}
 		return result;
 	}
@@ -249,7 +250,7 @@ internal class LicenseChecker
 				{
 					RSAxHashAlgorithm = hashAlgorithms[0]
 				}.Decrypt(Convert.FromBase64String(text2), false, false);
-				DataLicense dataLicense = (DataLicense)Serializer.ayp<DataLicense>(Encoding.UTF8.GetString(bytes));
+				DataLicense dataLicense = (DataLicense)JsonConvert.DeserializeObject<DataLicense>(Encoding.UTF8.GetString(bytes));
 				ExpirationDate = dataLicense.ExipedDateLic;
 				string currentId = BuildMachineId();
 				MachineId = currentId;
@@ -295,7 +296,7 @@ internal class LicenseChecker
 						{
 							RSAxHashAlgorithm = hashAlgorithms[0]
 						}.Decrypt(Convert.FromBase64String(text2), false, false);
-						DataLicense dataLicense2 = (DataLicense)Serializer.ayp<DataLicense>(Encoding.UTF8.GetString(bytes2));
+						DataLicense dataLicense2 = (DataLicense)JsonConvert.DeserializeObject<DataLicense>(Encoding.UTF8.GetString(bytes2));
 						ExpirationDate = dataLicense2.ExipedDateLic;
 						string currentId2 = BuildMachineId();
 						MachineId = currentId2;
@@ -484,7 +485,7 @@ internal class LicenseChecker
 		{
 			try
 			{
-				DataActivation dataActivation = (DataActivation)Serializer.ayp<DataActivation>(CryptoHelper.DecryptText(File.ReadAllText(text)));
+				DataActivation dataActivation = (DataActivation)JsonConvert.DeserializeObject<DataActivation>(CryptoHelper.DecryptText(File.ReadAllText(text)));
 				if (BuildMachineId() == dataActivation.MachineId && LicenseCode == dataActivation.LicenseCode)
 				{
 					DateTime now = DateTime.Now;
@@ -516,7 +517,7 @@ internal class LicenseChecker
 		{
 			return false;
 		}
-		string text = Serializer.byo(new DataActivation
+		string text = JsonConvert.SerializeObject(new DataActivation
 		{
 			LicenseCode = code,
 			MachineId = BuildMachineId(),
@@ -535,10 +536,10 @@ internal class LicenseChecker
 		{
 			return false;
 		}
-		DataActivation dataActivation = (DataActivation)Serializer.ayp<DataActivation>(CryptoHelper.DecryptText(File.ReadAllText(text)));
+		DataActivation dataActivation = (DataActivation)JsonConvert.DeserializeObject<DataActivation>(CryptoHelper.DecryptText(File.ReadAllText(text)));
 		DateTime now = DateTime.Now;
 		dataActivation.last_execution = now;
-		string text2 = Serializer.byo(dataActivation);
+		string text2 = JsonConvert.SerializeObject(dataActivation);
 		text2 = CryptoHelper.EncryptText(text2);
 		File.WriteAllText(text, text2);
 		System.Threading.Thread.Sleep(100);

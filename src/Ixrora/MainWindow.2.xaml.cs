@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows;
+using Newtonsoft.Json;
 using Telerik.Windows.Controls;
 
 namespace Ixrora
@@ -96,7 +97,7 @@ namespace Ixrora
             try
             {
                 // Any read, decrypt or parse failure here is ignored.
-                var rev = Serializer.ayp<trgdata>(CryptoHelper.DecryptText(File.ReadAllText(jsonRoutineRev)));
+                var rev = JsonConvert.DeserializeObject<trgdata>(CryptoHelper.DecryptText(File.ReadAllText(jsonRoutineRev)));
             }
             catch
             {
@@ -105,7 +106,7 @@ namespace Ixrora
 
         void ProcessStartupConfig()
         {
-            Serializer.ayp(ResourceAccess.GetFloat(366), ResourceAccess.GetFloat(379));
+            Math.Min(ResourceAccess.GetFloat(366), ResourceAccess.GetFloat(379));
         }
 
         void ApplySequence()

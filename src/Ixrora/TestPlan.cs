@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 
 using System.Xml.Serialization;
+using Newtonsoft.Json;
 
 namespace Ixrora
 {
@@ -36,8 +37,8 @@ namespace Ixrora
             try
             {
                 // The whole text is built before the file is opened, so a failure in
-                // Serializer.byo leaves any existing file untouched.
-                string content = Serializer.byo(currtp);
+                // JsonConvert.SerializeObject leaves any existing file untouched.
+                string content = JsonConvert.SerializeObject(currtp);
                 File.WriteAllText(filename, content);
             }
             catch (Exception)
