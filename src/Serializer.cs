@@ -30,7 +30,7 @@ static partial class Serializer
     /// <summary>
     /// The number written in the file at path, or value when there is no such file.
     /// </summary>
-    public static float ayp(string path, float value)
+    public static float ReadFloatFromFile(string path, float value)
     {
         if (!File.Exists(path))
             return value;
@@ -50,7 +50,7 @@ static partial class Serializer
     /// connection with), so the clock of this machine does not decide it. Any failure gives
     /// default(DateTime), whose Year is 1.
     /// </summary>
-    public static DateTime ayq()
+    public static DateTime GetWebDate()
     {
         try
         {
@@ -67,12 +67,12 @@ static partial class Serializer
     }
 
     /// <summary>
-    /// The date of the startup report: the web date of ayq, or a date in year 2000 when there is
-    /// no connection, which tells MainWindow to send no mail.
+    /// The date of the startup report: the date GetWebDate gives, or a date in year 2000 when
+    /// there is no connection, which tells MainWindow to send no mail.
     /// </summary>
     public static DateTime GetLastReportDate()
     {
-        DateTime date = ayq();
+        DateTime date = GetWebDate();
         if (date.Year == 1)
             return new DateTime(2000, 1, 1);
         return date;
@@ -136,9 +136,9 @@ static partial class Serializer
 
     /// <summary>
     /// The program's names and versions from its assembly. This source keeps no record of the
-    /// versions stored with the data nor of the versions they require, so ReadDbInfo and ayw answer
-    /// empty versions, which InfoWin and MainWindow take as none recorded; nothing sets
-    /// idcomponent_pump, so the pump protocol line ends without a number.
+    /// versions stored with the data nor of the versions they require, so ReadDbInfo and
+    /// ReadRequiredVersions answer empty versions, which InfoWin and MainWindow take as none
+    /// recorded; nothing sets idcomponent_pump, so the pump protocol line ends without a number.
     /// </summary>
     public static class AppInfo
     {
@@ -150,7 +150,7 @@ static partial class Serializer
 
         public static Version Version => assembly.GetName().Version;
 
-        public static string bvd => assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
+        public static string FileVersion => assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
 
         public static string idcomponent_pump { get; set; }
 
@@ -159,7 +159,7 @@ static partial class Serializer
             return new string[] { "", "" };
         }
 
-        public static string[] ayw()
+        public static string[] ReadRequiredVersions()
         {
             return new string[] { "", "" };
         }

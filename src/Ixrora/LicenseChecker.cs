@@ -228,7 +228,7 @@ internal class LicenseChecker
 		}
 		else
 		{
-			string[] array = Serializer.AppInfo.bvd.ToString().Split('.');
+			string[] array = Serializer.AppInfo.FileVersion.ToString().Split('.');
 			if (Convert.ToInt16(array[0]) >= 2)
 			{
 				result = true;
@@ -512,7 +512,7 @@ internal class LicenseChecker
 
 	public bool SaveActivation(string code)
 	{
-		DateTime dateTime = Serializer.ayq();
+		DateTime dateTime = Serializer.GetWebDate();
 		if (dateTime.Year == 1)
 		{
 			return false;

@@ -86,7 +86,7 @@ namespace Ixrora
 
         void RoundBaseDirectoryValue()
         {
-            Math.Round(Serializer.ayp(AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(25646), ResourceAccess.GetFloat(378)));
+            Math.Round(Serializer.ReadFloatFromFile(AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(25646), ResourceAccess.GetFloat(378)));
         }
 
         void LoadTriggerData()
@@ -505,7 +505,7 @@ namespace Ixrora
 
         void ValidateLimits()
         {
-            string[] versions = Serializer.AppInfo.ayw();
+            string[] versions = Serializer.AppInfo.ReadRequiredVersions();
             // The check is skipped when the required software version is empty or one of two
             // marker values. Otherwise versions[1] must also exist.
             if (versions[0] == StringResources.LookupString(25127) ||
@@ -518,7 +518,7 @@ namespace Ixrora
                 // Each version string becomes an integer once its marker text is removed, so what
                 // remains must be digits only. Non-digit text, or a null configValue, throws and
                 // reaches the catch, which logs and shows no warning.
-                int softwareVersion = int.Parse(Serializer.AppInfo.bvd.ToString().Replace(StringResources.LookupString(25107), ""));
+                int softwareVersion = int.Parse(Serializer.AppInfo.FileVersion.ToString().Replace(StringResources.LookupString(25107), ""));
                 int hardwareVersion = int.Parse(configValue.Replace(StringResources.LookupString(25109), ""));
                 int requiredSoftware = int.Parse(versions[0].Replace(StringResources.LookupString(25107), ""));
                 int requiredHardware = int.Parse(versions[1].Replace(StringResources.LookupString(25109), ""));

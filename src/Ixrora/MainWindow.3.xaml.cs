@@ -337,8 +337,8 @@ namespace Ixrora
             startTicks = 0;
             LoggingSetup.InitializeLogging(StringResources.LookupString(25013));
             LoggingSetup.LogInfo("");
-            // The null-conditional writes "no: " with nothing after it when bvd is null.
-            LoggingSetup.LogInfo("no: " + Serializer.AppInfo.bvd?.ToString());
+            // The null-conditional writes "no: " with nothing after it when FileVersion is null.
+            LoggingSetup.LogInfo("no: " + Serializer.AppInfo.FileVersion?.ToString());
             LoggingSetup.LogInfo("");
 
             activeProfile = AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(28176);

@@ -356,7 +356,7 @@ namespace Ixrora
             systemtelldate.FontSize = 12;
             systemtelldate.TextAlignment = System.Windows.TextAlignment.Center;
             systemtelldate.Inlines.Add(
-                new System.Windows.Documents.Run(Application.Current.Resources["datetime"] + "\t: " + Serializer.AppInfo.bvd?.ToString()));
+                new System.Windows.Documents.Run(Application.Current.Resources["datetime"] + "\t: " + Serializer.AppInfo.FileVersion?.ToString()));
             doc.Blocks.Add(systemtelldate);
 
             return doc;
