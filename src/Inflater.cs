@@ -112,7 +112,7 @@ internal sealed class Inflater
 			else if (blockType == 10)
 			{
 				storedRemaining = 0;
-				trees = DeflateTables.bsa;
+				trees = DeflateTables.FixedTrees;
 				blockDone = false;
 			}
 			else if (blockType == 5)
@@ -121,7 +121,7 @@ internal sealed class Inflater
 				HuffmanCode[] distances;
 				ReadDynamicCodes(reader, out literals, out distances);
 				storedRemaining = 0;
-				trees = DeflateTables.bsg(literals, distances);
+				trees = DeflateTables.BuildTrees(literals, distances);
 				blockDone = false;
 			}
 			blockEndBit = reader.BitPosition;
@@ -155,7 +155,7 @@ internal sealed class Inflater
 				}
 				while (count > 0)
 				{
-					int symbol = DecodeSymbol(reader, trees.bsx);
+					int symbol = DecodeSymbol(reader, trees.Literals);
 					// Symbol 256 ends the block. blockDone stays set, so later calls return 0 and
 					// Read moves on to the next header.
 					blockDone = symbol == 256;
@@ -174,7 +174,7 @@ internal sealed class Inflater
 						// Symbols 257–285 are lengths. The distance code follows straight after in
 						// the stream, so these two reads must stay in this order.
 						int length = DecodeLength(reader, symbol);
-						copyDistance = DecodeDistance(reader, trees.bsy);
+						copyDistance = DecodeDistance(reader, trees.Distances);
 						copyRemaining = length;
 						CopyFromHistory(buffer, ref offset, ref count);
 					}
@@ -230,23 +230,23 @@ internal sealed class Inflater
 		}
 
 		/// <summary>
-		/// Takes one bit per level, 1 to bsw and 0 to bsv, until it reaches a node with bst set,
-		/// whose bsu is the symbol.
+		/// Takes one bit per level, 1 to One and 0 to Zero, until it reaches a node with IsLeaf set,
+		/// and gives its Symbol.
 		/// </summary>
 		private static int DecodeSymbol(BitReader reader, HuffmanNode node)
 		{
-			while (node != null && !node.bst)
+			while (node != null && !node.IsLeaf)
 			{
-				node = reader.ReadBits(1) > 0 ? node.bsw : node.bsv;
+				node = reader.ReadBits(1) > 0 ? node.One : node.Zero;
 			}
-			return node.bsu;
+			return node.Symbol;
 		}
 
 		private static int DecodeLength(BitReader reader, int symbol)
 		{
 			int baseLength;
 			int extraBits;
-			DeflateTables.bsg(symbol, out baseLength, out extraBits);
+			DeflateTables.GetLength(symbol, out baseLength, out extraBits);
 			if (extraBits > 0)
 			{
 				return baseLength + reader.ReadBits(extraBits);
@@ -257,8 +257,8 @@ internal sealed class Inflater
 		private static int DecodeDistance(BitReader reader, HuffmanNode node)
 		{
 			int symbol = DecodeSymbol(reader, node);
-			int baseDistance = DeflateTables.bse[symbol];
-			int extraBits = DeflateTables.bsf[symbol];
+			int baseDistance = DeflateTables.DistanceBase[symbol];
+			int extraBits = DeflateTables.DistanceExtra[symbol];
 			if (extraBits > 0)
 			{
 				return baseDistance + reader.ReadBits(extraBits);
@@ -268,20 +268,20 @@ internal sealed class Inflater
 
 		/// <summary>
 		/// The header gives 257–288 literal codes, 1–32 distance codes and 4–19 code-length codes.
-		/// Code-length entries arrive in bsb order, and entries not sent stay 0.
+		/// Code-length entries arrive in the order of CodeLengthOrder, and entries not sent stay 0.
 		/// </summary>
 		private void ReadDynamicCodes(BitReader reader, out HuffmanCode[] literals, out HuffmanCode[] distances)
 		{
 			int literalCount = reader.ReadBits(5) + 257;
 			int distanceCount = reader.ReadBits(5) + 1;
 			int codeLengthCount = reader.ReadBits(4) + 4;
-			int[] order = DeflateTables.bsb;
+			int[] order = DeflateTables.CodeLengthOrder;
 			int[] codeLengths = new int[19];
 			for (int i = 0; i < codeLengthCount; i++)
 			{
 				codeLengths[order[i]] = reader.ReadBits(3);
 			}
-			HuffmanNode codeLengthTree = DeflateTables.byx(DeflateTables.bsg(codeLengths));
+			HuffmanNode codeLengthTree = DeflateTables.BuildTree(DeflateTables.MakeCodes(codeLengths));
 			// Literal and distance lengths come as one sequence, literals first, so a repeat run
 			// may cross from one alphabet into the other.
 			int[] lengths = ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
@@ -290,13 +290,13 @@ internal sealed class Inflater
 			{
 				literals[i].Length = lengths[i];
 			}
-			DeflateTables.bsg(literals);
+			DeflateTables.AssignCodes(literals);
 			distances = new HuffmanCode[distanceCount];
 			for (int i = 0; i < distanceCount; i++)
 			{
 				distances[i].Length = lengths[i + literalCount];
 			}
-			DeflateTables.bsg(distances);
+			DeflateTables.AssignCodes(distances);
 		}
 
 		private static int[] ReadCodeLengths(BitReader reader, HuffmanNode tree, int count)
@@ -487,11 +487,11 @@ internal sealed class Inflater
 }
 
 /// <summary>
-/// ReadDynamicCodes fills only Length before passing the array to DeflateTables.bsg.
+/// ReadDynamicCodes fills only Length before passing the array to DeflateTables.AssignCodes.
 /// </summary>
 internal struct HuffmanCode
 {
-	public int Symbol;
+	public int Code;
 
 	public int Length;
 }
