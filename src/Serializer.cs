@@ -12,7 +12,7 @@ using Ixrora;
 /// <summary>
 /// JSON through Newtonsoft.Json, XML through XmlSerializer. The files read back with
 /// DeserializeFileObject are either kind: a first character '<' is taken as XML, anything else as
-/// JSON. WritePaginator (WPF) is in Serializer.2.cs.
+/// JSON. WritePaginator (WPF) is in Serializer.Xps.cs.
 /// </summary>
 static partial class Serializer
 {
