@@ -41,22 +41,22 @@ class AppConfig
 
     #region PUBLIC METHOD
 
-    public static string ReadStringSetting()
+    public static string ReadDataPath()
     {
         return ReadSetting("DataPath");
     }
 
-    public static int ReadIntSetting()
+    public static int ReadComPowerSupply()
     {
         return ReadSettingInt("ComPowerSupply");
     }
 
-    public static bool ReadFlagSetting()
+    public static bool ReadComPowerFrontPanel()
     {
         return ReadSettingBool("COMPowerFrontPanel");
     }
 
-    public static bool ReadEnabledFlag()
+    public static bool ReadComPowerOvp()
     {
         return ReadSettingBool("COMPowerOVP");
     }
@@ -65,7 +65,7 @@ class AppConfig
     /// True if A is the OVP channel
     /// </summary>
     /// <returns></returns>
-    public static bool IsStandardMode()
+    public static bool IsOvpOnChannelA()
     {
         // Only exactly 0 gives true. Any other number gives false.
         if (ReadSettingInt("COMChannelForOVP") == 0)
@@ -80,7 +80,7 @@ class AppConfig
     /// True if A is the OVP Spray COM channel
     /// </summary>
     /// <returns></returns>
-    public static bool IsSettingEnabled()
+    public static bool IsSprayOvpOnChannelA()
     {
         if (ReadSettingInt("COMSprayChannelForOVP") == 0)
             return true;
@@ -108,7 +108,7 @@ class AppConfig
         return ReadSettingBool(StringResources.LookupString(10660));
     }
 
-    public static bool ContainsListedValue(string port)
+    public static bool IsPortEnabled(string port)
     {
         bool isEnabled = false;
         // "COM1;COM3" gives two entries. A trailing or doubled ';' gives an empty entry, which
@@ -128,7 +128,7 @@ class AppConfig
         return isEnabled;
     }
 
-    public static int ReadIntOption()
+    public static int ReadComPowerSpraySupply()
     {
         return ReadSettingInt("ComPowerSpraySupply");
     }

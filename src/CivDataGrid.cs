@@ -447,7 +447,7 @@ internal partial class CivDataGrid
                         }
                         ApplyRtThreshold();
                         SendInjectionRateFrame(payload.Channel);
-                        if (AppConfig.IsSettingEnabled() && payload.Flags == ResourceAccess.GetInt(4))
+                        if (AppConfig.IsSprayOvpOnChannelA() && payload.Flags == ResourceAccess.GetInt(4))
                         {
                             // With the setting enabled, the target stage is only recorded here and
                             // ActiveStage moves to an intermediate stage. Case 11 later copies
@@ -543,7 +543,7 @@ internal partial class CivDataGrid
                     else if (CodingMode == StringResources.LookupString(3360))
                         CodeEncoder.InitTables();
                     IsAborted = ResourceAccess.GetInt(1) != 0;
-                    if (AppConfig.IsSettingEnabled())
+                    if (AppConfig.IsSprayOvpOnChannelA())
                     {
                         // Same deferral as case 3: the test waits in pendingState until case 11
                         // resumes it, and injectionPending stays unset until then.

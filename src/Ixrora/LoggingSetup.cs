@@ -104,8 +104,8 @@ namespace Ixrora
             ConfigureLoggers(name, logDirectory, true);
 
             // Both flags start false, so LogDebug and LogTrace drop messages until this point.
-            traceEnabled = AppConfig.IsStandardMode();
-            DebugEnabled = AppConfig.ReadFlagSetting();
+            traceEnabled = AppConfig.IsOvpOnChannelA();
+            DebugEnabled = AppConfig.ReadComPowerFrontPanel();
         }
         public static void LogInfo(string message)
         {
