@@ -118,7 +118,7 @@ internal partial class CivDataGrid
 
         try
         {
-            conn.InsertInjectorItems(list);
+            conn.InsertPumpItems(list);
         }
 
         catch (Exception ex)

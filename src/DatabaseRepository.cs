@@ -189,9 +189,9 @@ internal class DatabaseRepository
     }
 
     /// <summary>
-    /// This overload stores pump results and fails the same way: earlier items stay stored.
+    /// Stores pump results and fails the same way: earlier items stay stored.
     /// </summary>
-    public void InsertInjectorItems(List<PumpItems> pumpList)
+    public void InsertPumpItems(List<PumpItems> pumpList)
     {
         LiteDatabase db = null;
         try
