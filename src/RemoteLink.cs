@@ -15,7 +15,7 @@ class RemoteLink
     private const int bufLen = 1024;
     private const int timeout = 10000;
     private static byte D, M, h, m, s;
-    private static trgdata sft;
+    private static trgdata receivedTarget;
 
     #endregion const & fields
 
@@ -47,11 +47,11 @@ class RemoteLink
             /// Create a TCPClient and establish a connection
             var client = new TcpClient(fs_ip, fi_port);
 
-            DateTime now2 = DateTime.Now;
-            byte D = (byte)now2.Day, M = (byte)now2.Month, h = (byte)now2.Hour, m = (byte)now2.Minute, s = (byte)now2.Second;
+            DateTime now = DateTime.Now;
+            byte D = (byte)now.Day, M = (byte)now.Month, h = (byte)now.Hour, m = (byte)now.Minute, s = (byte)now.Second;
             string codes = "" + s + "," + mess + "," + D + "," + M + "," + h + "," + m + "," + s;
             string res = CryptoHelper.EncryptText(codes);
-            string[] l1 = codes.Split(',');
+            string[] sentFields = codes.Split(',');
 
             /// Sends data to the serve
             byte[] data = Encoding.ASCII.GetBytes(res);
@@ -65,21 +65,21 @@ class RemoteLink
             Int32 bytes = stream.Read(data, 0, data.Length);
             res = Encoding.ASCII.GetString(data, 0, bytes);
             szAnswerString = CryptoHelper.DecryptText(res);
-            string[] l4 = szAnswerString.Split(',');
+            string[] answerFields = szAnswerString.Split(',');
 
-            byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),
-                Convert.ToByte(l4[4], 16), Convert.ToByte(l4[5], 16), Convert.ToByte(l4[6], 16), Convert.ToByte(l4[7], 16), Convert.ToByte(l4[8], 16), Convert.ToByte(l4[9], 16)};
+            byte[] answerBytes = new byte[10] { Convert.ToByte(answerFields[0], 16), Convert.ToByte(answerFields[1], 16), Convert.ToByte(answerFields[2], 16), Convert.ToByte(answerFields[3], 16),
+                Convert.ToByte(answerFields[4], 16), Convert.ToByte(answerFields[5], 16), Convert.ToByte(answerFields[6], 16), Convert.ToByte(answerFields[7], 16), Convert.ToByte(answerFields[8], 16), Convert.ToByte(answerFields[9], 16)};
 
-            key_pelrotor[0] = (byte)(res1[0] + D);
-            key_pelrotor[1] = (byte)(res1[1] - D);
-            key_pelrotor[2] = (byte)(res1[2] + M);
-            key_pelrotor[3] = (byte)(res1[3] - M);
-            key_pelrotor[4] = (byte)(res1[4] + h);
-            key_pelrotor[5] = (byte)(res1[5] - h);
-            key_pelrotor[6] = (byte)(res1[6] + m);
-            key_pelrotor[7] = (byte)(res1[7] - m);
-            key_pelrotor[8] = (byte)(res1[8] + s);
-            key_pelrotor[9] = (byte)(res1[9] - s);
+            key_pelrotor[0] = (byte)(answerBytes[0] + D);
+            key_pelrotor[1] = (byte)(answerBytes[1] - D);
+            key_pelrotor[2] = (byte)(answerBytes[2] + M);
+            key_pelrotor[3] = (byte)(answerBytes[3] - M);
+            key_pelrotor[4] = (byte)(answerBytes[4] + h);
+            key_pelrotor[5] = (byte)(answerBytes[5] - h);
+            key_pelrotor[6] = (byte)(answerBytes[6] + m);
+            key_pelrotor[7] = (byte)(answerBytes[7] - m);
+            key_pelrotor[8] = (byte)(answerBytes[8] + s);
+            key_pelrotor[9] = (byte)(answerBytes[9] - s);
 
             szAnswerString = BitConverter.ToString(key_pelrotor);
 
@@ -99,8 +99,8 @@ class RemoteLink
     /// </summary>
     private static string sendPacket(string sendMess)
     {
-        DateTime now1 = DateTime.Now;
-        D = (byte)now1.Day; M = (byte)now1.Month; h = (byte)now1.Hour; m = (byte)now1.Minute; s = (byte)now1.Second;
+        DateTime now = DateTime.Now;
+        D = (byte)now.Day; M = (byte)now.Month; h = (byte)now.Hour; m = (byte)now.Minute; s = (byte)now.Second;
         string codes = "" + s + "," + sendMess + "," + D + "," + M + "," + h + "," + m + "," + s;
         return CryptoHelper.EncryptText(codes);
     }
@@ -113,21 +113,21 @@ class RemoteLink
         string res, szAnswerString;
         res = Encoding.ASCII.GetString(data, 0, bytes);
         szAnswerString = CryptoHelper.DecryptText(res);
-        string[] l4 = szAnswerString.Split(',');
+        string[] answerFields = szAnswerString.Split(',');
 
-        byte[] res1 = new byte[10] { Convert.ToByte(l4[0], 16), Convert.ToByte(l4[1], 16), Convert.ToByte(l4[2], 16), Convert.ToByte(l4[3], 16),
-            Convert.ToByte(l4[4], 16), Convert.ToByte(l4[5], 16), Convert.ToByte(l4[6], 16), Convert.ToByte(l4[7], 16), Convert.ToByte(l4[8], 16), Convert.ToByte(l4[9], 16)};
+        byte[] answerBytes = new byte[10] { Convert.ToByte(answerFields[0], 16), Convert.ToByte(answerFields[1], 16), Convert.ToByte(answerFields[2], 16), Convert.ToByte(answerFields[3], 16),
+            Convert.ToByte(answerFields[4], 16), Convert.ToByte(answerFields[5], 16), Convert.ToByte(answerFields[6], 16), Convert.ToByte(answerFields[7], 16), Convert.ToByte(answerFields[8], 16), Convert.ToByte(answerFields[9], 16)};
 
-        key_pelrotor[0] = (byte)(res1[0] + D);
-        key_pelrotor[1] = (byte)(res1[1] - D);
-        key_pelrotor[2] = (byte)(res1[2] + M);
-        key_pelrotor[3] = (byte)(res1[3] - M);
-        key_pelrotor[4] = (byte)(res1[4] + h);
-        key_pelrotor[5] = (byte)(res1[5] - h);
-        key_pelrotor[6] = (byte)(res1[6] + m);
-        key_pelrotor[7] = (byte)(res1[7] - m);
-        key_pelrotor[8] = (byte)(res1[8] + s);
-        key_pelrotor[9] = (byte)(res1[9] - s);
+        key_pelrotor[0] = (byte)(answerBytes[0] + D);
+        key_pelrotor[1] = (byte)(answerBytes[1] - D);
+        key_pelrotor[2] = (byte)(answerBytes[2] + M);
+        key_pelrotor[3] = (byte)(answerBytes[3] - M);
+        key_pelrotor[4] = (byte)(answerBytes[4] + h);
+        key_pelrotor[5] = (byte)(answerBytes[5] - h);
+        key_pelrotor[6] = (byte)(answerBytes[6] + m);
+        key_pelrotor[7] = (byte)(answerBytes[7] - m);
+        key_pelrotor[8] = (byte)(answerBytes[8] + s);
+        key_pelrotor[9] = (byte)(answerBytes[9] - s);
     }
 
     /// <summary>
@@ -146,20 +146,20 @@ class RemoteLink
 
             /// Create a TCPClient and establish a connection
             var client = new TcpClient(fs_ip, fi_port);
-            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+            Byte[] packet = Encoding.ASCII.GetBytes(sendPacket(mess));
 
             NetworkStream stream = client.GetStream();
             stream.ReadTimeout = timeout;
-            stream.Write(data1, 0, data1.Length);
-            data1 = new byte[bufLen];
-            Int32 bytes = stream.Read(data1, 0, data1.Length);
+            stream.Write(packet, 0, packet.Length);
+            packet = new byte[bufLen];
+            Int32 bytes = stream.Read(packet, 0, packet.Length);
 
             //receive response
             if (bytes > 0)
             {
-                recvPacket(data1, bytes);
-                var jsonStream1 = Serializer.ToStream(msg);
-                byte[] send = jsonStream1.ToArray();
+                recvPacket(packet, bytes);
+                var requestStream = Serializer.ToStream(msg);
+                byte[] send = requestStream.ToArray();
                 Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
 
                 // Send message 
@@ -170,12 +170,12 @@ class RemoteLink
                 bytes = stream.Read(data, 0, data.Length);
 
                 //Decrypt response
-                byte[] res1 = new byte[bytes];
-                Array.Copy(data, 0, res1, 0, bytes);
-                byte[] res = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
-                MemoryStream jsonStream = new MemoryStream(res);
-                var cc = Serializer.FromStream<TestResult>(jsonStream);
-                if (cc.Result.result == true)
+                byte[] answerBytes = new byte[bytes];
+                Array.Copy(data, 0, answerBytes, 0, bytes);
+                byte[] res = CryptoHelper.DecryptAesBytes(answerBytes, key_pelrotor);
+                MemoryStream replyStream = new MemoryStream(res);
+                var reply = Serializer.FromStream<TestResult>(replyStream);
+                if (reply.Result.result == true)
                 {
                     szAnswerString = "OK";
                 }
@@ -205,18 +205,18 @@ class RemoteLink
         {
             /// Create a TCPClient and establish a connection
             var client = new TcpClient(fs_ip, fi_port);
-            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+            Byte[] packet = Encoding.ASCII.GetBytes(sendPacket(mess));
 
             NetworkStream stream = client.GetStream();
             stream.ReadTimeout = timeout;
-            stream.Write(data1, 0, data1.Length);
-            data1 = new byte[bufLen];
-            Int32 bytes = stream.Read(data1, 0, data1.Length);
+            stream.Write(packet, 0, packet.Length);
+            packet = new byte[bufLen];
+            Int32 bytes = stream.Read(packet, 0, packet.Length);
 
             // Receive response
             if (bytes > 0)
             {
-                recvPacket(data1, bytes);
+                recvPacket(packet, bytes);
                 var msg = new TargetRecord()
                 {
                     Name = "recived_data",
@@ -225,8 +225,8 @@ class RemoteLink
                     Family = fam
                 };
 
-                var jsonStream = Serializer.ToStream(msg);
-                byte[] send = jsonStream.ToArray();
+                var requestStream = Serializer.ToStream(msg);
+                byte[] send = requestStream.ToArray();
                 Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
 
                 // Send message 
@@ -235,15 +235,15 @@ class RemoteLink
                 // Receive response
                 data = new Byte[ResourceAccess.GetInt(175)];
                 bytes = stream.Read(data, 0, data.Length);
-                byte[] res1 = new byte[bytes];
-                Array.Copy(data, 0, res1, 0, bytes);
-                byte[] res = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
-                MemoryStream jsonStream1 = new MemoryStream(res);
-                var cc = Serializer.FromStream<TestResult>(jsonStream1);
-                if (cc.Result.result == true)
+                byte[] answerBytes = new byte[bytes];
+                Array.Copy(data, 0, answerBytes, 0, bytes);
+                byte[] res = CryptoHelper.DecryptAesBytes(answerBytes, key_pelrotor);
+                MemoryStream replyStream = new MemoryStream(res);
+                var reply = Serializer.FromStream<TestResult>(replyStream);
+                if (reply.Result.result == true)
                 {
                     szAnswerString = "sendOK";
-                    sft = cc.Target;
+                    receivedTarget = reply.Target;
                 }
                 else
                 {
@@ -263,7 +263,7 @@ class RemoteLink
 
     public static trgdata GetTrigger()
     {
-        return sft;
+        return receivedTarget;
     }
 
     public static c_result SendResult(string mess, trgdata sdata, civdata[] sciv_data, civfam sfam, int misttest_id)
@@ -279,17 +279,17 @@ class RemoteLink
             /// Create a TCPClient and establish a connection
             var client = new TcpClient(fs_ip, fi_port);
 
-            Byte[] data1 = Encoding.ASCII.GetBytes(sendPacket(mess));
+            Byte[] packet = Encoding.ASCII.GetBytes(sendPacket(mess));
 
             NetworkStream stream = client.GetStream();
             stream.ReadTimeout = timeout;
-            stream.Write(data1, 0, data1.Length);
-            data1 = new byte[bufLen];
-            Int32 bytes = stream.Read(data1, 0, data1.Length);
+            stream.Write(packet, 0, packet.Length);
+            packet = new byte[bufLen];
+            Int32 bytes = stream.Read(packet, 0, packet.Length);
             // Receive response
             if (bytes > 0)
             {
-                recvPacket(data1, bytes);
+                recvPacket(packet, bytes);
                 /// Preparation packet to encrypt
                 var msg = new TargetRecord()
                 {
@@ -300,8 +300,8 @@ class RemoteLink
                     Index = misttest_id
                 };
 
-                var jsonStream = Serializer.ToStream(msg);
-                byte[] send = jsonStream.ToArray();
+                var requestStream = Serializer.ToStream(msg);
+                byte[] send = requestStream.ToArray();
                 Byte[] data = CryptoHelper.EncryptAesBytes(send, key_pelrotor);
 
                 // Send message 
@@ -310,12 +310,12 @@ class RemoteLink
                 //Receive response
                 data = new Byte[ResourceAccess.GetInt(175)];
                 bytes = stream.Read(data, 0, data.Length);
-                byte[] res1 = new byte[bytes];
-                Array.Copy(data, 0, res1, 0, bytes);
-                byte[] decrypted = CryptoHelper.DecryptAesBytes(res1, key_pelrotor);
-                MemoryStream jsonStream1 = new MemoryStream(decrypted);
-                var cc = Serializer.FromStream<TestResult>(jsonStream1);
-                res = cc.Result;
+                byte[] answerBytes = new byte[bytes];
+                Array.Copy(data, 0, answerBytes, 0, bytes);
+                byte[] decrypted = CryptoHelper.DecryptAesBytes(answerBytes, key_pelrotor);
+                MemoryStream replyStream = new MemoryStream(decrypted);
+                var reply = Serializer.FromStream<TestResult>(replyStream);
+                res = reply.Result;
             }
             // Close everything.
             stream.Close();
