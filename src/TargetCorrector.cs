@@ -133,15 +133,15 @@ internal class TargetCorrector
 				double shift = ResourceAccess.GetDouble(1);
 				if (stage3[i].InjectedQuantity < lowFlow)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, ResourceAccess.GetDouble(1), lowFlow, baseShift3, lowShift);
+					shift = Serializer.Interpolation.Linear(stage3[i].InjectedQuantity, ResourceAccess.GetDouble(1), lowFlow, baseShift3, lowShift);
 				}
 				else if (stage3[i].InjectedQuantity < lowFlow + family.DeltaFlowP3)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, lowFlow, lowFlow + family.DeltaFlowP3, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear(stage3[i].InjectedQuantity, lowFlow, lowFlow + family.DeltaFlowP3, lowShift, midShift);
 				}
 				else if (stage3[i].InjectedQuantity >= lowFlow + family.DeltaFlowP3)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage3[i].InjectedQuantity, lowFlow + family.DeltaFlowP3, (double)family.Flow4AtP3, midShift, highShift);
+					shift = Serializer.Interpolation.Linear(stage3[i].InjectedQuantity, lowFlow + family.DeltaFlowP3, family.Flow4AtP3, midShift, highShift);
 				}
 				item.ElapsedTime = stage3[i].ElapsedTime - (float)shift;
 				item.InjectedQuantity = stage3[i].InjectedQuantity;
@@ -164,20 +164,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted3.Count)
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage3[i].ElapsedTime, shifted3[i].ElapsedTime, shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted3[i].InjectedQuantity, shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage3[i].ElapsedTime, shifted3[i].ElapsedTime, shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted3[i].InjectedQuantity, shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage3[i].ElapsedTime, shifted3[i].ElapsedTime, shifted3[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted3[i].InjectedQuantity, shifted3[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage3[i].ElapsedTime, (double)shifted3[i].ElapsedTime, (double)shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted3[i].InjectedQuantity, (double)shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage3[i].ElapsedTime, shifted3[i].ElapsedTime, shifted3[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted3[i].InjectedQuantity, shifted3[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage3[i].ElapsedTime;
 			item.press = stage3[i].press;
@@ -195,7 +195,7 @@ internal class TargetCorrector
 		List<civdata> corrected5 = new List<civdata>();
 		// Shift at Flow1AtP5 on the segment below minFlow5. Both pilot segments meet there, so the
 		// curve stays continuous.
-		double pilotShift5 = Serializer.Interpolation.Linear((double)family.Flow1AtP5, ResourceAccess.GetDouble(1), minFlow5, baseShift5, lowShift);
+		double pilotShift5 = Serializer.Interpolation.Linear(family.Flow1AtP5, ResourceAccess.GetDouble(1), minFlow5, baseShift5, lowShift);
 		List<civdata> shifted5 = new List<civdata>();
 		for (int i = ResourceAccess.GetInt(1); i < stage5.Count; i += ResourceAccess.GetInt(4))
 		{
@@ -214,19 +214,19 @@ internal class TargetCorrector
 				{
 					// The extra parameter moves only the low end of the pilot segment. At
 					// Flow1AtP5 the shift is pilotShift5 either way.
-					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP5, baseShift5 + parameters[ResourceAccess.GetInt(51)], pilotShift5);
+					shift = Serializer.Interpolation.Linear(stage5[i].InjectedQuantity, ResourceAccess.GetDouble(1), family.Flow1AtP5, baseShift5 + parameters[ResourceAccess.GetInt(51)], pilotShift5);
 				}
 				else if (stage5[i].InjectedQuantity < minFlow5)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, (double)family.Flow1AtP5, minFlow5, pilotShift5, lowShift);
+					shift = Serializer.Interpolation.Linear(stage5[i].InjectedQuantity, family.Flow1AtP5, minFlow5, pilotShift5, lowShift);
 				}
 				else if (stage5[i].InjectedQuantity < maxFlow5)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, minFlow5, maxFlow5, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear(stage5[i].InjectedQuantity, minFlow5, maxFlow5, lowShift, midShift);
 				}
 				else if (stage5[i].InjectedQuantity >= maxFlow5)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage5[i].InjectedQuantity, maxFlow5, (double)family.Flow4AtP5, midShift, highShift);
+					shift = Serializer.Interpolation.Linear(stage5[i].InjectedQuantity, maxFlow5, family.Flow4AtP5, midShift, highShift);
 				}
 				item.InjectedQuantity = stage5[i].InjectedQuantity;
 				item.ElapsedTime = stage5[i].ElapsedTime - (float)shift;
@@ -242,20 +242,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted5.Count)
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage5[i].ElapsedTime, shifted5[i].ElapsedTime, shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted5[i].InjectedQuantity, shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage5[i].ElapsedTime, shifted5[i].ElapsedTime, shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted5[i].InjectedQuantity, shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage5[i].ElapsedTime, shifted5[i].ElapsedTime, shifted5[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted5[i].InjectedQuantity, shifted5[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage5[i].ElapsedTime, (double)shifted5[i].ElapsedTime, (double)shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted5[i].InjectedQuantity, (double)shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage5[i].ElapsedTime, shifted5[i].ElapsedTime, shifted5[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted5[i].InjectedQuantity, shifted5[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage5[i].ElapsedTime;
 			item.press = stage5[i].press;
@@ -265,10 +265,10 @@ internal class TargetCorrector
 
 		// Stage-4 steps are interpolated by pressure between the stage-3 and stage-5 steps. Stage
 		// 4's own parameters are added on top below.
-		double baseStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, baseShift3, baseShift5);
-		double lowStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(10)], parameters[ResourceAccess.GetInt(48)]);
-		double midStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(24)], parameters[ResourceAccess.GetInt(49)]);
-		double highStep4 = Serializer.Interpolation.Linear((double)family.StageFour, ResourceAccess.GetDouble(3), (double)family.StageFive, parameters[ResourceAccess.GetInt(42)], parameters[ResourceAccess.GetInt(50)]);
+		double baseStep4 = Serializer.Interpolation.Linear(family.StageFour, ResourceAccess.GetDouble(3), family.StageFive, baseShift3, baseShift5);
+		double lowStep4 = Serializer.Interpolation.Linear(family.StageFour, ResourceAccess.GetDouble(3), family.StageFive, parameters[ResourceAccess.GetInt(10)], parameters[ResourceAccess.GetInt(48)]);
+		double midStep4 = Serializer.Interpolation.Linear(family.StageFour, ResourceAccess.GetDouble(3), family.StageFive, parameters[ResourceAccess.GetInt(24)], parameters[ResourceAccess.GetInt(49)]);
+		double highStep4 = Serializer.Interpolation.Linear(family.StageFour, ResourceAccess.GetDouble(3), family.StageFive, parameters[ResourceAccess.GetInt(42)], parameters[ResourceAccess.GetInt(50)]);
 		// Scales the stage-5 pilot parameter by pressure distance. With StageFour halfway, a
 		// parameter of 6 gives 3. StageFive must differ from the stage-3 pressure.
 		double pilotOffset4 = parameters[ResourceAccess.GetInt(51)] / (family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165));
@@ -278,7 +278,7 @@ internal class TargetCorrector
 		highShift = midShift + parameters[ResourceAccess.GetInt(47)] + highStep4;
 		double minFlow4 = lowFlow + family.SLQminP4 * (family.StageFour - ResourceAccess.GetInt(165)) / ResourceAccess.GetFloat(0);
 		double maxFlow4 = lowFlow + family.DeltaFlowP3 + family.SlopeFlowMaxP4 * (family.StageFour - ResourceAccess.GetInt(165)) / ResourceAccess.GetFloat(0);
-		double pilotShift4 = Serializer.Interpolation.Linear((double)family.Flow1AtP4, ResourceAccess.GetDouble(1), minFlow4, baseShift4, lowShift);
+		double pilotShift4 = Serializer.Interpolation.Linear(family.Flow1AtP4, ResourceAccess.GetDouble(1), minFlow4, baseShift4, lowShift);
 		List<civdata> stage4 = this.SelectStage(measurements, family.StageFour, ResourceAccess.GetInt(4) != 0);
 		List<civdata> corrected4 = new List<civdata>();
 		List<civdata> shifted4 = new List<civdata>();
@@ -297,19 +297,19 @@ internal class TargetCorrector
 				double shift = ResourceAccess.GetDouble(1);
 				if (stage4[i].InjectedQuantity < family.Flow1AtP4)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)family.Flow1AtP4, baseShift4 + parameters[ResourceAccess.GetInt(29)] + pilotOffset4, pilotShift4);
+					shift = Serializer.Interpolation.Linear(stage4[i].InjectedQuantity, ResourceAccess.GetDouble(1), family.Flow1AtP4, baseShift4 + parameters[ResourceAccess.GetInt(29)] + pilotOffset4, pilotShift4);
 				}
 				else if (stage4[i].InjectedQuantity < minFlow4)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, (double)family.Flow1AtP4, minFlow4, pilotShift4, lowShift);
+					shift = Serializer.Interpolation.Linear(stage4[i].InjectedQuantity, family.Flow1AtP4, minFlow4, pilotShift4, lowShift);
 				}
 				else if (stage4[i].InjectedQuantity < maxFlow4)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, minFlow4, maxFlow4, lowShift, midShift);
+					shift = Serializer.Interpolation.Linear(stage4[i].InjectedQuantity, minFlow4, maxFlow4, lowShift, midShift);
 				}
 				else if (stage4[i].InjectedQuantity >= maxFlow4)
 				{
-					shift = Serializer.Interpolation.Linear((double)stage4[i].InjectedQuantity, maxFlow4, (double)family.Flow4AtP4, midShift, highShift);
+					shift = Serializer.Interpolation.Linear(stage4[i].InjectedQuantity, maxFlow4, family.Flow4AtP4, midShift, highShift);
 				}
 				item.InjectedQuantity = stage4[i].InjectedQuantity;
 				item.ElapsedTime = stage4[i].ElapsedTime - (float)shift;
@@ -325,20 +325,20 @@ internal class TargetCorrector
 			{
 				if (i + ResourceAccess.GetInt(4) >= shifted4.Count)
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage4[i].ElapsedTime, shifted4[i].ElapsedTime, shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted4[i].InjectedQuantity, shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 				else
 				{
-					quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+					quantity = Serializer.Interpolation.Linear(stage4[i].ElapsedTime, shifted4[i].ElapsedTime, shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted4[i].InjectedQuantity, shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 				}
 			}
 			else if (i == 0)
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage4[i].ElapsedTime, shifted4[i].ElapsedTime, shifted4[i + ResourceAccess.GetInt(4)].ElapsedTime, shifted4[i].InjectedQuantity, shifted4[i + ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			else
 			{
-				quantity = Serializer.Interpolation.Linear((double)stage4[i].ElapsedTime, (double)shifted4[i].ElapsedTime, (double)shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, (double)shifted4[i].InjectedQuantity, (double)shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
+				quantity = Serializer.Interpolation.Linear(stage4[i].ElapsedTime, shifted4[i].ElapsedTime, shifted4[i - ResourceAccess.GetInt(4)].ElapsedTime, shifted4[i].InjectedQuantity, shifted4[i - ResourceAccess.GetInt(4)].InjectedQuantity);
 			}
 			item.ElapsedTime = stage4[i].ElapsedTime;
 			item.press = stage4[i].press;
@@ -435,22 +435,22 @@ internal class TargetCorrector
 		// Each field is an offset code. A field equal to its offset decodes to zero, and each step
 		// above it adds one scale unit.
 		list.Add((field1 - ResourceAccess.GetInt(6)) * ResourceAccess.GetDouble(4));
-		list.Add((double)((field2 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(50)));
-		list.Add((double)((field3 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(67)));
+		list.Add((field2 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(50));
+		list.Add((field3 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(67));
 		list.Add((field4 - ResourceAccess.GetInt(6)) * ResourceAccess.GetDouble(5));
-		list.Add((double)((field5 - ResourceAccess.GetInt(64)) * ResourceAccess.GetInt(12)));
-		list.Add((double)((field6 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(24)));
-		list.Add((double)((field7 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(24)));
-		list.Add((double)((field8 - ResourceAccess.GetInt(11)) * ResourceAccess.GetInt(46)));
-		list.Add((double)((field9 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(11)));
-		list.Add((double)((field10 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(10)));
-		list.Add((double)((field11 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(24)));
-		list.Add((double)((field12 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(42)));
+		list.Add((field5 - ResourceAccess.GetInt(64)) * ResourceAccess.GetInt(12));
+		list.Add((field6 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(24));
+		list.Add((field7 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(24));
+		list.Add((field8 - ResourceAccess.GetInt(11)) * ResourceAccess.GetInt(46));
+		list.Add((field9 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(11));
+		list.Add((field10 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(10));
+		list.Add((field11 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(24));
+		list.Add((field12 - ResourceAccess.GetInt(42)) * ResourceAccess.GetInt(42));
 		list.Add((field13 - ResourceAccess.GetInt(116)) * ResourceAccess.GetDouble(6));
 		list.Add((field14 - ResourceAccess.GetInt(64)) * ResourceAccess.GetDouble(7));
-		list.Add((double)((field15 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(11)));
+		list.Add((field15 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(11));
 		list.Add((field16 - ResourceAccess.GetInt(50)) * ResourceAccess.GetDouble(8));
-		list.Add((double)((field17 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(11)));
+		list.Add((field17 - ResourceAccess.GetInt(50)) * ResourceAccess.GetInt(11));
 		list.Add((field18 - ResourceAccess.GetInt(64)) * ResourceAccess.GetDouble(6));
 		return list;
 	}
@@ -494,7 +494,7 @@ internal class TargetCorrector
 		{
 			if (text[position] == ResourceAccess.GetInt(98))
 			{
-				weight = Math.Pow(ResourceAccess.GetDouble(11), (double)exponent) % ResourceAccess.GetDouble(12);
+				weight = Math.Pow(ResourceAccess.GetDouble(11), exponent) % ResourceAccess.GetDouble(12);
 				sum += weight;
 			}
 			exponent += ResourceAccess.GetInt(4);
@@ -514,7 +514,7 @@ internal class TargetCorrector
 		// its slot lengthens the string.
 		if (width < ResourceAccess.GetInt(43) && width >= ResourceAccess.GetInt(4))
 		{
-			result = System.Convert.ToString(value, ResourceAccess.GetInt(3)).PadLeft((int)width, (char)ResourceAccess.GetInt(97));
+			result = System.Convert.ToString(value, ResourceAccess.GetInt(3)).PadLeft(width, (char)ResourceAccess.GetInt(97));
 		}
 		return result;
 	}
@@ -527,7 +527,7 @@ internal class TargetCorrector
 		byte result = (byte)ResourceAccess.GetInt(27);
 		for (byte i = (byte)ResourceAccess.GetInt(1); i < ResourceAccess.GetInt(76); i = (byte)(i + ResourceAccess.GetInt(4)))
 		{
-			if (this.alphabet[(int)i] == symbol)
+			if (this.alphabet[i] == symbol)
 			{
 				result = i;
 				break;
@@ -657,10 +657,10 @@ internal class TargetCorrector
 		// with the pressure distance from the stage-3 pressure. For example, with value3Start 2,
 		// value5Start 8 and StageFour halfway, the prediction is 5. A startShift4 of 6.4 then
 		// gives 1.
-		int value4Start = (int)Math.Round(startShift4 - ((double)(value5Start - value3Start) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Start));
-		int value4Low = (int)Math.Round(minShift4 - startShift4 - ((double)(value5Low - value3Low) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Low));
-		int value4Mid = (int)Math.Round(maxShift4 - minShift4 - ((double)(value5Mid - value3Mid) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Mid));
-		int value4High = (int)Math.Round(endShift4 - maxShift4 - ((double)(value5High - value3High) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3High));
+		int value4Start = (int)Math.Round(startShift4 - ((value5Start - value3Start) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Start));
+		int value4Low = (int)Math.Round(minShift4 - startShift4 - ((value5Low - value3Low) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Low));
+		int value4Mid = (int)Math.Round(maxShift4 - minShift4 - ((value5Mid - value3Mid) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3Mid));
+		int value4High = (int)Math.Round(endShift4 - maxShift4 - ((value5High - value3High) / (double)(family.StageFive - ResourceAccess.GetInt(165)) * (family.StageFour - ResourceAccess.GetInt(165)) + value3High));
 		// This is the straight line through startShift4 at quantity zero and minShift4 at
 		// minFlow4, evaluated at Flow1AtP4. For example, start 2, min 6, minFlow4 10 and Flow1AtP4
 		// 2.5 give 3.
@@ -999,16 +999,16 @@ internal class TargetCorrector
 			double time = ResourceAccess.GetDouble(1);
 			if (reference[i].InjectedQuantity < measured[i].InjectedQuantity && i > ResourceAccess.GetInt(1))
 			{
-				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear(reference[i].InjectedQuantity, measured[i].InjectedQuantity, measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, measured[i].ElapsedTime, measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			else
 			{
-				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear(reference[i].InjectedQuantity, measured[i].InjectedQuantity, measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, measured[i].ElapsedTime, measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			result.Add(time);
 		}
 		// The last pair always interpolates between the final two measured points.
-		double lastTime = Serializer.Interpolation.Linear((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
+		double lastTime = Serializer.Interpolation.Linear(reference[last].InjectedQuantity, measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, measured[last].InjectedQuantity, measured[last - ResourceAccess.GetInt(4)].ElapsedTime, measured[last].ElapsedTime);
 		result.Add(lastTime);
 		for (int j = ResourceAccess.GetInt(1); j < result.Count; j += ResourceAccess.GetInt(4))
 		{
@@ -1043,22 +1043,22 @@ internal class TargetCorrector
 			{
 				if (i > ResourceAccess.GetInt(4))
 				{
-					time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
+					time = Serializer.Interpolation.Linear(reference[i].InjectedQuantity, measured[i].InjectedQuantity, measured[i - ResourceAccess.GetInt(4)].InjectedQuantity, measured[i].ElapsedTime, measured[i - ResourceAccess.GetInt(4)].ElapsedTime);
 				}
 				else
 				{
-					time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[ResourceAccess.GetInt(1)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[ResourceAccess.GetInt(1)].ElapsedTime);
+					time = Serializer.Interpolation.Linear(reference[i].InjectedQuantity, measured[i].InjectedQuantity, measured[ResourceAccess.GetInt(1)].InjectedQuantity, measured[i].ElapsedTime, measured[ResourceAccess.GetInt(1)].ElapsedTime);
 				}
 			}
 			else
 			{
-				time = Serializer.Interpolation.Linear((double)reference[i].InjectedQuantity, (double)measured[i].InjectedQuantity, (double)measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[i].ElapsedTime, (double)measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
+				time = Serializer.Interpolation.Linear(reference[i].InjectedQuantity, measured[i].InjectedQuantity, measured[i + ResourceAccess.GetInt(4)].InjectedQuantity, measured[i].ElapsedTime, measured[i + ResourceAccess.GetInt(4)].ElapsedTime);
 			}
 			point.ElapsedTime = (float)time;
 			point.InjectedQuantity = reference[i].InjectedQuantity;
 			times.Add(point);
 		}
-		double lastTime = Serializer.Interpolation.Linear((double)reference[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, (double)measured[last].InjectedQuantity, (double)measured[last - ResourceAccess.GetInt(4)].ElapsedTime, (double)measured[last].ElapsedTime);
+		double lastTime = Serializer.Interpolation.Linear(reference[last].InjectedQuantity, measured[last - ResourceAccess.GetInt(4)].InjectedQuantity, measured[last].InjectedQuantity, measured[last - ResourceAccess.GetInt(4)].ElapsedTime, measured[last].ElapsedTime);
 		point.ElapsedTime = (float)lastTime;
 		point.InjectedQuantity = reference[last].InjectedQuantity;
 		times.Add(point);
@@ -1097,15 +1097,15 @@ internal class TargetCorrector
 		{
 			if (stage[i].InjectedQuantity < minFlow)
 			{
-				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)minFlow, (double)startOffset, lowShift);
+				shift = Serializer.Interpolation.Linear(stage[i].InjectedQuantity, ResourceAccess.GetDouble(1), (double)minFlow, (double)startOffset, lowShift);
 			}
 			else if (stage[i].InjectedQuantity < minFlow + deltaFlow)
 			{
-				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, (double)minFlow, (double)(minFlow + deltaFlow), lowShift, highShift);
+				shift = Serializer.Interpolation.Linear(stage[i].InjectedQuantity, (double)minFlow, (double)(minFlow + deltaFlow), lowShift, highShift);
 			}
 			else
 			{
-				shift = Serializer.Interpolation.Linear((double)stage[i].InjectedQuantity, (double)(minFlow + deltaFlow), (double)endFlow, highShift, (double)endOffset);
+				shift = Serializer.Interpolation.Linear(stage[i].InjectedQuantity, (double)(minFlow + deltaFlow), (double)endFlow, highShift, (double)endOffset);
 			}
 			model.Add(shift);
 		}
@@ -1146,15 +1146,15 @@ internal class TargetCorrector
 			{
 				if (stage[m].InjectedQuantity < starts[k])
 				{
-					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, ResourceAccess.GetDouble(1), starts[k], (double)startOffset, candidateLowShift);
+					shift = Serializer.Interpolation.Linear(stage[m].InjectedQuantity, ResourceAccess.GetDouble(1), starts[k], (double)startOffset, candidateLowShift);
 				}
 				else if (stage[m].InjectedQuantity < ends[k])
 				{
-					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, starts[k], ends[k], candidateLowShift, candidateHighShift);
+					shift = Serializer.Interpolation.Linear(stage[m].InjectedQuantity, starts[k], ends[k], candidateLowShift, candidateHighShift);
 				}
 				else
 				{
-					shift = Serializer.Interpolation.Linear((double)stage[m].InjectedQuantity, ends[k], (double)endFlow, candidateHighShift, (double)endOffset);
+					shift = Serializer.Interpolation.Linear(stage[m].InjectedQuantity, ends[k], (double)endFlow, candidateHighShift, (double)endOffset);
 				}
 				candidate.Add(shift);
 			}
