@@ -12,7 +12,7 @@ using Ixrora;
 /// <summary>
 /// JSON through Newtonsoft.Json, XML through XmlSerializer. The files read back with
 /// DeserializeFileObject are either kind: a first character '<' is taken as XML, anything else as
-/// JSON. WritePaginator (WPF) is in Serializer.2.cs.
+/// JSON. WritePaginator (WPF) is in Serializer.Xps.cs.
 /// </summary>
 static partial class Serializer
 {
@@ -27,32 +27,14 @@ static partial class Serializer
         return JsonConvert.DeserializeObject<T>(text);
     }
 
-    public static T ayp<T>(string json)
-    {
-        return JsonConvert.DeserializeObject<T>(json);
-    }
-
     /// <summary>
     /// The number written in the file at path, or value when there is no such file.
     /// </summary>
-    public static float ayp(string path, float value)
+    public static float ReadFloatFromFile(string path, float value)
     {
         if (!File.Exists(path))
             return value;
         return float.Parse(File.ReadAllText(path).Trim(), CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>
-    /// The smaller of the two values.
-    /// </summary>
-    public static float ayp(float value, float limit)
-    {
-        return Math.Min(value, limit);
-    }
-
-    public static string byo(object data)
-    {
-        return JsonConvert.SerializeObject(data);
     }
 
     /// <summary>
@@ -68,7 +50,7 @@ static partial class Serializer
     /// connection with), so the clock of this machine does not decide it. Any failure gives
     /// default(DateTime), whose Year is 1.
     /// </summary>
-    public static DateTime ayq()
+    public static DateTime GetWebDate()
     {
         try
         {
@@ -85,12 +67,12 @@ static partial class Serializer
     }
 
     /// <summary>
-    /// The date of the startup report: the web date of ayq, or a date in year 2000 when there is
-    /// no connection, which tells MainWindow to send no mail.
+    /// The date of the startup report: the date GetWebDate gives, or a date in year 2000 when
+    /// there is no connection, which tells MainWindow to send no mail.
     /// </summary>
     public static DateTime GetLastReportDate()
     {
-        DateTime date = ayq();
+        DateTime date = GetWebDate();
         if (date.Year == 1)
             return new DateTime(2000, 1, 1);
         return date;
@@ -98,12 +80,12 @@ static partial class Serializer
 
     public static MemoryStream ToStream(object data)
     {
-        return new MemoryStream(Encoding.UTF8.GetBytes(byo(data)));
+        return new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data)));
     }
 
     public static T FromStream<T>(MemoryStream stream)
     {
-        return ayp<T>(Encoding.UTF8.GetString(stream.ToArray()));
+        return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(stream.ToArray()));
     }
 
     /// <summary>
@@ -112,9 +94,9 @@ static partial class Serializer
     public static void SerialJson(string path, object data, string mode)
     {
         if (mode == "a")
-            File.AppendAllText(path, byo(data));
+            File.AppendAllText(path, JsonConvert.SerializeObject(data));
         else
-            File.WriteAllText(path, byo(data));
+            File.WriteAllText(path, JsonConvert.SerializeObject(data));
     }
 
     /// <summary>
@@ -154,9 +136,9 @@ static partial class Serializer
 
     /// <summary>
     /// The program's names and versions from its assembly. This source keeps no record of the
-    /// versions stored with the data nor of the versions they require, so ReadDbInfo and ayw answer
-    /// empty versions, which InfoWin and MainWindow take as none recorded; nothing sets
-    /// idcomponent_pump, so the pump protocol line ends without a number.
+    /// versions stored with the data nor of the versions they require, so ReadDbInfo and
+    /// ReadRequiredVersions answer empty versions, which InfoWin and MainWindow take as none
+    /// recorded; nothing sets idcomponent_pump, so the pump protocol line ends without a number.
     /// </summary>
     public static class AppInfo
     {
@@ -168,7 +150,7 @@ static partial class Serializer
 
         public static Version Version => assembly.GetName().Version;
 
-        public static string bvd => assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
+        public static string FileVersion => assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
 
         public static string idcomponent_pump { get; set; }
 
@@ -177,7 +159,7 @@ static partial class Serializer
             return new string[] { "", "" };
         }
 
-        public static string[] ayw()
+        public static string[] ReadRequiredVersions()
         {
             return new string[] { "", "" };
         }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows;
+using Newtonsoft.Json;
 using Telerik.Windows.Controls;
 
 namespace Ixrora
@@ -85,7 +86,7 @@ namespace Ixrora
 
         void RoundBaseDirectoryValue()
         {
-            Math.Round(Serializer.ayp(AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(25646), ResourceAccess.GetFloat(378)));
+            Math.Round(Serializer.ReadFloatFromFile(AppDomain.CurrentDomain.BaseDirectory + StringResources.LookupString(25646), ResourceAccess.GetFloat(378)));
         }
 
         void LoadTriggerData()
@@ -96,7 +97,7 @@ namespace Ixrora
             try
             {
                 // Any read, decrypt or parse failure here is ignored.
-                var rev = Serializer.ayp<trgdata>(CryptoHelper.DecryptText(File.ReadAllText(jsonRoutineRev)));
+                var rev = JsonConvert.DeserializeObject<trgdata>(CryptoHelper.DecryptText(File.ReadAllText(jsonRoutineRev)));
             }
             catch
             {
@@ -105,7 +106,7 @@ namespace Ixrora
 
         void ProcessStartupConfig()
         {
-            Serializer.ayp(ResourceAccess.GetFloat(366), ResourceAccess.GetFloat(379));
+            Math.Min(ResourceAccess.GetFloat(366), ResourceAccess.GetFloat(379));
         }
 
         void ApplySequence()
@@ -504,7 +505,7 @@ namespace Ixrora
 
         void CheckRequiredVersions()
         {
-            string[] versions = Serializer.AppInfo.ayw();
+            string[] versions = Serializer.AppInfo.ReadRequiredVersions();
             // The check is skipped when the required software version is empty or one of two
             // marker values. Otherwise versions[1] must also exist.
             if (versions[0] == StringResources.LookupString(25127) ||
@@ -517,7 +518,7 @@ namespace Ixrora
                 // Each version string becomes an integer once its marker text is removed, so what
                 // remains must be digits only. Non-digit text, or a null configValue, throws and
                 // reaches the catch, which logs and shows no warning.
-                int softwareVersion = int.Parse(Serializer.AppInfo.bvd.ToString().Replace(StringResources.LookupString(25107), ""));
+                int softwareVersion = int.Parse(Serializer.AppInfo.FileVersion.ToString().Replace(StringResources.LookupString(25107), ""));
                 int hardwareVersion = int.Parse(configValue.Replace(StringResources.LookupString(25109), ""));
                 int requiredSoftware = int.Parse(versions[0].Replace(StringResources.LookupString(25107), ""));
                 int requiredHardware = int.Parse(versions[1].Replace(StringResources.LookupString(25109), ""));
